@@ -1,0 +1,50 @@
+using UnityEngine;
+
+public class CinematicUI : MonoBehaviour
+{
+    Animator cinematicAnimator;
+    bool onAction;
+    bool isCinematic;
+
+    public void Init()
+    {
+        gameObject.SetActive(true);
+
+        cinematicAnimator = GetComponent<Animator>();
+
+        gameObject.SetActive(false);
+        onAction = false;
+        isCinematic = false;
+    }
+
+    public void SetCinetamic(bool newIsCinematic)
+    {
+        if (!onAction && isCinematic != newIsCinematic)
+        {
+            isCinematic = newIsCinematic;
+            if (isCinematic)
+            {
+                gameObject.SetActive(true);
+            }
+            else
+            {
+                cinematicAnimator.SetTrigger("Stop");
+            }
+            onAction = true;
+        }
+    }
+
+    public void OnAnimationEnd()
+    {
+        onAction = false;
+        if (!isCinematic)
+        {
+            gameObject.SetActive(false);
+        }
+    }
+
+    public bool IsCinematic()
+    {
+        return isCinematic;
+    }
+}

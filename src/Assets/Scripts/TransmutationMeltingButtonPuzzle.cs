@@ -1,0 +1,187 @@
+using UnityEngine;
+using UnityEngine.Rendering;
+
+public class TransmutationMeltingButtonPuzzle : AbstractPuzzleElement, AbstractPostEffectMaskMesh, AbstractRuneTip
+{
+    public MeshRenderer overMesh;
+    public LookRune lookRune;
+
+    public void Init(AbstractPuzzle newPuzzle)
+    {
+        InitPuzzleElement(newPuzzle);
+        InitSound();
+    }
+
+    public override void OnEnter()
+	{
+		if (IsDisplayed())
+		{
+			GameController gameController = GameController.GetInstance();
+			InputsController inputsController = gameController.GetInputsController();
+
+			if (inputsController.GetControllerType() != ControllerType.KEYBOARD)
+			{
+				gameController.GetUIController().toolTipUI.EnterRune(lookRune);
+			}
+
+			inputsController.EnterUI(this);
+
+			PostEffectMaskRenderer.AddBloom(this);
+
+			if (inputsController.IsOnClic())
+			{
+				overMesh.transform.localPosition = new Vector3(0, 0, -0.015f);
+			}
+		}
+	}
+
+	public override bool AutoExit(bool forceExit)
+	{
+		GameController gameController = GameController.GetInstance();
+		InputsController inputsController = gameController.GetInputsController();
+
+		if (inputsController.GetControllerType() != ControllerType.KEYBOARD)
+		{
+			gameController.GetUIController().toolTipUI.ExitRune(lookRune);
+		}
+
+		inputsController.ExitUI(this);
+
+		PostEffectMaskRenderer.RemoveBloom(this);
+		overMesh.transform.localPosition = Vector3.zero;
+		return true;
+	}
+
+	public void DrawOnFX(CommandBuffer commandBuffer, bool isBloom)
+	{
+		GameController gameController = GameController.GetInstance();
+		UIController UIController = gameController.GetUIController();
+
+		if (gameController.IsInGame())
+		{
+			commandBuffer.DrawRenderer(overMesh, UIController.outlineBloomMat, 0);
+		}
+
+		if (gameController.GetInputsController().GetControllerType() != ControllerType.KEYBOARD)
+		{
+			lookRune.DrawOnFX(commandBuffer, isBloom);
+		}
+	}
+
+	public override InteractiveCursorType GetCursorType()
+	{
+		return InteractiveCursorType.BUTTON;
+	}
+
+	public override void CheckClick()
+	{
+		if (IsDisplayed() && GameController.GetInstance().GetInputsController().OnUiClic())
+		{
+			puzzle.ClicOnElement(puzzleElementId);
+            PlaySound(0);
+        }
+	}
+
+	public override bool TryOpenJournal()
+	{
+		GameController gameController = GameController.GetInstance();
+
+		if (gameController.GetInputsController().GetControllerType() != ControllerType.KEYBOARD)
+		{
+			gameController.GetJournal().OpenJournal(new SpeechLine[] { lookRune.GetSpeechLine() }, 0, 0, (PNJ)null, true, (HumanoidAnimator)null, JournalPnjRappelType.PNJ);
+			return true;
+		}
+
+		return false;
+	}
+
+    public override bool IsDisplayed()
+	{
+		return !puzzle.IsOnAction() && GameController.GetInstance().GetJournal().IsClosed();
+	}
+
+    public bool OnlyOneFrame()
+    {
+        return false;
+    }
+
+    public override int GetState()
+	{
+		return 0;
+	}
+
+	public override bool IsOnAction()
+    {
+        return false;
+    }
+
+	public override int GetNbState()
+	{
+		return 1;
+	}
+
+    protected override bool IsActiveRune()
+    {
+        return false;
+    }
+
+    public override ItemReceiver GetItemReceiver()
+    {
+        return null;
+    }
+
+    public override bool CanBeUsedByPlayer()
+    {
+        return IsDisplayed();
+    }
+
+    public override bool DisplayCursor()
+    {
+        return false;
+    }
+
+    public override Vector3 GetCursorWorldPosition()
+    {
+        return transform.position;
+    }
+
+    public void ForceState(int state)
+    {
+
+    }
+
+    public bool IsKeyRune()
+    {
+        return false;
+    }
+
+    public int[] GetRunes()
+	{
+		return lookRune.GetRunes();
+	}
+
+	public LanguageData GetLanguage()
+	{
+		return lookRune.GetLanguage();
+	}
+
+	public LanguageType GetLanguageType()
+	{
+		return lookRune.GetLanguageType();
+	}
+
+	public Vector3 GetPosition()
+	{
+		return lookRune.GetPosition();
+	}
+
+	public string GetTranslation(I18nType type)
+	{
+		return lookRune.GetTranslation(type);
+	}
+
+	public SpeechLine GetSpeechLine()
+	{
+		return lookRune.GetSpeechLine();
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class TestSave : ScriptableObject
+{
+    public string placesSaved;
+    public string journalSaved;
+}

@@ -1,0 +1,192 @@
+using UnityEngine;
+
+public abstract class AbstractRotateElementPuzzle : AbstractPuzzleElement, DragableUI
+{
+	public int nbPositions;
+	public bool loop;
+	public float rotationOffset;
+	public int initialPosition;
+	public int solvePosition;
+	public float snapAngle;
+	public float rotationSpeedRate;
+	public int angleStep;
+	public bool vertical;
+	public bool diagonal;
+	public bool forceOnExit;
+	protected int snapedPosition;
+	private float pos1DIni;
+	private float rotationIni;
+	private int currentDragTarget;
+	private int prevDragTarget;
+	private float playSoundTimeLeft;
+
+	public abstract void RotateElement(float angle);
+
+	public abstract float GetCurrentRotation();
+
+	public void InitDragElement(AbstractPuzzle newPuzzle)
+	{
+		this.InitPuzzleElement(newPuzzle);
+		this.ForceInitial();
+	}
+
+	public void ForceInitial()
+	{
+		this.ForceTarget(this.initialPosition);
+	}
+
+	public void ForceSolve()
+	{
+		this.ForceTarget(this.solvePosition);
+	}
+
+	public void ForceTarget(int newTarget)
+	{
+		this.currentDragTarget = newTarget % this.nbPositions;
+		this.RotateElement((float)(this.currentDragTarget * this.angleStep) + this.rotationOffset);
+		this.snapedPosition = newTarget;
+		this.prevDragTarget = this.currentDragTarget;
+	}
+
+	public bool IsSolved()
+	{
+		return this.snapedPosition >= 0 && this.currentDragTarget == this.solvePosition;
+	}
+
+	public void StartDrag()
+	{
+		if (this.snapedPosition == -1 && GameController.GetInstance().GetInputsController().GetControllerType() != InputsController.ControllerType.GAMEPAD)
+		{
+			this.ForceTarget((int)((this.GetCurrentRotation() - this.rotationOffset) / (float)this.angleStep));
+		}
+		this.pos1DIni = this.GetCursorPosition1D();
+		this.rotationIni = this.GetCurrentRotation() - this.rotationOffset;
+		while (this.rotationIni < 0f)
+		{
+			this.rotationIni += 360f;
+		}
+		this.rotationIni %= 360f;
+		this.rotationIni = Mathf.Clamp(this.rotationIni, 0f, (float)(this.angleStep * (this.nbPositions - 1)));
+		this.DragElement(false);
+		this.PlaySound(SoundStateIdType.PUZZLE_SPIN_ELEBMENT_PLAY);
+		this.playSoundTimeLeft = 0f;
+		this.prevDragTarget = this.currentDragTarget;
+	}
+
+	public void LoopDrag(OverableUI targetUI, ItemReceiver targetItemReceiver)
+	{
+		int num = this.DragElement(false);
+		if (this.playSoundTimeLeft > 0f)
+		{
+			this.playSoundTimeLeft -= Time.deltaTime;
+		}
+		if (num != -1 && num != this.prevDragTarget && this.playSoundTimeLeft <= 0f)
+		{
+			this.PlaySound(SoundStateIdType.PUZZLE_SPIN_ELEBMENT_NEW_TARGET);
+			this.playSoundTimeLeft = 0.1f;
+		}
+		this.prevDragTarget = num;
+	}
+
+	public void QuitDrag(OverableUI targetUI, ItemReceiver targetItemReceiver)
+	{
+		this.currentDragTarget = this.DragElement(this.forceOnExit);
+		this.prevDragTarget = this.currentDragTarget;
+	}
+
+	private int DragElement(bool forcePosition)
+	{
+		float cursorPosition1D = this.GetCursorPosition1D();
+		float num = this.rotationIni + (this.pos1DIni - cursorPosition1D) * this.rotationSpeedRate;
+		if (this.loop)
+		{
+			while (num < 0f)
+			{
+				num += 360f;
+			}
+			num %= 360f;
+		}
+		else
+		{
+			num = Mathf.Clamp(num, 0f, (float)(this.angleStep * (this.nbPositions - 1)));
+		}
+		float num2;
+		if (forcePosition && GameController.GetInstance().GetInputsController().GetControllerType() == InputsController.ControllerType.GAMEPAD)
+		{
+			num2 = (float)this.angleStep * 0.5f;
+		}
+		else
+		{
+			num2 = this.snapAngle;
+		}
+		if (num % (float)this.angleStep <= num2)
+		{
+			this.snapedPosition = (int)(num / (float)this.angleStep);
+			num = (float)this.snapedPosition * (float)this.angleStep;
+		}
+		else if (num % (float)this.angleStep >= (float)this.angleStep - num2)
+		{
+			this.snapedPosition = ((int)(num / (float)this.angleStep) + 1) % this.nbPositions;
+			num = (float)this.snapedPosition * (float)this.angleStep;
+		}
+		else
+		{
+			this.snapedPosition = -1;
+		}
+		this.RotateElement(num + this.rotationOffset);
+		return this.snapedPosition;
+	}
+
+	private float GetCursorPosition1D()
+	{
+		Vector3 cursorPosition = GameController.GetInstance().GetInputsController().GetCursorPosition();
+		if (this.diagonal)
+		{
+			return cursorPosition.x + cursorPosition.y;
+		}
+		if (this.vertical)
+		{
+			return cursorPosition.y;
+		}
+		return cursorPosition.x;
+	}
+
+	public int GetCurrentDragTarget()
+	{
+		return this.currentDragTarget;
+	}
+
+	public int GetInProgressDragTarget()
+	{
+		if (this.prevDragTarget == -1)
+		{
+			return this.currentDragTarget;
+		}
+		return this.prevDragTarget;
+	}
+
+	public override int GetState()
+	{
+		return this.currentDragTarget;
+	}
+
+	public override bool IsOnAction()
+	{
+		return false;
+	}
+
+	public override int GetNbState()
+	{
+		return this.nbPositions;
+	}
+
+	public AbstractDragBrowser GetOnDragBrowser()
+	{
+		return new PuzzleRotateElementBrowser(this.vertical, this.diagonal, this, this.currentDragTarget, -this.angleStep / this.rotationSpeedRate, (!this.loop) ? (this.nbPositions - 1) : -1, GetInstanceID());
+	}
+
+	public Transform GetTransform()
+	{
+		return base.transform;
+	}
+}
