@@ -11,7 +11,7 @@ public class UseItemInteractive : AbstractStatefullInteractive
 	public bool moveOnNope;
 	public float minActionTime;
 	public bool hasSavePortal;
-	public ActionInteractive.ActionToForce[] interactiveToForces;
+	public Portal.PortalActionInteractiveState[] interactiveToForces;
 	public AbstractInteractiveState.OperatedOperation[] useConditions = null;
 	public InteractionPadInfo padInfos;
 
@@ -66,7 +66,7 @@ public class UseItemInteractive : AbstractStatefullInteractive
 				needRefresh = true;
 				if (interactiveToForces != null)
 				{
-					foreach (ActionInteractive.ActionToForce actionToForce in interactiveToForces)
+					foreach (Portal.PortalActionInteractiveState actionToForce in interactiveToForces)
 					{
 						actionToForce.ForceActionInteractiveState();
 					}

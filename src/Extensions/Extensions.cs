@@ -791,7 +791,7 @@ public class DemoEndScreen : MonoBehaviour
 		nbRunesText.text = plateform.GetDemoNbRunes().ToString() + "/13";
 
 		inputController = plateform.CreateInputController(cursors, cam);
-		inputController.DisplayCursor();
+		inputController.DisplayCursor(true);
 
 		waitHide = false;
 		onAnimation = true;

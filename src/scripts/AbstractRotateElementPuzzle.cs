@@ -55,7 +55,7 @@ public abstract class AbstractRotateElementPuzzle : AbstractPuzzleElement, Draga
 
 	public void StartDrag()
 	{
-		if (this.snapedPosition == -1 && GameController.GetInstance().GetInputsController().GetControllerType() != InputsController.ControllerType.GAMEPAD)
+		if (this.snapedPosition == -1 && GameController.GetInstance().GetInputsController().GetControllerType() == InputsController.ControllerType.MOUSE)
 		{
 			this.ForceTarget((int)((this.GetCurrentRotation() - this.rotationOffset) / (float)this.angleStep));
 		}
@@ -111,7 +111,7 @@ public abstract class AbstractRotateElementPuzzle : AbstractPuzzleElement, Draga
 			num = Mathf.Clamp(num, 0f, (float)(this.angleStep * (this.nbPositions - 1)));
 		}
 		float num2;
-		if (forcePosition && GameController.GetInstance().GetInputsController().GetControllerType() == InputsController.ControllerType.GAMEPAD)
+		if (forcePosition && GameController.GetInstance().GetInputsController().GetControllerType() != InputsController.ControllerType.MOUSE)
 		{
 			num2 = (float)this.angleStep * 0.5f;
 		}

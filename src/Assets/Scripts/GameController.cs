@@ -557,7 +557,7 @@ public class GameController : MonoBehaviour
         return pauseController;
     }
 
-    public void PlayGlobalSound(string globalEventName, bool isOver)
+    public void PlayGlobalSound(string globalEventName, bool isOver = false)
     {
         if(isOver)
         {

@@ -8,6 +8,7 @@ public class LanguageData
     public enum LanguageDataState
     {
         UNKNOW,
+        UNKNOWN = UNKNOW,
         NEW,
         ACTIVE,
         VALIDATED

@@ -19,7 +19,7 @@ public class TransmutationMeltingButtonPuzzle : AbstractPuzzleElement, AbstractP
 			GameController gameController = GameController.GetInstance();
 			InputsController inputsController = gameController.GetInputsController();
 
-			if (inputsController.GetControllerType() != ControllerType.KEYBOARD)
+			if (inputsController.GetControllerType() != InputsController.ControllerType.KEYBOARD)
 			{
 				gameController.GetUIController().toolTipUI.EnterRune(lookRune);
 			}
@@ -40,7 +40,7 @@ public class TransmutationMeltingButtonPuzzle : AbstractPuzzleElement, AbstractP
 		GameController gameController = GameController.GetInstance();
 		InputsController inputsController = gameController.GetInputsController();
 
-		if (inputsController.GetControllerType() != ControllerType.KEYBOARD)
+		if (inputsController.GetControllerType() != InputsController.ControllerType.KEYBOARD)
 		{
 			gameController.GetUIController().toolTipUI.ExitRune(lookRune);
 		}
@@ -62,7 +62,7 @@ public class TransmutationMeltingButtonPuzzle : AbstractPuzzleElement, AbstractP
 			commandBuffer.DrawRenderer(overMesh, UIController.outlineBloomMat, 0);
 		}
 
-		if (gameController.GetInputsController().GetControllerType() != ControllerType.KEYBOARD)
+		if (gameController.GetInputsController().GetControllerType() != InputsController.ControllerType.KEYBOARD)
 		{
 			lookRune.DrawOnFX(commandBuffer, isBloom);
 		}
@@ -86,7 +86,7 @@ public class TransmutationMeltingButtonPuzzle : AbstractPuzzleElement, AbstractP
 	{
 		GameController gameController = GameController.GetInstance();
 
-		if (gameController.GetInputsController().GetControllerType() != ControllerType.KEYBOARD)
+		if (gameController.GetInputsController().GetControllerType() != InputsController.ControllerType.KEYBOARD)
 		{
 			gameController.GetJournal().OpenJournal(new SpeechLine[] { lookRune.GetSpeechLine() }, 0, 0, (PNJ)null, true, (HumanoidAnimator)null, JournalPnjRappelType.PNJ);
 			return true;

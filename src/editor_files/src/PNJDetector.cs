@@ -220,7 +220,7 @@ public class PNJDetector : ScriptableObject
         {
             // Force PNJ and follow the trace of the player
             pnj.ForceStopAll();
-            followSpot = new WalkSpot(player.transform.position, pnjMove, false);
+            followSpot = new WalkSpot(player.transform.position, pnjMove, false, false);
             pnjMove.ChangeSpot(followSpot, false);
         }
         else if (detectionType == DetectionType.ALERT_LOOK)
@@ -273,7 +273,7 @@ public class PNJDetector : ScriptableObject
         pnjMove.ForceStopAction();
         pnjMove.ChangeSpot(
             new WalkSpot(GameController.GetInstance().GetPlayerController().GetHumanoid().transform.position, pnjMove,
-                false), false);
+                false, false), false);
         detectionState = PNJDetectorState.CATCH;
     }
 

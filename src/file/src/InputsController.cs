@@ -27,6 +27,29 @@ public abstract class InputsController
 
     private static float hideDistMax = 1.2f;
 
+    // Rewired actions of player 0
+    protected const string ACTION = "Action";
+    protected const string ESCAPE = "Escape";
+    protected const string PAUSE = "Pause";
+    protected const string JOURNAL = "Journal";
+    protected const string INVENTORY = "Inventory";
+    protected const string VALID = "Valid";
+    protected const string PREV = "Prev";
+    protected const string NEXT = "Next";
+    protected const string PREV_ONGLET = "PrevOnglet";
+    protected const string NEXT_ONGLET = "NextOnglet";
+    protected const string ANNOTATION = "Annotation";
+    protected const string DELETE_RUNE = "DeleteRune";
+    protected const string FULL_VERSION = "FullVersion";
+    protected const string RAPPEL = "Rappel";
+    protected const string LOOK_VERTICAL = "LookVertical";
+    private const float MULTI_CLIC_DELAY = 0.3f;
+
+    protected int nbClics;
+    private float lastClicTime;
+    // A click made by the game itself, taken as the next game click
+    protected bool forceClic;
+
 
     protected bool cursorHaveChanged;
 
@@ -42,8 +65,11 @@ public abstract class InputsController
         XBOX,
         PS,
         NINTENDO,
-        SWITCH
+        SWITCH,
+        KEYBOARD = MOUSE, KEYBOARD_MOUSE = MOUSE, PC = MOUSE
     }
+
+    public enum JoystickImage { HANDHELD = 4, DOCKED, UNPLUGGED }
 
     public abstract void Loop();
     public abstract void PhysicLoop();
@@ -705,7 +731,7 @@ public abstract class InputsController
 
                     if (spot.GetSpotType(humanoid) == SpotType.FOLLOW)
                     {
-                        humanoid.ChangeSpot(new WalkSpot(humanoid.transform.position, humanoid, false, false));
+                        humanoid.ChangeSpot(new WalkSpot(humanoid.transform.position, humanoid, false, false), false);
                     }
                     else
                     {
@@ -839,6 +865,64 @@ public abstract class InputsController
     public int GetDecorsLayer()
     {
         return this.decorsLayer;
+    }
+
+    protected void CountClics()
+    {
+        if (player.GetButtonDown(ACTION))
+        {
+            nbClics = Time.time - lastClicTime <= MULTI_CLIC_DELAY ? nbClics + 1 : 1;
+            lastClicTime = Time.time;
+        }
+    }
+
+    // A stick axis turned into a direction on the ground, seen from the camera
+    protected Vector2 GetCameraDirection(Vector2 axis)
+    {
+        Vector3 forward = mainCamera.transform.forward;
+        Vector3 direction = new Vector3(forward.z, 0, -forward.x).normalized * axis.x + new Vector3(forward.x, 0, forward.z).normalized * axis.y;
+        return new Vector2(direction.x, direction.z);
+    }
+
+    protected InputsController GetStartInputsController(Cursors cursors)
+    {
+        if (!player.GetAnyButtonDown())
+        {
+            return null;
+        }
+        if (player.controllers.GetLastActiveController().type == Rewired.ControllerType.Joystick)
+        {
+            return new PadController(cursors, mainCamera);
+        }
+        return new MouseController(cursors, mainCamera);
+    }
+
+    // The onglets of the terminal follow TerminalOngletType: TRAVEL, STATUS, LINK
+    protected bool CheckTerminalOngletShortcuts()
+    {
+        TerminalUI terminalUI = GameController.GetInstance().GetUIController().GetTerminalUI();
+        int onglet = terminalUI.terminalTravelUI.IsSelected() ? 0 : (terminalUI.terminalLinkUI.IsSelected() ? 2 : 1);
+        int step = player.GetButtonDown(PREV_ONGLET) ? -1 : (player.GetButtonDown(NEXT_ONGLET) ? 1 : 0);
+        if (step != 0 && onglet + step >= 0 && onglet + step <= 2)
+        {
+            GameController.GetInstance().PlayGlobalSound("Play_generic_valid");
+            terminalUI.SelectOnglet((TerminalUI.TerminalOngletType)(onglet + step));
+            return true;
+        }
+        return false;
+    }
+
+    protected bool CheckOngletShortcuts(Journal journal)
+    {
+        int step = player.GetButtonDown(PREV_ONGLET) ? -1 : (player.GetButtonDown(NEXT_ONGLET) ? 1 : 0);
+        for (int i = (int)journal.GetLanguage() + step; step != 0 && i >= 0 && i < 5; i += step)
+        {
+            if (journal.SelectOnglet((LanguageType)i))
+            {
+                return true;
+            }
+        }
+        return false;
     }
 
     public abstract bool TrySwitchControllerType(ref InputsController oldInputs, bool isAnnoatationOpen, bool force);

@@ -54,7 +54,7 @@ public class DetectionHaloUI : MonoBehaviour
         AbstractSpot currentSpot = player.GetCurrentSpot();
         player.SetDown(false);
         if (currentSpot.GetType().Equals(typeof(WalkSpot))) {
-            WalkSpotParameters parameter = ((WalkSpot)currentSpot).GetWalkSpotParameters();
+            WalkSpot.WalkSpotDefinition parameter = ((WalkSpot)currentSpot).GetWalkSpotParameters();
             parameter.down = false;
         }
 

@@ -29,7 +29,7 @@ public class SoundUI : MonoBehaviour
     {
         if (this.target != null && this.gameObject.activeSelf)
         {
-            this.transform.position = GameController.GetInstance().GetCameraController().GetCamera().WorldToScreenPoint(target.GetSoundPosition());
+            this.transform.position = GameController.GetInstance().GetCameraController().GetCamera().WorldToScreenPoint(target.GetTargetPosition());
         }
     }
 }

@@ -95,7 +95,7 @@ public class BlinkUI : MonoBehaviour, AbstractCutoff {
       Time.timeScale = baseTimeRate;
     }
 
-		if (gameController.GetPlateformController().GetQualityMode() == PlateformController.QualityMode.HIGH) {
+		if (gameController.GetPlateformController().GetQualityMode() == QualityController.QualityMode.HIGH) {
 			gameController.GetCameraController().GetBlur().SetIntensity(blurIntensity);
 		} else {
 			gameController.GetCameraController().GetBlur().SetIntensity(0);

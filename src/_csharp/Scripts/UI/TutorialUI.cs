@@ -133,9 +133,9 @@ public class TutorialUI {
       if (state == TutorialState.NO_JOURNAL && journal != null) {
         LanguageData languageData = gameController.GetLanguageController().GetLanguageData(LanguageType.DEVOTS);
         if (
-          ! languageData.GetRuneData(ItemType.LANDMARK_01).GetAnnotation(false).Trim().Equals("") ||
-          ! languageData.GetRuneData(ItemType.LANDMARK_02).GetAnnotation(false).Trim().Equals("") ||
-          ! languageData.GetRuneData(ItemType.LANDMARK_03).GetAnnotation(false).Trim().Equals("")
+          ! languageData.GetRuneData((int)ItemType.LANDMARK_01).GetAnnotation(false).Trim().Equals("") ||
+          ! languageData.GetRuneData((int)ItemType.LANDMARK_02).GetAnnotation(false).Trim().Equals("") ||
+          ! languageData.GetRuneData((int)ItemType.LANDMARK_03).GetAnnotation(false).Trim().Equals("")
         ) {
           state = TutorialState.HAS_ANNOTATION;
         }

@@ -248,7 +248,7 @@ public class Journal : MonoBehaviour, AbstractPadUI, IEnumerable<BulleTradUI>
             this.globalAnimator.SetTrigger(CLOSE_JOURNAL);
             gameController.GetUIController().tutorialUI.Hide();            
             if(this.pageBrowser!=null)
-                this.pageBrowser.ResetPosition();
+                this.pageBrowser.ResetPosition(0, 0);
             this.onPageBrowser = false;
             this.HideSlotBoxes();
 
@@ -491,7 +491,7 @@ public class Journal : MonoBehaviour, AbstractPadUI, IEnumerable<BulleTradUI>
             this.nextPage.Resume();
             this.feedBack.Resume();
 
-            bool languageDisabled = languageController.GetLanguageData(this.targetLanguage).GetState() == LanguageData.LanguageState.DISABLED;
+            bool languageDisabled = languageController.GetLanguageData(this.targetLanguage).GetState() == LanguageData.LanguageDataState.UNKNOW;
             if (languageDisabled)
                 this.targetLanguage = languageController.GetFirstKnownLanguage();
             this.devotLanguage.Resume(this.targetLanguage        , isTrilingual, hasAvailablePage);
@@ -811,7 +811,7 @@ public class Journal : MonoBehaviour, AbstractPadUI, IEnumerable<BulleTradUI>
     public bool SelectOnglet(LanguageType newLanguage)
     {
         GameController gameController = GameController.GetInstance();
-        if (this.targetLanguage != newLanguage && gameController.GetLanguageController().GetLanguageData(newLanguage).GetState() != LanguageData.LanguageState.DISABLED)
+        if (this.targetLanguage != newLanguage && gameController.GetLanguageController().GetLanguageData(newLanguage).GetState() != LanguageData.LanguageDataState.UNKNOW)
         {
             JournalLanguageUI previousJournalLangUI = GetJournalLanguageUI(this.targetLanguage);
             JournalLanguageUI journalLangUI = GetJournalLanguageUI(newLanguage);
@@ -976,7 +976,7 @@ public class Journal : MonoBehaviour, AbstractPadUI, IEnumerable<BulleTradUI>
         LanguageController languageController = GameController.GetInstance().GetLanguageController();
         for (int i = (int)this.targetLanguage - 1; i >= 0; i--)
         {
-            if (languageController.GetLanguageData((LanguageType)i).GetState() != LanguageData.LanguageState.DISABLED)
+            if (languageController.GetLanguageData((LanguageType)i).GetState() != LanguageData.LanguageDataState.UNKNOW)
                 return true;
         }
 
@@ -988,7 +988,7 @@ public class Journal : MonoBehaviour, AbstractPadUI, IEnumerable<BulleTradUI>
         LanguageController languageController = GameController.GetInstance().GetLanguageController();
         for (int i = (int)this.targetLanguage + 1; i < 5; i++)
         {
-            if (languageController.GetLanguageData((LanguageType)i).GetState() != LanguageData.LanguageState.DISABLED)
+            if (languageController.GetLanguageData((LanguageType)i).GetState() != LanguageData.LanguageDataState.UNKNOW)
                 return true;
         }
 

@@ -856,7 +856,7 @@ public class HumanoidMove : MonoBehaviour
         humanoidAnimator.StopActionsAnimation();
     }
 
-    public void Stop(bool newOnAngle, bool newDown, bool resetSpot)
+    public void Stop(bool newOnAngle, bool newDown, bool resetSpot = false)
     {
         HumanoidMove humanoidMove = this;
         humanoidMove.Stop(newOnAngle, newDown, resetSpot, true);
@@ -1165,7 +1165,7 @@ public class HumanoidMove : MonoBehaviour
         {
             return true;
         }
-        else if (agent != null && (agent.velocity.x == 0 || agent.velocity.y != 0))
+        else if (agent != null && (agent.velocity.x != 0 || agent.velocity.z != 0))
         {
             return Utils.Angle2D(agent.velocity, transform.forward) > 90;
         }

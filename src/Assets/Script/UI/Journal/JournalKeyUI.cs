@@ -113,7 +113,7 @@ public class JournalKeyUI : RollButtonUI, AbstractRuneTip, DragableUI
         JournalSlotUI sameSlotUI = journalLanguageUI.SearchSlot(runeId, true);
 
         while(sameSlotUI != null) {
-          sameSlotUI.Unselect();
+          sameSlotUI.Unselect(false);
           sameSlotUI = journalLanguageUI.SearchSlot(runeId, true);
         }
 
@@ -212,7 +212,7 @@ public class JournalKeyUI : RollButtonUI, AbstractRuneTip, DragableUI
       if(targetUI.GetType() == typeof(JournalSlotBoxUI)) {
         JournalSlotBoxUI targetSlotBox = (JournalSlotBoxUI)targetUI;
         if(!targetSlotBox.IsValidated()) {
-          targetSlotBox.GetSlotUI().Select(runeData);
+          targetSlotBox.GetSlotUI().Select(runeData, true);
           gameController.PlayGlobalSound("Play_runes_slot");
         }
       } else if(GetInstanceId() == targetUI.GetInstanceId()) {

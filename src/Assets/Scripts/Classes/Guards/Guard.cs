@@ -26,7 +26,7 @@ public class Guard : MonoBehaviour
 
         this.humanoid = this.GetComponentInChildren<HumanoidMove>();
         this.humanoid.canRun = true;
-        this.humanoid.Init(new WalkSpot(this.transform.position, this.humanoid, false), false, true, 2f, this.animatorType);
+        this.humanoid.Init(new WalkSpot(this.transform.position, this.humanoid, false, false), false, true, 2f, this.animatorType, 0, UnityEngine.AI.ObstacleAvoidanceType.HighQualityObstacleAvoidance);
         this.humanoid.AddDoorLayer(portalDoor.doorLayerId);
 
         this.initialPosition = humanoid.transform.position;
@@ -88,7 +88,7 @@ public class Guard : MonoBehaviour
 
     public void LaunchPNJAttack(Vector3 targetPosition) {
         if(this.state == GuardState.WAIT) {
-            this.humanoid.ChangeSpot(new WalkSpot(targetPosition, this.humanoid, false), false);
+            this.humanoid.ChangeSpot(new WalkSpot(targetPosition, this.humanoid, false, false), false);
             this.ShowSkin();
             this.state = GuardState.GO_TO_POSITION;
         }

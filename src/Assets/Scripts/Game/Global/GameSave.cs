@@ -190,6 +190,7 @@ public class GameSave {
         loadedTime = currentInGameTime;
         lastSaveTime = currentInGameTime;
         currentPlaceId = new PlaceId(LevelType.ABBAYE, 0);
+        currentPortalId = 0;
         gameSession.ClearSave();
 
         placeSaves.Clear();

@@ -71,7 +71,7 @@ public class TerminalKeyUI : RollButtonUI, AbstractRuneTip
         GameController controller = GameController.GetInstance();
         if (runeData != null)
         {
-            if (controller.GetInputsController().GetControllerType() != ControllerType.KEYBOARD || runeData.GetState() != RuneStateData.HIDDEN)
+            if (controller.GetInputsController().GetControllerType() != InputsController.ControllerType.KEYBOARD || runeData.GetState() != RuneStateData.HIDDEN)
             {
                 return !controller.GetUIController().annotationUI.IsOpen();
             }

@@ -96,8 +96,8 @@ public class TerminalLanguageUI : MonoBehaviour
                 }
             }
 
-            browser = new UIHexaBrowser(GetInstanceID(), keysUI, false, firstRawUp);
-            if (GameController.GetInstance().GetInputsController().GetControllerType() == ControllerType.KEYBOARD)
+            browser = new UIHexaBrowser(GetInstanceID(), keysUI, false, firstRawUp, false, 0);
+            if (GameController.GetInstance().GetInputsController().GetControllerType() == InputsController.ControllerType.KEYBOARD)
                 browser.QuitBrowser();
         }
         return browser;

@@ -125,7 +125,7 @@ public class ToolTipUI : MonoBehaviour
 		if (!text.Equals(this.previousRuneId) | hasResolutionChanged || instance.GetJournal().IsOpened())
 		{
 			bool flag = true;
-			Language language = this.runeToDisplay.GetLanguage();
+			LanguageData language = this.runeToDisplay.GetLanguage();
 			I18nType i18n = instance.GetPlateformController().GetOptions().i18n;
 			int num2 = this.runeToDisplay.GetRunes().Length;
 			int num3 = 0;

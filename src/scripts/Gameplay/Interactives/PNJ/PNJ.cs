@@ -911,16 +911,16 @@ public class PNJ : AbstractStatefullInteractive, AbstractPostEffectMaskMesh
         PNJStep nextStep = GetStep();
         if(nextStep.waitType == PNJWaitType.TALK_ALONE)
         {
-            return !goToNextSpot && !isHide && nextStep.speech != null && speechUI.IsDiplayed() && (GameController.GetInstance().GetInputsController().GetControllerType() != ControllerType.DIRECT || nextStep.NeedItem(waitTime));
+            return !goToNextSpot && !isHide && nextStep.speech != null && speechUI.IsDiplayed() && (GameController.GetInstance().GetInputsController().GetControllerType() == InputsController.ControllerType.MOUSE || nextStep.NeedItem(waitTime));
         }
 
         if (nextStep.moveType == PNJMoveType.TALK)
         {
-            return goToNextSpot && !isHide && nextStep.speech != null && speechUI.IsDiplayed() && (GameController.GetInstance().GetInputsController().GetControllerType() != ControllerType.DIRECT || nextStep.NeedItem(waitTime));
+            return goToNextSpot && !isHide && nextStep.speech != null && speechUI.IsDiplayed() && (GameController.GetInstance().GetInputsController().GetControllerType() == InputsController.ControllerType.MOUSE || nextStep.NeedItem(waitTime));
         }
 
         if ((nextStep.speech != null || nextStep.waitType == PNJWaitType.WAIT_TALK || nextStep.waitType == PNJWaitType.WAIT_TALK_LOOK || nextStep.waitType == PNJWaitType.WAIT_TALK_NO_CINEMATIC) &&
-            (nextStep.waitType != PNJWaitType.CALL_PLAYER || GameController.GetInstance().GetInputsController().GetControllerType() != ControllerType.DIRECT || nextStep.NeedItem(waitTime)) &&
+            (nextStep.waitType != PNJWaitType.CALL_PLAYER || GameController.GetInstance().GetInputsController().GetControllerType() == InputsController.ControllerType.MOUSE || nextStep.NeedItem(waitTime)) &&
             !IsOnAction() && (!goToNextSpot || nextStep.moveType == PNJMoveType.INTERRUPTIBLE))
         {
             return !isHide;

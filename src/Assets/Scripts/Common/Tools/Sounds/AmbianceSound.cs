@@ -45,6 +45,14 @@ public class AmbianceSound
 
     bool musicOnPause;
 
+    public AmbianceSound(GameObject newGameObject, float newZoomMusicDownRate)
+    {
+        gameObject = newGameObject;
+        zoomMusicDownRate = newZoomMusicDownRate;
+        musicStarted = new bool[MUSICS.Length + 1];
+        musicNeedRestart = new bool[MUSICS.Length + 1];
+    }
+
     public void Start()
     {
         TryResumeMusic();
@@ -98,8 +106,8 @@ public class AmbianceSound
             int newDirState = STATES_LEVEL[(int)newState];
             int oldDirState = STATES_LEVEL[(int)lastState];
             lastState = newState;
-            SoundUtils.SetState(STATE_NAMES[newDirState], STATES[(int)lastState]);
-            if (oldDirState != newDirState)
+            SoundUtils.SetState(STATE_NAMES[newState < AmbianceSoundType.CLEAR ? 0 : 1], STATES[(int)lastState]);
+            if (oldDirState != newDirState && oldDirState < LEVEL_EVENT_PLAY.Length && newDirState < LEVEL_EVENT_PLAY.Length)
             {
                 SoundUtils.PostEvent(LEVEL_EVENT_STOP[oldDirState], gameObject);
                 SoundUtils.PostEvent(LEVEL_EVENT_PLAY[newDirState], gameObject);

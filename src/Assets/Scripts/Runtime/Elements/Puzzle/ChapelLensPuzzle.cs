@@ -53,7 +53,7 @@ public class ChapelLensPuzzle : AbstractPuzzleElement, AbstractPostEffectMaskMes
         GameController gameController = GameController.GetInstance();
         if (gameController.IsInGame())
         {
-            if (lens.gameObject.activeSelf || gameController.GetInputsController().GetControllerType() == ControllerType.PC)
+            if (lens.gameObject.activeSelf || gameController.GetInputsController().GetControllerType() == InputsController.ControllerType.PC)
             {
                 commandBuffer.DrawRenderer(overMesh, gameController.GetUIController().outlineBloomMat);
             }
@@ -80,7 +80,7 @@ public class ChapelLensPuzzle : AbstractPuzzleElement, AbstractPostEffectMaskMes
                     ForceState(false);
                     EnableCollider(true);
                 }
-                else if (GameController.GetInstance().GetInputsController().GetControllerType() == ControllerType.PC)
+                else if (GameController.GetInstance().GetInputsController().GetControllerType() == InputsController.ControllerType.PC)
                 {
                     GameController.GetInstance().GetInputsController().TryOpenInventory(this);
                 }

@@ -275,7 +275,7 @@ public class Inventory : MonoBehaviour, AbstractPadUI {
 
 
 				game.GetCameraController().GetJournalScreenShooter().StopScreenShot();
-				game.GetCameraController ().GetEdgeDetectEffect ().SetEdgeDetectMaterial (this.edgeInventory); 
+				game.GetCameraController ().GetEdgeDetectEffect ().SetEdgeDetectMaterial (place.edgeDetectMaterial); 
 				this.colorEffect.SetTerminal (this.wasOnTerminal); 
 
 				this.waitAnimation = false;

@@ -196,11 +196,11 @@ public class InteractionSpot : AbstractSpot
             {
                 if (lookAt == null)
                 {
-                    humanoid.ChangePosition(GetTargetPosition(), interactive.GetLookDirection(humanoid), true);
+                    humanoid.ChangePosition(GetTargetPosition(), Utils.To2D(interactive.GetLookDirection(humanoid)), true);
                 }
                 else
                 {
-                    humanoid.ChangePosition(GetTargetPosition(), lookAt.position - humanoid.transform.position, true);
+                    humanoid.ChangePosition(GetTargetPosition(), Utils.To2D(lookAt.position - humanoid.transform.position), true);
                 }
             }
             else if (teleport == TeleportType.MOVE)

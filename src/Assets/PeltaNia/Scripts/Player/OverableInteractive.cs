@@ -1,0 +1,4 @@
+public interface OverableInteractive
+{
+    void OnOver();
+}

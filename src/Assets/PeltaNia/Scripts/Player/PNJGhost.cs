@@ -1,0 +1,7 @@
+public class PNJGhost : PNJ
+{
+    public void ForceQuit()
+    {
+        GameController.GetInstance().GetPlayerController().StopCinematicSpot();
+    }
+}

@@ -1,0 +1,4 @@
+public enum SpotType
+{
+    NONE, WALK, TALK, LOOK, AIM, FOLLOW, TRANSITION
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class EdgeDetectEffect : BaseEffect
+{
+    public void SetEdgeDetectMaterial(Material edgeDetectMaterial)
+    {
+        Init(edgeDetectMaterial);
+    }
+}

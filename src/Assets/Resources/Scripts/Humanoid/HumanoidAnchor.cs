@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public interface HumanoidAnchor
+{
+    Transform GetAnchorTransform();
+    bool ForceY();
+    bool IsOnAction();
+    void ForceStop();
+    float GetSpeed();
+}

@@ -1,0 +1,5 @@
+public enum HumanoidAnimatorType
+{
+    DEFAULT, PREY, TORCH, PATROL, LANCE, BIG_BOX, LITTLE_BOX, SWORD, SIT, STEALTH, BOTTLE, BRASERO,
+    LANTERN
+}

@@ -1,0 +1,4 @@
+public enum SpotState
+{
+    IN_PROGRESS, SUCCESS, FAILLED, LAUNCH = IN_PROGRESS
+}

@@ -1,0 +1,4 @@
+public enum MusicLoopType
+{
+    NONE, JARDIN_THEATRE
+}

@@ -1,0 +1,4 @@
+public enum LevelType
+{
+    ABBAYE, FORT, JARDIN, FABRIQUE, EXIL, SIMULATION
+}

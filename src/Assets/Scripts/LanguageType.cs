@@ -1,0 +1,4 @@
+public enum LanguageType
+{
+    DEVOTS, GUERRIERS, BARDES, ALCHIMISTES, RECLUS
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class TargetAction
+{
+    public PNJ pnj;
+    public int state;
+}

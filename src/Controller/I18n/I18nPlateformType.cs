@@ -1,0 +1,4 @@
+public enum I18nPlateformType
+{
+    PC, SWITCH, PS, XBOX
+}

@@ -1,0 +1,7 @@
+public interface CutoffDefinition
+{
+    float GetTransitionDelay();
+    bool SwitchCamera();
+    PlaceId GetTargetPlaceId();
+    void OnCutoffEnd();
+}

@@ -1,0 +1,4 @@
+public enum CutoffType
+{
+    BLINK, ZOOM, UNZOOM
+}

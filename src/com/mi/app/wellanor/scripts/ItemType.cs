@@ -1,0 +1,4 @@
+public enum ItemType
+{
+    LANDMARK_01, LANDMARK_02, LANDMARK_03, CELLAR_KEY, LENS
+}

@@ -1,0 +1,5 @@
+public interface ItemReceiver
+{
+    void OnItem(ItemDefinition item);
+    bool PlayItemErrorSound();
+}

@@ -1,0 +1,511 @@
+using UnityEngine;
+
+public class MouseController : InputsController
+{
+    private Cursors cursors;
+    private PadStick padStick;
+
+    private PointableUI pointedUI;
+    private OverableUI lookedUI;
+    private OverableUI overUI;
+    private OverableUI previousOverUI;
+    private DragableUI dragUI;
+    private OverableInteractive previousInteractive;
+    private ItemReceiver itemReceiver;
+    private InteractiveCursorType cursorType;
+    private bool onPointerHit;
+    private RaycastHit pointerHit;
+
+    public MouseController(Cursors newCursors, Camera newMainCamera) : base(newMainCamera)
+    {
+        cursors = newCursors;
+        padStick = new PadStick();
+        cursorType = InteractiveCursorType.MOVE;
+    }
+
+    public override void Loop()
+    {
+        CountClics();
+        padStick.Loop(player);
+        cursors.transform.position = GetCursorPosition();
+
+        UpdatePointedUI();
+
+        if (dragUI != null)
+        {
+            if (OnEndDrag())
+            {
+                DragableUI droppedUI = dragUI;
+                dragUI = null;
+                droppedUI.QuitDrag(overUI, itemReceiver);
+            }
+            else
+            {
+                dragUI.LoopDrag(overUI, itemReceiver);
+            }
+        }
+
+        CheckShortcuts(IsCursorOff());
+    }
+
+    // The UI is a screen space overlay: the UI under the pointer is the last one drawn whose rect holds it
+    private void UpdatePointedUI()
+    {
+        Vector3 position = GetCursorPosition();
+        PointableUI newPointedUI = null;
+        foreach (PointableUI pointableUI in Object.FindObjectsOfType<PointableUI>())
+        {
+            RectTransform rectTransform = pointableUI.transform as RectTransform;
+            if (rectTransform != null && pointableUI.isActiveAndEnabled)
+            {
+                Rect rect = rectTransform.rect;
+                Vector3 origin = rectTransform.position;
+                if (position.x >= origin.x + rect.x && position.x <= origin.x + rect.x + rect.width
+                    && position.y >= origin.y + rect.y && position.y <= origin.y + rect.y + rect.height)
+                {
+                    newPointedUI = pointableUI;
+                }
+            }
+        }
+
+        if (newPointedUI != pointedUI)
+        {
+            if (pointedUI != null)
+            {
+                ((OverableUI)pointedUI).AutoExit(true);
+            }
+            pointedUI = newPointedUI;
+            if (pointedUI != null)
+            {
+                pointedUI.OnPointerEnter();
+            }
+        }
+    }
+
+    // The world under the pointer, found at the physics step
+    public override void PhysicLoop()
+    {
+        Ray ray = GetCursorRay();
+        onPointerHit = Physics.Raycast(ray.origin, ray.direction, out pointerHit, float.MaxValue, GetClicLayer());
+    }
+
+    public override void EnterUI(OverableUI newUI)
+    {
+        if (overUI != null && overUI.GetInstanceId() != newUI.GetInstanceId())
+        {
+            previousOverUI = overUI;
+        }
+        overUI = newUI;
+    }
+
+    public override void ExitUI(OverableUI newUI)
+    {
+        if (overUI != null && overUI.GetInstanceId() == newUI.GetInstanceId())
+        {
+            previousOverUI = overUI;
+            overUI = null;
+        }
+    }
+
+    public override void ExitAllUI()
+    {
+        if (overUI != null)
+        {
+            overUI.AutoExit(true);
+            overUI = null;
+        }
+        pointedUI = null;
+        lookedUI = null;
+    }
+
+    public override AbstractSpot SearchNewSpot(Vector3 defaultPosition, out InteractiveCursorType outCursorType, out OverableInteractive newInteractive, out ItemReceiver newItemReceiver)
+    {
+        GameController gameController = GameController.GetInstance();
+        PlayerController playerController = gameController.GetPlayerController();
+        bool inGame = playerController != null && !gameController.GetJournal().IsOpened() && !gameController.GetInventory().IsOpened();
+        AbstractSpot newSpot = null;
+        OverableUI hitUI = null;
+        OverableInteractive overInteractive = null;
+        RaycastHit hit = pointerHit;
+        newItemReceiver = null;
+        outCursorType = InteractiveCursorType.MOVE;
+
+        if (pointedUI == null && dragUI == null && onPointerHit && hit.collider)
+        {
+            AbstractPadInteractive padInteractive = hit.collider.GetComponentInParent<AbstractPadInteractive>();
+            LookRune lookRune = hit.collider.GetComponent<LookRune>();
+            JournalLookRune journalLookRune = hit.collider.GetComponent<JournalLookRune>();
+            if (padInteractive != null)
+            {
+                hitUI = padInteractive.TryEnterUI(false);
+            }
+            else if (lookRune != null)
+            {
+                lookRune.OnEnter();
+                hitUI = lookRune;
+            }
+            else if (journalLookRune != null)
+            {
+                journalLookRune.OnEnter();
+                hitUI = journalLookRune;
+            }
+
+            if (hitUI != null)
+            {
+                overInteractive = hitUI as OverableInteractive;
+            }
+            else if (inGame)
+            {
+                HumanoidMove humanoid = playerController.GetHumanoid();
+                AbstractInteractive interactive = padInteractive as AbstractInteractive;
+                if (interactive == null)
+                {
+                    WalkSpot walkSpot = new WalkSpot(hit.point, hit, humanoid, OnDoubleClic());
+                    AbstractInteractive closedPortalInteractive = walkSpot.GetClosedPortailInteractive();
+                    newSpot = closedPortalInteractive == null ? walkSpot : (AbstractSpot)closedPortalInteractive.GetNewInteractionSpot(humanoid);
+                    outCursorType = walkSpot.GetCursorType();
+                    overInteractive = walkSpot.GetWalkSpotParameters().targetPortal;
+                }
+                else
+                {
+                    newSpot = interactive.GetNewInteractionSpot(humanoid);
+                    outCursorType = interactive.GetCursorType();
+                    newItemReceiver = interactive.GetItemReceiver();
+                    overInteractive = interactive;
+                }
+            }
+        }
+
+        if (lookedUI != null && (hitUI == null || hitUI.GetInstanceId() != lookedUI.GetInstanceId()))
+        {
+            lookedUI.AutoExit(true);
+        }
+        lookedUI = hitUI;
+        if (overUI != null)
+        {
+            outCursorType = overUI.GetCursorType();
+        }
+
+        newInteractive = overInteractive == previousInteractive ? null : overInteractive;
+        previousInteractive = overInteractive;
+        itemReceiver = newItemReceiver;
+        return newSpot;
+    }
+
+    private Ray GetCursorRay()
+    {
+        return mainCamera.ScreenPointToRay(GetCursorPosition());
+    }
+
+    public override InteractiveCursorType GetCursorType()
+    {
+        return cursorType;
+    }
+
+    public override void SetCursor(InteractiveCursorType newCursorType, bool newCursorOff)
+    {
+        SetCursorOff(newCursorOff, false);
+        cursorType = newCursorType;
+        cursors.SetCursor(IsCursorOff() ? InteractiveCursorType.NONE : cursorType);
+    }
+
+    public override void Interact()
+    {
+        forceClic = true;
+    }
+
+    public override bool OnGameClic()
+    {
+        return player.GetButtonDown(ACTION) || forceClic;
+    }
+
+    public override bool OnUiClic()
+    {
+        return player.GetButtonDown(ACTION);
+    }
+
+    public override bool OnOpenJournalClic()
+    {
+        return player.GetButtonDown(ACTION);
+    }
+
+    public override bool OnDoubleClic()
+    {
+        return player.GetButtonDown(ACTION) && nbClics == 2;
+    }
+
+    public override bool OnTripleClic()
+    {
+        return player.GetButtonDown(ACTION) && nbClics == 3;
+    }
+
+    public override bool OnStartDrag()
+    {
+        return player.GetButtonDown(ACTION);
+    }
+
+    public override bool OnEndDrag()
+    {
+        return !player.GetButton(ACTION);
+    }
+
+    public override void ForceExitDrag()
+    {
+        if (dragUI != null)
+        {
+            DragableUI droppedUI = dragUI;
+            dragUI = null;
+            droppedUI.QuitDrag(null, null);
+        }
+    }
+
+    public override bool CanClick()
+    {
+        return DisplayCursor() && !IsCursorOff();
+    }
+
+    public override OverableUI GetOverUI()
+    {
+        return overUI;
+    }
+
+    public override OverableUI GetPreviousOverUI()
+    {
+        return previousOverUI;
+    }
+
+    public override Vector2 GetStickDirection()
+    {
+        return GetCameraDirection(padStick.GetAxis());
+    }
+
+    public override float GetStickForce()
+    {
+        return padStick.GetAxis().magnitude;
+    }
+
+    public override void EnterDragUI(DragableUI newDrag)
+    {
+        dragUI = newDrag;
+        dragUI.StartDrag();
+    }
+
+    public override bool IsDragging()
+    {
+        return dragUI != null;
+    }
+
+    public override void RemovePreviousInteractive()
+    {
+        previousInteractive = null;
+    }
+
+    public override Vector3 GetCursorPosition()
+    {
+        return player.controllers.Mouse.screenPosition;
+    }
+
+    public override void DisplayCursor(bool displayCursor)
+    {
+        cursors.gameObject.SetActive(displayCursor);
+    }
+
+    // The offset from the center to the point under the pointer, on the horizontal plane of the center
+    public override Vector3 MoveDirection(Vector3 center)
+    {
+        Ray ray = GetCursorRay();
+        return ray.origin + ray.direction * ((center.y - ray.origin.y) / ray.direction.y) - center;
+    }
+
+    public override Collider PointerRayCast(int layer)
+    {
+        Ray ray = GetCursorRay();
+        RaycastHit hit;
+        return Physics.Raycast(ray.origin, ray.direction, out hit, float.MaxValue, layer) ? hit.collider : null;
+    }
+
+    // The forced click waits for a frame where the player takes input
+    public override void PostLoop()
+    {
+        forceClic = false;
+    }
+
+    // After a shortcut the pointed UI is entered again, as it may have changed
+    public override void OnShortcuts()
+    {
+        ExitAllUI();
+    }
+
+    public override bool IsShortcutJournal()
+    {
+        return player.GetButtonDown(JOURNAL);
+    }
+
+    public override bool IsShortcutInventory()
+    {
+        return player.GetButtonDown(INVENTORY);
+    }
+
+    public override bool IsShortcutEscape()
+    {
+        return player.GetButtonDown(ESCAPE);
+    }
+
+    public override bool IsShortcutValid()
+    {
+        return player.GetButtonDown(VALID);
+    }
+
+    public override bool IsShortcutPause()
+    {
+        return player.GetButtonDown(PAUSE);
+    }
+
+    public override bool IsShortcutPrev()
+    {
+        return player.GetButtonDown(PREV);
+    }
+
+    public override bool IsShortcutNext()
+    {
+        return player.GetButtonDown(NEXT);
+    }
+
+    public override bool IsShortcutAnnotation()
+    {
+        return player.GetButtonDown(ANNOTATION);
+    }
+
+    public override bool IsShortcutDeleteRune()
+    {
+        return player.GetButtonDown(DELETE_RUNE);
+    }
+
+    public override bool IsShortcutFullVersion()
+    {
+        return player.GetButtonDown(FULL_VERSION);
+    }
+
+    public override void CheckJournalOngletShortcuts(Journal journal)
+    {
+        if (CheckOngletShortcuts(journal))
+        {
+            OnShortcuts();
+        }
+    }
+
+    public override void CheckUseItemShortcuts(Inventory inventory)
+    {
+        if (IsShortcutValid() && inventory.HasItemReceiver())
+        {
+            inventory.TryCombine();
+            OnShortcuts();
+        }
+    }
+
+    public override void CheckTerminalShortcuts()
+    {
+        if (CheckTerminalOngletShortcuts())
+        {
+            OnShortcuts();
+        }
+    }
+
+    public override void CheckInGameShortcuts()
+    {
+        if (IsShortcutFullVersion() && GameController.GetInstance().GetPlateformController().IsDemo())
+        {
+            GameController.GetInstance().GetPlateformController().GetFullVersion();
+            OnShortcuts();
+        }
+    }
+
+    public override bool ForceTimeScale()
+    {
+        return false;
+    }
+
+    public override ControllerType GetControllerType()
+    {
+        return ControllerType.MOUSE;
+    }
+
+    protected override ItemReceiver GetCurrentItemReceiver()
+    {
+        return itemReceiver;
+    }
+
+    public override bool TrySwitchControllerType(ref InputsController oldInputs, bool isAnnoatationOpen, bool force)
+    {
+        Rewired.Controller lastController = player.controllers.GetLastActiveController();
+        if (force || (lastController != null && lastController.type == Rewired.ControllerType.Joystick))
+        {
+            ExitAllUI();
+            ForceExitDrag();
+            oldInputs = new PadController(cursors, mainCamera);
+            return true;
+        }
+        return false;
+    }
+
+    public override bool IsOnClic()
+    {
+        return player.GetButton(ACTION);
+    }
+
+    public override InputsController GetStartInputsController()
+    {
+        return GetStartInputsController(cursors);
+    }
+
+    // A keyboard types for itself: the virtual keyboard keys belong to the pads
+    public override bool VirtualKeyboardShift()
+    {
+        return false;
+    }
+
+    public override bool VirtualKeyboardSpace()
+    {
+        return false;
+    }
+
+    public override bool VirtualKeyboardBackspace()
+    {
+        return false;
+    }
+
+    public override bool VirtualKeyboardValid()
+    {
+        return false;
+    }
+
+    public override bool VirtualKeyboardPrevCaret()
+    {
+        return false;
+    }
+
+    public override bool VirtualKeyboardNextCaret()
+    {
+        return false;
+    }
+
+    public override PadStick GetPadStick()
+    {
+        return padStick;
+    }
+
+    public override bool DisplayRappelToolTip()
+    {
+        return player.GetButton(RAPPEL);
+    }
+
+    public override float GetRightAxisY()
+    {
+        return player.GetAxis(LOOK_VERTICAL);
+    }
+
+    public override int GetControllerImageId()
+    {
+        return GameController.GetInstance().GetPlateformController().GetControllerImageId(player);
+    }
+}

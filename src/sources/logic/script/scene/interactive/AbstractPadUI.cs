@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+
+public interface AbstractPadUI
+{
+    AbstractUIBrowser GetBrowser();
+    IEnumerable<BulleTradUI> GetBulles();
+}

@@ -1,0 +1,4 @@
+public enum HumanoidPickType
+{
+    PULL_PUSH
+}

@@ -1,0 +1,9 @@
+// Stand-in for Unity's FilterMode (engine): not the real library.
+namespace UnityEngine
+{
+    public enum FilterMode
+    {
+        Point,
+        Bilinear
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for Unity's TextureFormat (engine): not the real library.
+namespace UnityEngine
+{
+    public enum TextureFormat
+    {
+        ARGB32 = 5
+    }
+}
