@@ -1,4 +1,5 @@
 // Stand-in for Unity's Animator (engine): not the real library.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,6 +9,10 @@ namespace UnityEngine
         // What the animator controller declares; the host fills it, as Unity reads it from the controller asset.
         public AnimatorControllerParameter[] parameters = new AnimatorControllerParameter[0];
         public float speed = 1;
+        // Stand-in only: told of each trigger set, and with "" when the animator starts playing (its object
+        // becomes active), so that the host can play the clip's animation events.
+        public static Action<Animator, string> StandInTriggered;
+        private int lastFrame = -2;
         private Dictionary<string, float> floats = new Dictionary<string, float>();
         private Dictionary<string, int> integers = new Dictionary<string, int>();
         private Dictionary<string, bool> bools = new Dictionary<string, bool>();
@@ -49,6 +54,7 @@ namespace UnityEngine
         public void SetTrigger(string name)
         {
             bools[name] = true;
+            StandInTriggered?.Invoke(this, name);
         }
 
         public void ResetTrigger(string name)
@@ -60,6 +66,15 @@ namespace UnityEngine
         public bool IsInTransition(int layerIndex)
         {
             return false;
+        }
+
+        internal override void StandInFrame(float deltaTime)
+        {
+            if (lastFrame != Time.frameCount - 1)
+            {
+                StandInTriggered?.Invoke(this, "");
+            }
+            lastFrame = Time.frameCount;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)

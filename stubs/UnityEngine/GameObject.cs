@@ -62,7 +62,7 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        private Component AddComponent(Type type)
+        public Component AddComponent(Type type)
         {
             Component component = (Component)Activator.CreateInstance(type);
             Fill(component, 0);
@@ -101,6 +101,11 @@ namespace UnityEngine
                 }
             }
             return default;
+        }
+
+        public Component GetComponent(Type type)
+        {
+            return components.Find(type.IsInstanceOfType);
         }
 
         // As Unity, without inactive children: the GameObject itself is searched whatever its state.

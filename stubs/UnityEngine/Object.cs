@@ -172,7 +172,7 @@ namespace UnityEngine
             {
                 return type.GetGenericTypeDefinition() == typeof(List<>) && Serialized(type.GetGenericArguments()[0]);
             }
-            return type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type) || Own(type) || type.IsValueType && type.Assembly == typeof(Object).Assembly;
+            return type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type) || Own(type) || type.Assembly == typeof(Object).Assembly;
         }
 
         // A [Serializable] class or struct of the game or of the stand-ins, copied field by field.
@@ -189,7 +189,7 @@ namespace UnityEngine
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
                 {
                     Type t = field.FieldType;
-                    if (field.GetValue(target) == null && Serialized(field) && !typeof(Object).IsAssignableFrom(t))
+                    if (field.GetValue(target) == null && Serialized(field) && !typeof(Object).IsAssignableFrom(t) && !(t.IsClass && !t.IsArray && t.Assembly == typeof(Object).Assembly))
                     {
                         object value = t == typeof(string) ? "" : t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : New(t);
                         Fill(value, depth + 1);

@@ -45,6 +45,7 @@ public class PlaceController : MonoBehaviour, CutoffDefinition
                 startSceneLoader = null;
                 currentPlace = startPlace;
                 titleScreen = startPlace.portals.Get(0);
+                LoadGameSaves();
                 Instantiate(assetBundleController.GetGameControllerTemplate()).Init(startPlace, this, cameraController, AbstractPlateform.GetCurrentPlateform());
             }
         }
@@ -56,7 +57,8 @@ public class PlaceController : MonoBehaviour, CutoffDefinition
         }
     }
 
-    public void Init(ZoneCamera startCamera, float zoomMusicRate)
+    // The title menu reads the saves while the GameController inits
+    private void LoadGameSaves()
     {
         AbstractPlateform plateform = AbstractPlateform.GetCurrentPlateform();
 
@@ -66,6 +68,10 @@ public class PlaceController : MonoBehaviour, CutoffDefinition
             gameSaves[i] = new GameSave(i, plateform.GetSaveManager(), plateform.IsDemo());
             gameSaves[i].LoadPlacesData(levelDefinition);
         }
+    }
+
+    public void Init(ZoneCamera startCamera, float zoomMusicRate)
+    {
         gameSave = startPortal == null ? null : gameSaves[0];
         onTitleScreen = startPortal == null;
 
