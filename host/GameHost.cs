@@ -15,6 +15,9 @@ public static class GameHost
 {
     public const string SPLASH_SCENE_NAME = "SplashScreen";
 
+    // What a place holds beyond its floor, zone and portal: set by a test before Start, as a level designer would.
+    public static Action<Place> PlaceContent;
+
     private static LevelDefinition levelDefinition;
     private static readonly List<string> log = new List<string>();
     private static int soundsSeen;
@@ -262,6 +265,8 @@ public static class GameHost
         Portal portal = Builder.Bare<Portal>("Portal", place.transform);
         portal.cameraZone = zone;
         portal.transform.position = new Vector3(0f, 0f, -5f);
+
+        PlaceContent?.Invoke(place);
     }
 
     private static GameObject MakeGameController()
