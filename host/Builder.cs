@@ -149,7 +149,7 @@ public static class Builder
                             try
                             {
                                 MethodBase called = t.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1));
-                                if (called.IsGenericMethod && (called.Name == "GetComponent" || called.Name == "GetComponentInChildren") && called.DeclaringType.Namespace == "UnityEngine")
+                                if (called.IsGenericMethod && (called.Name == "GetComponent" || called.Name == "GetComponentInChildren") && called.DeclaringType.Namespace == "UnityEngine" && OnItself(t.Module, il, i))
                                 {
                                     Type wanted = called.GetGenericArguments()[0];
                                     if (typeof(Component).IsAssignableFrom(wanted) && !types.Contains(wanted))
@@ -168,6 +168,21 @@ public static class Builder
             required[type] = types;
         }
         return types;
+    }
+
+    // The call is made on the script itself: this.GetComponent<T>() or this.gameObject/transform.GetComponent<T>().
+    private static bool OnItself(Module module, byte[] il, int call)
+    {
+        if (il[call - 1] == 0x02)
+        {
+            return true;
+        }
+        if (call < 6 || il[call - 6] != 0x02 || il[call - 5] != 0x28 && il[call - 5] != 0x6F)
+        {
+            return false;
+        }
+        string getter = module.ResolveMethod(BitConverter.ToInt32(il, call - 4)).Name;
+        return getter == "get_gameObject" || getter == "get_transform";
     }
 
     // A blank placeholder for art and data assets.

@@ -24,7 +24,8 @@ public static class Clips
         }
     }
 
-    // trigger "" is the clip that plays when the animator starts, null any other trigger of the type.
+    // trigger "" is the clip that plays when the animator starts, "name=value" the one that an integer starts, "name*"
+    // those of the triggers that start with name, null any other trigger of the type.
     private static readonly ClipEvent[] EVENTS =
     {
         new ClipEvent(typeof(GameLauncher), "", 0.5f, "TryLaunchGame"),
@@ -36,11 +37,38 @@ public static class Clips
         new ClipEvent(typeof(LoadUI), "Out", 0.5f, "EndAnimation"),
         new ClipEvent(typeof(LoadUI), "OutLong", 1.5f, "EndAnimation"),
         new ClipEvent(typeof(Journal), "CloseJournal", 0.5f, "EndAnimation"),
-        new ClipEvent(typeof(Journal), "ChangeOnglet", 0.3f, "EndAnimation"),
+        new ClipEvent(typeof(Journal), "", 0.5f, "EndAnimation"),
+        new ClipEvent(typeof(Journal), "ChangeOnglet", 0.15f, "UpdateRunes"),
+        new ClipEvent(typeof(Journal), "ChangeOnglet", 0.3f, "UpdateNewKeys"),
+        new ClipEvent(typeof(JournalKeyUI), "AddRune", 0.3f, "EndAddRuneAnimation"),
+        new ClipEvent(typeof(JournalKeyUI), "State=" + (int)RuneStateData.VALIDATED, 0.2f, "LaunchHalo"),
+        new ClipEvent(typeof(JournalKeyUI), "State=" + (int)RuneStateData.VALIDATED, 0.4f, "OnEndValidAnimation"),
+        new ClipEvent(typeof(JournalOngletImageUI), "", 0.3f, "SwitchImg"),
+        new ClipEvent(typeof(JournalOngletImageUI), "", 0.6f, "EndAnimation"),
+        new ClipEvent(typeof(PlayerJournal), "", 0.5f, "OpenJournal"),
+        new ClipEvent(typeof(HumanoidAnimator), "Talk*", 0.3f, "StartSpeech"),
+        new ClipEvent(typeof(Inventory), "", 0.3f, "EndAnimation"),
         new ClipEvent(typeof(Inventory), "CloseInventory", 0.5f, "EndAnimation"),
         new ClipEvent(typeof(Inventory), "PrevInventory", 0.3f, "EndAnimation"),
         new ClipEvent(typeof(Inventory), "NextInventory", 0.3f, "EndAnimation"),
         new ClipEvent(typeof(InventoryItemManager), "NewItem", 0.5f, "EndAnimation"),
+        new ClipEvent(typeof(HumanoidAnimator), "Action*", 1f, "StopAction"),
+        new ClipEvent(typeof(HumanoidAnimator), "Talk*", 1f, "StopAction"),
+        new ClipEvent(typeof(TerminalKeyboardsUI), "", 0.3f, "EndAnimation"),
+        new ClipEvent(typeof(TerminalKeyboardsUI), "Swap", 0.15f, "Swap"),
+        new ClipEvent(typeof(TerminalKeyboardsUI), "Swap", 0.3f, "EndAnimation"),
+        new ClipEvent(typeof(TerminalKeyboardsUI), "Hide", 0.3f, "HideEnd"),
+        new ClipEvent(typeof(TerminalLinkUI), "Valid", 0.5f, "OnValidEnd"),
+        new ClipEvent(typeof(TerminalLinkUI), "Unvalid", 0.5f, "OnUnvalidEnd"),
+        new ClipEvent(typeof(VisiocodeLockUI), "Valid", 0.5f, "OnValidEnd"),
+        new ClipEvent(typeof(VisiocodeLockUI), "Unvalid", 0.5f, "OnUnvalidEnd"),
+        new ClipEvent(typeof(TerminalStatusPrismeUI), null, 1f, "EndAnimation"),
+        new ClipEvent(typeof(CinematicUI), "", 0.5f, "OnAnimationEnd"),
+        new ClipEvent(typeof(CinematicUI), "Stop", 0.5f, "OnAnimationEnd"),
+        new ClipEvent(typeof(DetectionUI), "", 0.3f, "EndDisplayAnimation"),
+        new ClipEvent(typeof(DetectionUI), "Stop", 0.3f, "EndHideAnimation"),
+        new ClipEvent(typeof(SoundUI), "Sound", 1f, "EndAnimation"),
+        new ClipEvent(typeof(TransmutationMeltingPuzzle), null, 1f, "StopAnimation"),
     };
 
     private static readonly List<KeyValuePair<float, Action>> pending = new List<KeyValuePair<float, Action>>();
@@ -55,7 +83,8 @@ public static class Clips
     {
         foreach (ClipEvent clipEvent in EVENTS)
         {
-            if (clipEvent.trigger == trigger || clipEvent.trigger == null && trigger != "" && Array.FindIndex(EVENTS, e => e.type == clipEvent.type && e.trigger == trigger) < 0)
+            if (clipEvent.trigger == trigger || clipEvent.trigger != null && clipEvent.trigger.EndsWith("*") && trigger.StartsWith(clipEvent.trigger.TrimEnd('*'))
+                || clipEvent.trigger == null && trigger != "" && !trigger.Contains("=") && Array.FindIndex(EVENTS, e => e.type == clipEvent.type && e.trigger == trigger) < 0)
             {
                 Component target = animator.gameObject.GetComponent(clipEvent.type) ?? (animator.transform.parent == null ? null : animator.transform.parent.gameObject.GetComponent(clipEvent.type));
                 if (target != null)

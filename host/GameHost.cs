@@ -14,8 +14,11 @@ using UnityEngine.SceneManagement;
 public static class GameHost
 {
     public const string SPLASH_SCENE_NAME = "SplashScreen";
+    public const string SECOND_SCENE_NAME = "A01_Cloitre";
+    private const int DOOR_AREA = 3;
 
-    // What a place holds beyond its floor, zone and portal: set by a test before Start, as a level designer would.
+    // What the first place holds beyond its floor, zone, portal and door: set by a test before Start, as a level
+    // designer would.
     public static Action<Place> PlaceContent;
 
     private static LevelDefinition levelDefinition;
@@ -28,9 +31,10 @@ public static class GameHost
 
         StandIn.RegisterScene(SPLASH_SCENE_NAME, BuildSplash);
         StandIn.RegisterScene(LevelDefinition.ROOT_SCENE_NAME, BuildTour);
-        StandIn.RegisterScene(LevelDefinition.TITLE_SCENE_NAME, () => BuildPlace("Tour A00"));
+        StandIn.RegisterScene(LevelDefinition.TITLE_SCENE_NAME, () => BuildPlace("Tour A00", 0));
+        StandIn.RegisterScene(SECOND_SCENE_NAME, () => BuildPlace("Tour A01", 1));
         StandIn.RegisterScene(LevelDefinition.RELOAD_SCENE_NAME, BuildReload);
-        foreach (string scene in new[] { LevelDefinition.ROOT_SCENE_NAME, LevelDefinition.TITLE_SCENE_NAME, LevelDefinition.RELOAD_SCENE_NAME })
+        foreach (string scene in new[] { LevelDefinition.ROOT_SCENE_NAME, LevelDefinition.TITLE_SCENE_NAME, SECOND_SCENE_NAME, LevelDefinition.RELOAD_SCENE_NAME })
         {
             StandIn.RegisterBundle(scene.ToLower());
         }
@@ -59,6 +63,7 @@ public static class GameHost
         log.Clear();
         Register();
         Clips.Init();
+        StandIn.AnimatorUpdate = Clips.Step;
         StandIn.Log = log.Add;
         SceneManager.LoadScene(SPLASH_SCENE_NAME);
     }
@@ -113,7 +118,6 @@ public static class GameHost
         for (int i = 0; i < count && !StandIn.HasQuit; i++)
         {
             StandIn.RunFrame();
-            Clips.Step();
         }
     }
 
@@ -203,10 +207,13 @@ public static class GameHost
     private static LevelDefinition MakeLevelDefinition()
     {
         LevelDefinition level = new LevelDefinition();
-        PlaceDefinition title = new PlaceDefinition();
-        title.sceneName = LevelDefinition.TITLE_SCENE_NAME;
-        title.interactivesNbStates = new int[0];
-        level.abbayePlaces = new[] { title };
+        level.abbayePlaces = new[] { new PlaceDefinition(), new PlaceDefinition() };
+        level.abbayePlaces[0].sceneName = LevelDefinition.TITLE_SCENE_NAME;
+        level.abbayePlaces[1].sceneName = SECOND_SCENE_NAME;
+        foreach (PlaceDefinition place in level.abbayePlaces)
+        {
+            place.interactivesNbStates = new int[0];
+        }
         level.fortPlaces = level.jardinPlaces = level.fabriquePlaces = level.exilPlaces = level.simulationPlaces = new[] { new PlaceDefinition() };
         foreach (System.Reflection.FieldInfo field in typeof(LevelDefinition).GetFields())
         {
@@ -240,12 +247,15 @@ public static class GameHost
     {
         ReloadScreen reload = Builder.Make<ReloadScreen>("ReloadScreen");
         reload.gameObject.AddComponent<GameLauncher>().gameLauncher = reload;
+        new GameObject("EventSystem", typeof(EventSystem));
     }
 
-    // A place: a floor to walk on, one zone camera over it, and the portal where the player comes in.
-    private static void BuildPlace(string name)
+    // A place: a floor to walk on, one zone camera over it, the portal where the player comes in (0) and, in the
+    // first place, a door (1) to the second one; a door is a NavMesh area of its own that the player walks onto.
+    private static void BuildPlace(string name, int placeId)
     {
         Place place = Builder.Bare<Place>(name);
+        place.transform.position = new Vector3(100f * placeId, 0f, 0f);
         place.edgeDetectMaterial = new Material();
 
         GameObject floor = Builder.Child("Floor", place.transform);
@@ -255,18 +265,49 @@ public static class GameHost
 
         ZoneCamera zone = Builder.Bare<ZoneCamera>("Zone", place.transform);
         zone.fieldOfView = 60f;
-        zone.transform.position = new Vector3(0f, 12f, -12f);
+        zone.transform.localPosition = new Vector3(0f, 12f, -12f);
         zone.transform.rotation = Quaternion.Euler(45f, 0f, 0f);
         BoxCollider area = Builder.Child("ZoneArea", place.transform).AddComponent<BoxCollider>();
         area.isTrigger = true;
         area.size = new Vector3(40f, 40f, 40f);
         zone.area = area;
 
-        Portal portal = Builder.Bare<Portal>("Portal", place.transform);
-        portal.cameraZone = zone;
-        portal.transform.position = new Vector3(0f, 0f, -5f);
+        Portal portal = MakePortal(place, "Portal", new Vector3(0f, 0f, -5f), placeId == 0 ? null : new PortalLoader { level = LevelType.ABBAYE, placeId = 0, portalId = 1 });
+        if (placeId == 0)
+        {
+            MakePortal(place, "Door", new Vector3(0f, 0f, 10f), new PortalLoader { level = LevelType.ABBAYE, placeId = 1, portalId = 0 });
+        }
+        else
+        {
+            place.portalAreas[DOOR_AREA] = portal;
+        }
 
-        PlaceContent?.Invoke(place);
+        if (placeId == 0)
+        {
+            PlaceContent?.Invoke(place);
+        }
+    }
+
+    private static Portal MakePortal(Place place, string name, Vector3 position, PortalLoader link)
+    {
+        Portal portal = Builder.Bare<Portal>(name, place.transform);
+        portal.cameraZone = place.GetComponentInChildren<ZoneCamera>();
+        portal.transform.localPosition = position;
+        portal.transform.rotation = Quaternion.LookRotation(new Vector3(0f, 0f, position.z), Vector3.up);
+        portal.enterOffset = new Vector3(0f, 0f, position.z > 0 ? -2f : 2f);
+        if (link != null)
+        {
+            portal.linkedPortalLoader = link;
+            StandInNavMeshArea door = portal.gameObject.AddComponent<StandInNavMeshArea>();
+            door.size = new Vector3(4f, 2f, 1.5f);
+            door.area = DOOR_AREA;
+            if (place.portalAreas.Length == 0)
+            {
+                place.portalAreas = new Portal[DOOR_AREA + 1];
+            }
+            place.portalAreas[DOOR_AREA] = portal;
+        }
+        return portal;
     }
 
     private static GameObject MakeGameController()
@@ -277,18 +318,22 @@ public static class GameHost
         {
             gameController.cursors.cursorSprites[i] = new Sprite();
         }
+        CutoffUI cutoffUI = gameController.uiController.cutoffUI;
+        cutoffUI.unzoomUI.zoomEffect = cutoffUI.zoomUI.zoomEffect;
+        cutoffUI.zoomUI.zoom = true;
         MainMenu menu = gameController.uiController.mainMenu;
-        Layout(menu.rootMenu.playButton, 960, 640);
-        Layout(menu.rootMenu.resumeButton, 960, 640);
-        Layout(menu.rootMenu.quitButton, 960, 440);
-        Layout(menu.rootMenu.titleButton, 960, 440);
-        Layout(menu.selectSaveMenu.save1Button, 960, 760);
-        Layout(menu.selectSaveMenu.save2Button, 960, 540);
-        Layout(menu.selectSaveMenu.save3Button, 960, 320);
-        Layout(menu.selectSaveMenu.backButton, 200, 100);
-        Layout(menu.playMenu.continueButton, 960, 640);
-        Layout(menu.playMenu.newGameButton, 960, 540);
-        Layout(menu.playMenu.backButton, 200, 100);
+        menu.selectSaveMenu.levelsI18n = Array.ConvertAll(new string[9], level => new I18nEntry());
+        Layout(menu.rootMenu.playButton, 0, 960, 640);
+        Layout(menu.rootMenu.quitButton, 1, 960, 440);
+        Layout(menu.rootMenu.resumeButton, 2, 960, 640);
+        Layout(menu.rootMenu.titleButton, 3, 960, 440);
+        Layout(menu.selectSaveMenu.save1Button, 0, 960, 760);
+        Layout(menu.selectSaveMenu.save2Button, 1, 960, 540);
+        Layout(menu.selectSaveMenu.save3Button, 2, 960, 320);
+        Layout(menu.selectSaveMenu.backButton, 3, 200, 100);
+        Layout(menu.playMenu.continueButton, 0, 960, 640);
+        Layout(menu.playMenu.newGameButton, 1, 960, 540);
+        Layout(menu.playMenu.backButton, 2, 200, 100);
         ItemType[] itemTypes = (ItemType[])Enum.GetValues(typeof(ItemType));
         InventoryItemManager itemManager = gameController.uiController.inventoryUI.itemManager;
         itemManager.items = Array.ConvertAll(itemTypes, type => Builder.Child(type.ToString(), itemManager.transform));
@@ -302,9 +347,10 @@ public static class GameHost
         return gameController.gameObject;
     }
 
-    // Where a button stands on the 1920x1080 screen.
-    private static void Layout(Component button, float x, float y)
+    // A menu button: its id for the menu, and where it stands on the 1920x1080 screen.
+    private static void Layout(MainMenuButton button, int buttonId, float x, float y)
     {
+        button.buttonId = buttonId;
         RectTransform rect = (RectTransform)button.transform;
         rect.position = new Vector3(x, y, 0f);
         rect.sizeDelta = new Vector2(400f, 80f);
@@ -331,6 +377,8 @@ public static class GameHost
         move.runSpeed = 4f;
         move.acceleration = 20f;
         move.angularSpeed = 720f;
+        move.walkOnPortal = true;
+        move.rotationSpeed = move.iddleRotationSpeed = 720f;
         Builder.Fill(player.AddComponent<PlayerController>(), 0);
         return player;
     }

@@ -7,7 +7,7 @@ public class HostTests
     public void NewGameFromTitleMovesThePlayerOnClick()
     {
         Boot.Start();
-        Assert.Null(GameController.GetInstance());
+        Assert.True(GameController.GetInstance() == null);
         Boot.Run("accept; frames 60");
         GameController game = GameController.GetInstance();
         Assert.True(game.GetPlaceController().IsOnTitleScreen());

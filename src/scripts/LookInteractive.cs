@@ -12,7 +12,8 @@ public class LookInteractive : AbstractStatefullInteractive
     public override void Init()
     {
         SearchPlace();
-        InitColliders();
+        // Its own collider only: the puzzle elements keep theirs while it is seen close
+        colliders = new Collider[] { GetComponent<Collider>() };
         puzzle = GetComponent<AbstractPuzzle>();
         puzzle.Init(resultInteractive);
         if (!puzzle.IsInit())

@@ -9,8 +9,8 @@ namespace UnityEngine
         // What the animator controller declares; the host fills it, as Unity reads it from the controller asset.
         public AnimatorControllerParameter[] parameters = new AnimatorControllerParameter[0];
         public float speed = 1;
-        // Stand-in only: told of each trigger set, and with "" when the animator starts playing (its object
-        // becomes active), so that the host can play the clip's animation events.
+        // Stand-in only: told of each trigger set, of each integer changed ("name=value"), and with "" when the
+        // animator starts playing (its object becomes active), so that the host can play the clip's animation events.
         public static Action<Animator, string> StandInTriggered;
         private int lastFrame = -2;
         private Dictionary<string, float> floats = new Dictionary<string, float>();
@@ -30,7 +30,12 @@ namespace UnityEngine
 
         public void SetInteger(string name, int value)
         {
+            bool changed = GetInteger(name) != value;
             integers[name] = value;
+            if (changed)
+            {
+                StandInTriggered?.Invoke(this, name + "=" + value);
+            }
         }
 
         public int GetInteger(string name)
@@ -66,6 +71,15 @@ namespace UnityEngine
         public bool IsInTransition(int layerIndex)
         {
             return false;
+        }
+
+        // Turned off, the animator starts again from its first clip when it is turned on.
+        internal void StandInRefresh()
+        {
+            if (!isActiveAndEnabled)
+            {
+                lastFrame = -2;
+            }
         }
 
         internal override void StandInFrame(float deltaTime)

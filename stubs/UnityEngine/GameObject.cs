@@ -50,6 +50,7 @@ namespace UnityEngine
             foreach (Component component in components.ToArray())
             {
                 (component as MonoBehaviour)?.Refresh();
+                (component as Animator)?.StandInRefresh();
             }
             foreach (Transform child in transform.children.ToArray())
             {

@@ -20,6 +20,8 @@ namespace UnityEngine
 
         // Where Debug writes; the host or a test may replace it.
         public static Action<string> Log = Console.WriteLine;
+        // Called in each frame once the animators are updated, where Unity fires the clips' animation events.
+        public static Action AnimatorUpdate;
         // Application.Quit was called: the host stops.
         public static bool HasQuit { get; internal set; }
 
@@ -69,6 +71,9 @@ namespace UnityEngine
                     component.StandInFrame(Time.deltaTime);
                 }
             }
+            AnimatorUpdate?.Invoke();
+            // As Unity's Destroy: done after the current Update loop, before LateUpdate
+            Bury();
             Pass("LateUpdate");
             Step(true);
             foreach (AsyncOperation operation in operations.ToArray())
@@ -76,6 +81,11 @@ namespace UnityEngine
                 operation.Step();
             }
             operations.RemoveAll(operation => operation.isDone);
+            Bury();
+        }
+
+        private static void Bury()
+        {
             while (dying.Count > 0)
             {
                 Object dead = dying[0];

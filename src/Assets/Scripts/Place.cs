@@ -51,6 +51,7 @@ public class Place : MonoBehaviour
     public Material edgeDetectMaterial;
 
     private AbstractInteractive[] interactives;
+    private AbstractLoopSound[] loopSounds;
     private Dictionary<HumanoidMove, KeyValuePair<Vector3, PNJ>> spotsToUpdate;
     private bool init;
     private bool onCatch;
@@ -65,6 +66,7 @@ public class Place : MonoBehaviour
         portals.Scan(this);
         zones.Scan(this);
         interactives = GetComponentsInChildren<AbstractInteractive>(true);
+        loopSounds = GetComponentsInChildren<AbstractLoopSound>(true);
         spotsToUpdate = new Dictionary<HumanoidMove, KeyValuePair<Vector3, PNJ>>();
     }
 
@@ -87,6 +89,10 @@ public class Place : MonoBehaviour
             foreach(AsbtractHideFlag hideFlag in GetComponentsInChildren<AsbtractHideFlag>(true))
             {
                 hideFlag.Init();
+            }
+            foreach(AbstractLoopSound loopSound in loopSounds)
+            {
+                loopSound.Init();
             }
             init = true;
         }
@@ -137,6 +143,10 @@ public class Place : MonoBehaviour
         {
             portal.Resume();
         }
+        foreach(AbstractLoopSound loopSound in loopSounds)
+        {
+            loopSound.Play();
+        }
 
         OnChangeCamera(gameController.GetCameraController().GetTargetZone());
     }
@@ -154,6 +164,18 @@ public class Place : MonoBehaviour
         foreach(Portal portal in portals)
         {
             portal.Loop();
+        }
+        foreach(AbstractLoopSound loopSound in loopSounds)
+        {
+            loopSound.Loop();
+        }
+    }
+
+    public void StopSounds()
+    {
+        foreach(AbstractLoopSound loopSound in loopSounds)
+        {
+            loopSound.Stop();
         }
     }
 

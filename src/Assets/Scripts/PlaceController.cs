@@ -184,11 +184,16 @@ public class PlaceController : MonoBehaviour, CutoffDefinition
             gameSave.SavePlace(currentPlace);
         }
 
+        if(currentPlace != newPlace)
+        {
+            currentPlace.StopSounds();
+        }
         currentPlace = newPlace;
         playerCamera = zoneCamera;
 
         uiController.UnAssignUIs();
         uiController.detectionHaloUI.Resume();
+        uiController.detectionHaloUI.SetHaloAlpha(newPlace.CanCover() ? 1f : 0f);
         gameController.CleanOnPlaceChange();
         RefreshPlaceEffects();
 

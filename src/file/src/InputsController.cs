@@ -50,6 +50,13 @@ public abstract class InputsController
     // A click made by the game itself, taken as the next game click
     protected bool forceClic;
 
+    protected Cursors cursors;
+    protected PadStick padStick;
+    protected OverableUI overUI;
+    protected OverableUI previousOverUI;
+    protected ItemReceiver itemReceiver;
+    protected InteractiveCursorType cursorType;
+
 
     protected bool cursorHaveChanged;
 
@@ -88,8 +95,31 @@ public abstract class InputsController
         cursorHaveChanged = false;
     }
 
-    public abstract void EnterUI(OverableUI newUI);
-    public abstract void ExitUI(OverableUI newUI);
+    protected InputsController(Cursors newCursors, Camera newMainCamera) : this(newMainCamera)
+    {
+        cursors = newCursors;
+        padStick = new PadStick();
+        cursorType = InteractiveCursorType.MOVE;
+    }
+
+    public void EnterUI(OverableUI newUI)
+    {
+        if (overUI != null && overUI.GetInstanceId() != newUI.GetInstanceId())
+        {
+            previousOverUI = overUI;
+        }
+        overUI = newUI;
+    }
+
+    public void ExitUI(OverableUI newUI)
+    {
+        if (overUI != null && overUI.GetInstanceId() == newUI.GetInstanceId())
+        {
+            previousOverUI = overUI;
+            overUI = null;
+        }
+    }
+
     public abstract void ExitAllUI();
 
     public abstract AbstractSpot SearchNewSpot(Vector3 defaultPosition, out InteractiveCursorType outCursorType, out OverableInteractive newInteractive, out ItemReceiver itemReceiver);
@@ -105,16 +135,43 @@ public abstract class InputsController
         return clickLayer;
     }
 
-    public abstract InteractiveCursorType GetCursorType();
+    public InteractiveCursorType GetCursorType()
+    {
+        return cursorType;
+    }
+
     public abstract void SetCursor(InteractiveCursorType newCursorType, bool cursorOff);
 
-    public abstract void Interact();
-    public abstract bool OnGameClic();
-    public abstract bool OnUiClic();
-    public abstract bool OnOpenJournalClic();
+    public void Interact()
+    {
+        forceClic = true;
+    }
 
-    public abstract bool OnDoubleClic();
-    public abstract bool OnTripleClic();
+    public bool OnGameClic()
+    {
+        return player.GetButtonDown(ACTION) || forceClic;
+    }
+
+    public bool OnUiClic()
+    {
+        return player.GetButtonDown(ACTION);
+    }
+
+    public bool OnOpenJournalClic()
+    {
+        return player.GetButtonDown(ACTION);
+    }
+
+    public bool OnDoubleClic()
+    {
+        return player.GetButtonDown(ACTION) && nbClics == 2;
+    }
+
+    public bool OnTripleClic()
+    {
+        return player.GetButtonDown(ACTION) && nbClics == 3;
+    }
+
     public abstract bool OnStartDrag();
     public abstract bool OnEndDrag();
     public abstract void ForceExitDrag();
@@ -152,12 +209,30 @@ public abstract class InputsController
         }
     }
 
-    public abstract bool CanClick();
-    public abstract OverableUI GetOverUI();
-    public abstract OverableUI GetPreviousOverUI();
+    public bool CanClick()
+    {
+        return DisplayCursor() && !IsCursorOff();
+    }
 
-    public abstract Vector2 GetStickDirection();
-    public abstract float GetStickForce();
+    public OverableUI GetOverUI()
+    {
+        return overUI;
+    }
+
+    public OverableUI GetPreviousOverUI()
+    {
+        return previousOverUI;
+    }
+
+    public Vector2 GetStickDirection()
+    {
+        return GetCameraDirection(padStick.GetAxis());
+    }
+
+    public float GetStickForce()
+    {
+        return padStick.GetAxis().magnitude;
+    }
 
     public abstract void EnterDragUI(DragableUI newDrag);
     public abstract bool IsDragging();
@@ -174,15 +249,51 @@ public abstract class InputsController
     public abstract void PostLoop();
 
     public abstract void OnShortcuts();
-    public abstract bool IsShortcutJournal();
-    public abstract bool IsShortcutInventory();
-    public abstract bool IsShortcutEscape();
-    public abstract bool IsShortcutValid();
-    public abstract bool IsShortcutPause();
-    public abstract bool IsShortcutPrev();
-    public abstract bool IsShortcutNext();
-    public abstract bool IsShortcutAnnotation();
-    public abstract bool IsShortcutDeleteRune();
+
+    public bool IsShortcutJournal()
+    {
+        return player.GetButtonDown(JOURNAL);
+    }
+
+    public bool IsShortcutInventory()
+    {
+        return player.GetButtonDown(INVENTORY);
+    }
+
+    public bool IsShortcutEscape()
+    {
+        return player.GetButtonDown(ESCAPE);
+    }
+
+    public bool IsShortcutValid()
+    {
+        return player.GetButtonDown(VALID);
+    }
+
+    public bool IsShortcutPause()
+    {
+        return player.GetButtonDown(PAUSE);
+    }
+
+    public bool IsShortcutPrev()
+    {
+        return player.GetButtonDown(PREV);
+    }
+
+    public bool IsShortcutNext()
+    {
+        return player.GetButtonDown(NEXT);
+    }
+
+    public bool IsShortcutAnnotation()
+    {
+        return player.GetButtonDown(ANNOTATION);
+    }
+
+    public bool IsShortcutDeleteRune()
+    {
+        return player.GetButtonDown(DELETE_RUNE);
+    }
 
     private RaycastHit SearchHideFlag(RaycastHit targetRay, out HideFlag hideFlag, out HideStaticFlag staticHideFlag)
     {
@@ -831,15 +942,67 @@ public abstract class InputsController
         }
     }
 
-    public abstract bool IsShortcutFullVersion();
-    public abstract void CheckJournalOngletShortcuts(Journal journal);
-    public abstract void CheckUseItemShortcuts(Inventory inventory);
-    public abstract void CheckTerminalShortcuts();
-    public abstract void CheckInGameShortcuts();
-    public abstract bool ForceTimeScale();
+    public bool IsShortcutFullVersion()
+    {
+        return player.GetButtonDown(FULL_VERSION);
+    }
+
+    public void CheckJournalOngletShortcuts(Journal journal)
+    {
+        int step = player.GetButtonDown(PREV_ONGLET) ? -1 : (player.GetButtonDown(NEXT_ONGLET) ? 1 : 0);
+        for (int i = (int)journal.GetLanguage() + step; step != 0 && i >= 0 && i < 5; i += step)
+        {
+            if (journal.SelectOnglet((LanguageType)i))
+            {
+                OnShortcuts();
+                return;
+            }
+        }
+    }
+
+    public void CheckUseItemShortcuts(Inventory inventory)
+    {
+        if (IsShortcutValid() && inventory.HasItemReceiver())
+        {
+            inventory.TryCombine();
+            OnShortcuts();
+        }
+    }
+
+    // The onglets of the terminal follow TerminalOngletType: TRAVEL, STATUS, LINK
+    public void CheckTerminalShortcuts()
+    {
+        TerminalUI terminalUI = GameController.GetInstance().GetUIController().GetTerminalUI();
+        int onglet = terminalUI.terminalTravelUI.IsSelected() ? 0 : (terminalUI.terminalLinkUI.IsSelected() ? 2 : 1);
+        int step = player.GetButtonDown(PREV_ONGLET) ? -1 : (player.GetButtonDown(NEXT_ONGLET) ? 1 : 0);
+        if (step != 0 && onglet + step >= 0 && onglet + step <= 2)
+        {
+            GameController.GetInstance().PlayGlobalSound("Play_generic_valid");
+            terminalUI.SelectOnglet((TerminalUI.TerminalOngletType)(onglet + step));
+            OnShortcuts();
+        }
+    }
+
+    public void CheckInGameShortcuts()
+    {
+        if (IsShortcutFullVersion() && GameController.GetInstance().GetPlateformController().IsDemo())
+        {
+            GameController.GetInstance().GetPlateformController().GetFullVersion();
+            OnShortcuts();
+        }
+    }
+
+    public virtual bool ForceTimeScale()
+    {
+        return false;
+    }
+
     public abstract ControllerType GetControllerType();
 
-    protected abstract ItemReceiver GetCurrentItemReceiver();
+    protected ItemReceiver GetCurrentItemReceiver()
+    {
+        return itemReceiver;
+    }
 
     public bool TryOpenInventory(ItemReceiver itemReceiver)
     {
@@ -884,7 +1047,15 @@ public abstract class InputsController
         return new Vector2(direction.x, direction.z);
     }
 
-    protected InputsController GetStartInputsController(Cursors cursors)
+    public abstract bool TrySwitchControllerType(ref InputsController oldInputs, bool isAnnoatationOpen, bool force);
+
+
+    public bool IsOnClic()
+    {
+        return player.GetButton(ACTION);
+    }
+
+    public InputsController GetStartInputsController()
     {
         if (!player.GetAnyButtonDown())
         {
@@ -897,50 +1068,31 @@ public abstract class InputsController
         return new MouseController(cursors, mainCamera);
     }
 
-    // The onglets of the terminal follow TerminalOngletType: TRAVEL, STATUS, LINK
-    protected bool CheckTerminalOngletShortcuts()
-    {
-        TerminalUI terminalUI = GameController.GetInstance().GetUIController().GetTerminalUI();
-        int onglet = terminalUI.terminalTravelUI.IsSelected() ? 0 : (terminalUI.terminalLinkUI.IsSelected() ? 2 : 1);
-        int step = player.GetButtonDown(PREV_ONGLET) ? -1 : (player.GetButtonDown(NEXT_ONGLET) ? 1 : 0);
-        if (step != 0 && onglet + step >= 0 && onglet + step <= 2)
-        {
-            GameController.GetInstance().PlayGlobalSound("Play_generic_valid");
-            terminalUI.SelectOnglet((TerminalUI.TerminalOngletType)(onglet + step));
-            return true;
-        }
-        return false;
-    }
-
-    protected bool CheckOngletShortcuts(Journal journal)
-    {
-        int step = player.GetButtonDown(PREV_ONGLET) ? -1 : (player.GetButtonDown(NEXT_ONGLET) ? 1 : 0);
-        for (int i = (int)journal.GetLanguage() + step; step != 0 && i >= 0 && i < 5; i += step)
-        {
-            if (journal.SelectOnglet((LanguageType)i))
-            {
-                return true;
-            }
-        }
-        return false;
-    }
-
-    public abstract bool TrySwitchControllerType(ref InputsController oldInputs, bool isAnnoatationOpen, bool force);
-
-
-    public abstract bool IsOnClic();
-
-    public abstract InputsController GetStartInputsController();
-
     public abstract bool VirtualKeyboardShift();
     public abstract bool VirtualKeyboardSpace();
     public abstract bool VirtualKeyboardBackspace();
     public abstract bool VirtualKeyboardValid();
     public abstract bool VirtualKeyboardPrevCaret();
     public abstract bool VirtualKeyboardNextCaret();
-    public abstract PadStick GetPadStick();
-    public abstract bool DisplayRappelToolTip();
-    public abstract float GetRightAxisY();
 
-    public abstract int GetControllerImageId();
+    public PadStick GetPadStick()
+    {
+        return padStick;
+    }
+
+    public bool DisplayRappelToolTip()
+    {
+        return player.GetButton(RAPPEL);
+    }
+
+    public float GetRightAxisY()
+    {
+        return player.GetAxis(LOOK_VERTICAL);
+    }
+
+    public int GetControllerImageId()
+    {
+        return GameController.GetInstance().GetPlateformController().GetControllerImageId(player);
+    }
+
 }

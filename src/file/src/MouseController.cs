@@ -2,25 +2,15 @@ using UnityEngine;
 
 public class MouseController : InputsController
 {
-    private Cursors cursors;
-    private PadStick padStick;
-
     private PointableUI pointedUI;
     private OverableUI lookedUI;
-    private OverableUI overUI;
-    private OverableUI previousOverUI;
     private DragableUI dragUI;
     private OverableInteractive previousInteractive;
-    private ItemReceiver itemReceiver;
-    private InteractiveCursorType cursorType;
     private bool onPointerHit;
     private RaycastHit pointerHit;
 
-    public MouseController(Cursors newCursors, Camera newMainCamera) : base(newMainCamera)
+    public MouseController(Cursors newCursors, Camera newMainCamera) : base(newCursors, newMainCamera)
     {
-        cursors = newCursors;
-        padStick = new PadStick();
-        cursorType = InteractiveCursorType.MOVE;
     }
 
     public override void Loop()
@@ -48,7 +38,7 @@ public class MouseController : InputsController
         CheckShortcuts(IsCursorOff());
     }
 
-    // The UI is a screen space overlay: the UI under the pointer is the last one drawn whose rect holds it
+    // The UI is a screen space overlay: the UI under the pointer is the last one drawn whose rect holds it, as Rect.Contains
     private void UpdatePointedUI()
     {
         Vector3 position = GetCursorPosition();
@@ -60,8 +50,8 @@ public class MouseController : InputsController
             {
                 Rect rect = rectTransform.rect;
                 Vector3 origin = rectTransform.position;
-                if (position.x >= origin.x + rect.x && position.x <= origin.x + rect.x + rect.width
-                    && position.y >= origin.y + rect.y && position.y <= origin.y + rect.y + rect.height)
+                if (position.x >= origin.x + rect.x && position.x < origin.x + rect.x + rect.width
+                    && position.y >= origin.y + rect.y && position.y < origin.y + rect.y + rect.height)
                 {
                     newPointedUI = pointableUI;
                 }
@@ -87,24 +77,6 @@ public class MouseController : InputsController
     {
         Ray ray = GetCursorRay();
         onPointerHit = Physics.Raycast(ray.origin, ray.direction, out pointerHit, float.MaxValue, GetClicLayer());
-    }
-
-    public override void EnterUI(OverableUI newUI)
-    {
-        if (overUI != null && overUI.GetInstanceId() != newUI.GetInstanceId())
-        {
-            previousOverUI = overUI;
-        }
-        overUI = newUI;
-    }
-
-    public override void ExitUI(OverableUI newUI)
-    {
-        if (overUI != null && overUI.GetInstanceId() == newUI.GetInstanceId())
-        {
-            previousOverUI = overUI;
-            overUI = null;
-        }
     }
 
     public override void ExitAllUI()
@@ -197,46 +169,11 @@ public class MouseController : InputsController
         return mainCamera.ScreenPointToRay(GetCursorPosition());
     }
 
-    public override InteractiveCursorType GetCursorType()
-    {
-        return cursorType;
-    }
-
     public override void SetCursor(InteractiveCursorType newCursorType, bool newCursorOff)
     {
         SetCursorOff(newCursorOff, false);
         cursorType = newCursorType;
         cursors.SetCursor(IsCursorOff() ? InteractiveCursorType.NONE : cursorType);
-    }
-
-    public override void Interact()
-    {
-        forceClic = true;
-    }
-
-    public override bool OnGameClic()
-    {
-        return player.GetButtonDown(ACTION) || forceClic;
-    }
-
-    public override bool OnUiClic()
-    {
-        return player.GetButtonDown(ACTION);
-    }
-
-    public override bool OnOpenJournalClic()
-    {
-        return player.GetButtonDown(ACTION);
-    }
-
-    public override bool OnDoubleClic()
-    {
-        return player.GetButtonDown(ACTION) && nbClics == 2;
-    }
-
-    public override bool OnTripleClic()
-    {
-        return player.GetButtonDown(ACTION) && nbClics == 3;
     }
 
     public override bool OnStartDrag()
@@ -257,31 +194,6 @@ public class MouseController : InputsController
             dragUI = null;
             droppedUI.QuitDrag(null, null);
         }
-    }
-
-    public override bool CanClick()
-    {
-        return DisplayCursor() && !IsCursorOff();
-    }
-
-    public override OverableUI GetOverUI()
-    {
-        return overUI;
-    }
-
-    public override OverableUI GetPreviousOverUI()
-    {
-        return previousOverUI;
-    }
-
-    public override Vector2 GetStickDirection()
-    {
-        return GetCameraDirection(padStick.GetAxis());
-    }
-
-    public override float GetStickForce()
-    {
-        return padStick.GetAxis().magnitude;
     }
 
     public override void EnterDragUI(DragableUI newDrag)
@@ -336,103 +248,9 @@ public class MouseController : InputsController
         ExitAllUI();
     }
 
-    public override bool IsShortcutJournal()
-    {
-        return player.GetButtonDown(JOURNAL);
-    }
-
-    public override bool IsShortcutInventory()
-    {
-        return player.GetButtonDown(INVENTORY);
-    }
-
-    public override bool IsShortcutEscape()
-    {
-        return player.GetButtonDown(ESCAPE);
-    }
-
-    public override bool IsShortcutValid()
-    {
-        return player.GetButtonDown(VALID);
-    }
-
-    public override bool IsShortcutPause()
-    {
-        return player.GetButtonDown(PAUSE);
-    }
-
-    public override bool IsShortcutPrev()
-    {
-        return player.GetButtonDown(PREV);
-    }
-
-    public override bool IsShortcutNext()
-    {
-        return player.GetButtonDown(NEXT);
-    }
-
-    public override bool IsShortcutAnnotation()
-    {
-        return player.GetButtonDown(ANNOTATION);
-    }
-
-    public override bool IsShortcutDeleteRune()
-    {
-        return player.GetButtonDown(DELETE_RUNE);
-    }
-
-    public override bool IsShortcutFullVersion()
-    {
-        return player.GetButtonDown(FULL_VERSION);
-    }
-
-    public override void CheckJournalOngletShortcuts(Journal journal)
-    {
-        if (CheckOngletShortcuts(journal))
-        {
-            OnShortcuts();
-        }
-    }
-
-    public override void CheckUseItemShortcuts(Inventory inventory)
-    {
-        if (IsShortcutValid() && inventory.HasItemReceiver())
-        {
-            inventory.TryCombine();
-            OnShortcuts();
-        }
-    }
-
-    public override void CheckTerminalShortcuts()
-    {
-        if (CheckTerminalOngletShortcuts())
-        {
-            OnShortcuts();
-        }
-    }
-
-    public override void CheckInGameShortcuts()
-    {
-        if (IsShortcutFullVersion() && GameController.GetInstance().GetPlateformController().IsDemo())
-        {
-            GameController.GetInstance().GetPlateformController().GetFullVersion();
-            OnShortcuts();
-        }
-    }
-
-    public override bool ForceTimeScale()
-    {
-        return false;
-    }
-
     public override ControllerType GetControllerType()
     {
         return ControllerType.MOUSE;
-    }
-
-    protected override ItemReceiver GetCurrentItemReceiver()
-    {
-        return itemReceiver;
     }
 
     public override bool TrySwitchControllerType(ref InputsController oldInputs, bool isAnnoatationOpen, bool force)
@@ -446,16 +264,6 @@ public class MouseController : InputsController
             return true;
         }
         return false;
-    }
-
-    public override bool IsOnClic()
-    {
-        return player.GetButton(ACTION);
-    }
-
-    public override InputsController GetStartInputsController()
-    {
-        return GetStartInputsController(cursors);
     }
 
     // A keyboard types for itself: the virtual keyboard keys belong to the pads
@@ -487,25 +295,5 @@ public class MouseController : InputsController
     public override bool VirtualKeyboardNextCaret()
     {
         return false;
-    }
-
-    public override PadStick GetPadStick()
-    {
-        return padStick;
-    }
-
-    public override bool DisplayRappelToolTip()
-    {
-        return player.GetButton(RAPPEL);
-    }
-
-    public override float GetRightAxisY()
-    {
-        return player.GetAxis(LOOK_VERTICAL);
-    }
-
-    public override int GetControllerImageId()
-    {
-        return GameController.GetInstance().GetPlateformController().GetControllerImageId(player);
     }
 }

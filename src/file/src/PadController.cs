@@ -7,8 +7,6 @@ public class PadController : InputsController
     private const float HIDE_DIST_MAX = 2f;
     private const float HIDE_ANGLE_MAX = 45f;
 
-    private Cursors cursors;
-    private PadStick padStick;
     private ControllerType controllerType;
     private bool displayPointer;
 
@@ -20,20 +18,13 @@ public class PadController : InputsController
     private AsbtractHideFlag hideFlag;
 
     private OverableUI lookedUI;
-    private OverableUI overUI;
-    private OverableUI previousOverUI;
     private OverableInteractive previousInteractive;
-    private ItemReceiver itemReceiver;
-    private InteractiveCursorType cursorType;
 
-    public PadController(Cursors newCursors, Camera newMainCamera) : base(newMainCamera)
+    public PadController(Cursors newCursors, Camera newMainCamera) : base(newCursors, newMainCamera)
     {
-        cursors = newCursors;
-        padStick = new PadStick();
         inGameBrowser = new InGameInteractiveBrowser();
         // The platform tells the pad model at the first loop
         controllerType = ControllerType.XBOX;
-        cursorType = InteractiveCursorType.MOVE;
         // The pad points with its pointer on the selected element, not with the cursor
         cursors.gameObject.SetActive(false);
     }
@@ -132,24 +123,6 @@ public class PadController : InputsController
                     distMin = flag.GetDist();
                 }
             }
-        }
-    }
-
-    public override void EnterUI(OverableUI newUI)
-    {
-        if (overUI != null && overUI.GetInstanceId() != newUI.GetInstanceId())
-        {
-            previousOverUI = overUI;
-        }
-        overUI = newUI;
-    }
-
-    public override void ExitUI(OverableUI newUI)
-    {
-        if (overUI != null && overUI.GetInstanceId() == newUI.GetInstanceId())
-        {
-            previousOverUI = overUI;
-            overUI = null;
         }
     }
 
@@ -256,45 +229,10 @@ public class PadController : InputsController
         return null;
     }
 
-    public override InteractiveCursorType GetCursorType()
-    {
-        return cursorType;
-    }
-
     public override void SetCursor(InteractiveCursorType newCursorType, bool newCursorOff)
     {
         SetCursorOff(newCursorOff, false);
         cursorType = newCursorType;
-    }
-
-    public override void Interact()
-    {
-        forceClic = true;
-    }
-
-    public override bool OnGameClic()
-    {
-        return player.GetButtonDown(ACTION) || forceClic;
-    }
-
-    public override bool OnUiClic()
-    {
-        return player.GetButtonDown(ACTION);
-    }
-
-    public override bool OnOpenJournalClic()
-    {
-        return player.GetButtonDown(ACTION);
-    }
-
-    public override bool OnDoubleClic()
-    {
-        return player.GetButtonDown(ACTION) && nbClics == 2;
-    }
-
-    public override bool OnTripleClic()
-    {
-        return player.GetButtonDown(ACTION) && nbClics == 3;
     }
 
     public override bool OnStartDrag()
@@ -315,31 +253,6 @@ public class PadController : InputsController
             dragBrowser.ForceQuit();
             dragBrowser = null;
         }
-    }
-
-    public override bool CanClick()
-    {
-        return DisplayCursor() && !IsCursorOff();
-    }
-
-    public override OverableUI GetOverUI()
-    {
-        return overUI;
-    }
-
-    public override OverableUI GetPreviousOverUI()
-    {
-        return previousOverUI;
-    }
-
-    public override Vector2 GetStickDirection()
-    {
-        return GetCameraDirection(padStick.GetAxis());
-    }
-
-    public override float GetStickForce()
-    {
-        return padStick.GetAxis().magnitude;
     }
 
     public override void EnterDragUI(DragableUI newDrag)
@@ -427,103 +340,9 @@ public class PadController : InputsController
         }
     }
 
-    public override bool IsShortcutJournal()
-    {
-        return player.GetButtonDown(JOURNAL);
-    }
-
-    public override bool IsShortcutInventory()
-    {
-        return player.GetButtonDown(INVENTORY);
-    }
-
-    public override bool IsShortcutEscape()
-    {
-        return player.GetButtonDown(ESCAPE);
-    }
-
-    public override bool IsShortcutValid()
-    {
-        return player.GetButtonDown(VALID);
-    }
-
-    public override bool IsShortcutPause()
-    {
-        return player.GetButtonDown(PAUSE);
-    }
-
-    public override bool IsShortcutPrev()
-    {
-        return player.GetButtonDown(PREV);
-    }
-
-    public override bool IsShortcutNext()
-    {
-        return player.GetButtonDown(NEXT);
-    }
-
-    public override bool IsShortcutAnnotation()
-    {
-        return player.GetButtonDown(ANNOTATION);
-    }
-
-    public override bool IsShortcutDeleteRune()
-    {
-        return player.GetButtonDown(DELETE_RUNE);
-    }
-
-    public override bool IsShortcutFullVersion()
-    {
-        return player.GetButtonDown(FULL_VERSION);
-    }
-
-    public override void CheckJournalOngletShortcuts(Journal journal)
-    {
-        if (CheckOngletShortcuts(journal))
-        {
-            OnShortcuts();
-        }
-    }
-
-    public override void CheckUseItemShortcuts(Inventory inventory)
-    {
-        if (IsShortcutValid() && inventory.HasItemReceiver())
-        {
-            inventory.TryCombine();
-            OnShortcuts();
-        }
-    }
-
-    public override void CheckTerminalShortcuts()
-    {
-        if (CheckTerminalOngletShortcuts())
-        {
-            OnShortcuts();
-        }
-    }
-
-    public override void CheckInGameShortcuts()
-    {
-        if (IsShortcutFullVersion() && GameController.GetInstance().GetPlateformController().IsDemo())
-        {
-            GameController.GetInstance().GetPlateformController().GetFullVersion();
-            OnShortcuts();
-        }
-    }
-
-    public override bool ForceTimeScale()
-    {
-        return false;
-    }
-
     public override ControllerType GetControllerType()
     {
         return controllerType;
-    }
-
-    protected override ItemReceiver GetCurrentItemReceiver()
-    {
-        return itemReceiver;
     }
 
     // A keyboard used to write an annotation does not take the pad away
@@ -540,16 +359,6 @@ public class PadController : InputsController
             return true;
         }
         return false;
-    }
-
-    public override bool IsOnClic()
-    {
-        return player.GetButton(ACTION);
-    }
-
-    public override InputsController GetStartInputsController()
-    {
-        return GetStartInputsController(cursors);
     }
 
     public override bool VirtualKeyboardShift()
@@ -580,25 +389,5 @@ public class PadController : InputsController
     public override bool VirtualKeyboardNextCaret()
     {
         return player.GetButtonDown("KeyboardNextCaret");
-    }
-
-    public override PadStick GetPadStick()
-    {
-        return padStick;
-    }
-
-    public override bool DisplayRappelToolTip()
-    {
-        return player.GetButton(RAPPEL);
-    }
-
-    public override float GetRightAxisY()
-    {
-        return player.GetAxis(LOOK_VERTICAL);
-    }
-
-    public override int GetControllerImageId()
-    {
-        return GameController.GetInstance().GetPlateformController().GetControllerImageId(player);
     }
 }

@@ -28,8 +28,13 @@ namespace UnityEngine.SceneManagement
             return new AsyncOperation(() => Load(sceneName, mode));
         }
 
+        // As in Unity, the active scene hands over at once to another loaded one: later objects go there.
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
+            if (active == scene && loaded.Count > 1)
+            {
+                active = loaded[loaded[0] == scene ? 1 : 0];
+            }
             return new AsyncOperation(() => Unload(scene));
         }
 

@@ -136,7 +136,7 @@ public class JournalSlotUI : MonoBehaviour {
 	
 	public void StartWrongAnimation() {
 		if (!this.slotAnimator.enabled) {
-			ChangeState(this.state);
+			OnEnable();
 		}
 		this.slotAnimator.SetTrigger("Wrong");
 	}

@@ -2,8 +2,6 @@ using UnityEngine;
 
 public class JournalTurnPageUI : RollButtonUI
 {
-    public bool isNext;
-
     public void Init()
     {
         gameObject.SetActive(true);
@@ -42,7 +40,7 @@ public class JournalTurnPageUI : RollButtonUI
         Journal journal = gameController.GetJournal();
         if (journal.IsOpened() && gameController.GetInputsController().OnUiClic())
         {
-            if (isNext)
+            if (journal.nextPage == this)
                 journal.TurnPageNext();
             else
                 journal.TurnPagePrev();

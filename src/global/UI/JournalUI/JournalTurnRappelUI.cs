@@ -2,8 +2,6 @@ using UnityEngine;
 
 public class JournalTurnRappelUI : RollButtonUI
 {
-    public bool isNext;
-
     public void Init()
     {
         gameObject.SetActive(true);
@@ -33,7 +31,7 @@ public class JournalTurnRappelUI : RollButtonUI
     private bool CanTurn()
     {
         Journal journal = GameController.GetInstance().GetJournal();
-        return isNext ? journal.CanTurnRappelNext() : journal.CanTurnRappelPrev();
+        return journal.nextRappel == this ? journal.CanTurnRappelNext() : journal.CanTurnRappelPrev();
     }
 
     public override void CheckClick()
@@ -43,7 +41,7 @@ public class JournalTurnRappelUI : RollButtonUI
         if (journal.IsOpened() && CanTurn() && gameController.GetInputsController().OnUiClic())
         {
             gameController.PlayGlobalSound("Play_generic_valid");
-            if (isNext)
+            if (journal.nextRappel == this)
                 journal.TurnRappelNext();
             else
                 journal.TurnRappelPrev();

@@ -221,7 +221,7 @@ public class PortalSpot : AbstractSpot, CutoffDefinition
 
     public AbstractPadInteractive[] GetRadarInteractives()
     {
-        return new AbstractPadInteractive[0];
+        return IsFinish() ? InGameInteractiveBrowser.GetDefaultRadarInteractives() : new AbstractPadInteractive[0];
     }
 
     public AbstractPadUI GetUIBrowser()
