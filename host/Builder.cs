@@ -84,7 +84,7 @@ public static class Builder
         Type type = field.FieldType;
         if (type == typeof(GameObject))
         {
-            return field.Name.EndsWith("Template") ? StandIn.Prefab(() => Child(field.Name, null)) : Child(field.Name, owner.transform);
+            return Child(field.Name, owner.transform);
         }
         if (typeof(Component).IsAssignableFrom(type) || type.IsInterface)
         {
@@ -92,10 +92,6 @@ public static class Builder
             if (found != null || type.IsAbstract || type.IsInterface || depth >= MAX_DEPTH)
             {
                 return found;
-            }
-            if (field.Name.EndsWith("Template"))
-            {
-                return StandIn.Prefab(() => Make(type, field.Name, null).gameObject).GetComponent(type);
             }
             GameObject go = new GameObject(field.Name, IsUI(type) || owner.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
             go.transform.SetParent(owner.transform, false);
@@ -110,6 +106,33 @@ public static class Builder
             return data;
         }
         return Asset(type);
+    }
+
+    // Data made in code as Unity's serialization leaves it: no array, string or [Serializable] object of the game null.
+    public static T Serialized<T>(T data)
+    {
+        if (data is Array array)
+        {
+            foreach (object element in array)
+            {
+                Serialized(element);
+            }
+            return data;
+        }
+        foreach (FieldInfo field in data.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+        {
+            Type type = field.FieldType;
+            if (field.GetValue(data) == null && (type.IsArray || type == typeof(string) || type.Namespace == null && type.IsClass && type.IsDefined(typeof(SerializableAttribute), false)))
+            {
+                field.SetValue(data, type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : type == typeof(string) ? "" : Activator.CreateInstance(type));
+            }
+            object value = field.GetValue(data);
+            if (value != null && (type.IsArray && type.GetElementType().Namespace == null || type.Namespace == null && type.IsClass && !typeof(UnityEngine.Object).IsAssignableFrom(type)))
+            {
+                Serialized(value);
+            }
+        }
+        return data;
     }
 
     // What a script asks of its own object (GetComponent<T>, GetComponentInChildren<T>) is on it, as in the

@@ -52,6 +52,8 @@ public static class Clips
         new ClipEvent(typeof(Inventory), "PrevInventory", 0.3f, "EndAnimation"),
         new ClipEvent(typeof(Inventory), "NextInventory", 0.3f, "EndAnimation"),
         new ClipEvent(typeof(InventoryItemManager), "NewItem", 0.5f, "EndAnimation"),
+        new ClipEvent(typeof(HumanoidAnimator), "ActionTake*", 0.5f, "RefreshItems"),
+        new ClipEvent(typeof(HumanoidAnimator), "ActionPick*", 0.5f, "RefreshItems"),
         new ClipEvent(typeof(HumanoidAnimator), "Action*", 1f, "StopAction"),
         new ClipEvent(typeof(HumanoidAnimator), "Talk*", 1f, "StopAction"),
         new ClipEvent(typeof(TerminalKeyboardsUI), "", 0.3f, "EndAnimation"),

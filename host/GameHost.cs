@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Text;
 using Rewired;
 using UnityEngine;
@@ -14,42 +15,41 @@ using UnityEngine.SceneManagement;
 public static class GameHost
 {
     public const string SPLASH_SCENE_NAME = "SplashScreen";
-    public const string SECOND_SCENE_NAME = "A01_Cloitre";
-    private const int DOOR_AREA = 3;
 
-    // What the first place holds beyond its floor, zone, portal and door: set by a test before Start, as a level
-    // designer would.
+    // What the first place holds beyond its floor, zone, portal and door, in place of the host's own content
+    // (Places.FirstPlace): set by a test before Start, as a level designer would.
     public static Action<Place> PlaceContent;
 
     private static LevelDefinition levelDefinition;
     private static readonly List<string> log = new List<string>();
     private static int soundsSeen;
+    private static readonly Dictionary<string, DateTime> writes = new Dictionary<string, DateTime>();
 
     public static void Register()
     {
-        levelDefinition = MakeLevelDefinition();
+        levelDefinition = Places.Level();
 
         StandIn.RegisterScene(SPLASH_SCENE_NAME, BuildSplash);
         StandIn.RegisterScene(LevelDefinition.ROOT_SCENE_NAME, BuildTour);
-        StandIn.RegisterScene(LevelDefinition.TITLE_SCENE_NAME, () => BuildPlace("Tour A00", 0));
-        StandIn.RegisterScene(SECOND_SCENE_NAME, () => BuildPlace("Tour A01", 1));
+        StandIn.RegisterScene(LevelDefinition.TITLE_SCENE_NAME, () => Places.Build("Tour A00", 0, PlaceContent ?? Places.FirstPlace));
+        StandIn.RegisterScene(Places.SECOND_SCENE_NAME, () => Places.Build("Tour A01", 1, Places.SecondPlace));
         StandIn.RegisterScene(LevelDefinition.RELOAD_SCENE_NAME, BuildReload);
-        foreach (string scene in new[] { LevelDefinition.ROOT_SCENE_NAME, LevelDefinition.TITLE_SCENE_NAME, SECOND_SCENE_NAME, LevelDefinition.RELOAD_SCENE_NAME })
+        foreach (string scene in new[] { LevelDefinition.ROOT_SCENE_NAME, LevelDefinition.TITLE_SCENE_NAME, Places.SECOND_SCENE_NAME, LevelDefinition.RELOAD_SCENE_NAME })
         {
             StandIn.RegisterBundle(scene.ToLower());
         }
 
-        StandIn.RegisterBundle("gamecontroller", StandIn.Prefab(MakeGameController));
-        StandIn.RegisterBundle("player", StandIn.Prefab(MakePlayer));
-        StandIn.RegisterBundle("journal", StandIn.Prefab(() => Builder.Make<Journal>("Journal").gameObject));
-        StandIn.RegisterBundle("inventaire", StandIn.Prefab(() => Builder.Make<Inventory>("Inventaire").gameObject));
-        StandIn.RegisterBundle("terminal", StandIn.Prefab(() => Builder.Make<TerminalUI>("Terminal").gameObject));
+        StandIn.RegisterBundle("gamecontroller", StandIn.Prefab(Prefabs.GameController));
+        StandIn.RegisterBundle("player", StandIn.Prefab(Prefabs.Player));
+        StandIn.RegisterBundle("journal", StandIn.Prefab(Prefabs.Journal));
+        StandIn.RegisterBundle("inventaire", StandIn.Prefab(Prefabs.Inventory));
+        StandIn.RegisterBundle("terminal", StandIn.Prefab(Prefabs.Terminal));
         StandIn.RegisterBundle("visiocode", StandIn.Prefab(() => Builder.Make<VisiocodeUI>("Visiocode").gameObject));
         StandIn.RegisterBundle("petskinloader", StandIn.Prefab(() => Builder.Make<PetSkinLoader>("PetSkinLoader").gameObject));
         foreach (PNJSkinType skinType in Enum.GetValues(typeof(PNJSkinType)))
         {
             string name = "skin_" + skinType.ToString().ToLower();
-            StandIn.RegisterBundle(name, StandIn.Prefab(() => Builder.Make<PNJSkin>(name).gameObject));
+            StandIn.RegisterBundle(name, StandIn.Prefab(() => Prefabs.Skin(name)));
         }
     }
 
@@ -184,10 +184,27 @@ public static class GameHost
             text.Append("\n  log: ").Append(Environment.GetEnvironmentVariable("HOST_DEBUG") == null ? line.Split('\n')[0] : line);
         }
         log.Clear();
+        List<string> saved = new List<string>();
+        if (Directory.Exists(Application.persistentDataPath))
+        {
+            foreach (string file in Directory.GetFiles(Application.persistentDataPath, "*", SearchOption.AllDirectories))
+            {
+                DateTime written = File.GetLastWriteTimeUtc(file);
+                if (!writes.TryGetValue(file, out DateTime seen) || seen != written)
+                {
+                    writes[file] = written;
+                    saved.Add(Path.GetRelativePath(Application.persistentDataPath, file));
+                }
+            }
+        }
+        if (saved.Count > 0)
+        {
+            text.Append("\n  saved: ").Append(string.Join(", ", saved));
+        }
         List<string> buttons = new List<string>();
         foreach (PointableUI button in UnityEngine.Object.FindObjectsOfType<PointableUI>())
         {
-            if (button.transform is RectTransform rect && rect.sizeDelta.x > 0 && button.isActiveAndEnabled)
+            if (button.transform is RectTransform rect && rect.sizeDelta.x > 0 && button.isActiveAndEnabled && !(button is EmptyOverableUI))
             {
                 buttons.Add(button.name + " " + (int)rect.position.x + " " + (int)rect.position.y);
             }
@@ -204,26 +221,6 @@ public static class GameHost
         return string.Format(CultureInfo.InvariantCulture, "({0:0.0}, {1:0.0}, {2:0.0})", position.x, position.y, position.z);
     }
 
-    private static LevelDefinition MakeLevelDefinition()
-    {
-        LevelDefinition level = new LevelDefinition();
-        level.abbayePlaces = new[] { new PlaceDefinition(), new PlaceDefinition() };
-        level.abbayePlaces[0].sceneName = LevelDefinition.TITLE_SCENE_NAME;
-        level.abbayePlaces[1].sceneName = SECOND_SCENE_NAME;
-        foreach (PlaceDefinition place in level.abbayePlaces)
-        {
-            place.interactivesNbStates = new int[0];
-        }
-        level.fortPlaces = level.jardinPlaces = level.fabriquePlaces = level.exilPlaces = level.simulationPlaces = new[] { new PlaceDefinition() };
-        foreach (System.Reflection.FieldInfo field in typeof(LevelDefinition).GetFields())
-        {
-            if (field.FieldType == typeof(LevelColors))
-            {
-                field.SetValue(level, new LevelColors());
-            }
-        }
-        return level;
-    }
 
     private static void BuildSplash()
     {
@@ -250,136 +247,9 @@ public static class GameHost
         new GameObject("EventSystem", typeof(EventSystem));
     }
 
-    // A place: a floor to walk on, one zone camera over it, the portal where the player comes in (0) and, in the
-    // first place, a door (1) to the second one; a door is a NavMesh area of its own that the player walks onto.
-    private static void BuildPlace(string name, int placeId)
-    {
-        Place place = Builder.Bare<Place>(name);
-        place.transform.position = new Vector3(100f * placeId, 0f, 0f);
-        place.edgeDetectMaterial = new Material();
 
-        GameObject floor = Builder.Child("Floor", place.transform);
-        floor.layer = LayerMask.NameToLayer("Decors");
-        floor.AddComponent<BoxCollider>().size = new Vector3(40f, 0.2f, 40f);
-        floor.transform.localPosition = new Vector3(0f, -0.1f, 0f);
 
-        ZoneCamera zone = Builder.Bare<ZoneCamera>("Zone", place.transform);
-        zone.fieldOfView = 60f;
-        zone.transform.localPosition = new Vector3(0f, 12f, -12f);
-        zone.transform.rotation = Quaternion.Euler(45f, 0f, 0f);
-        BoxCollider area = Builder.Child("ZoneArea", place.transform).AddComponent<BoxCollider>();
-        area.isTrigger = true;
-        area.size = new Vector3(40f, 40f, 40f);
-        zone.area = area;
 
-        Portal portal = MakePortal(place, "Portal", new Vector3(0f, 0f, -5f), placeId == 0 ? null : new PortalLoader { level = LevelType.ABBAYE, placeId = 0, portalId = 1 });
-        if (placeId == 0)
-        {
-            MakePortal(place, "Door", new Vector3(0f, 0f, 10f), new PortalLoader { level = LevelType.ABBAYE, placeId = 1, portalId = 0 });
-        }
-        else
-        {
-            place.portalAreas[DOOR_AREA] = portal;
-        }
 
-        if (placeId == 0)
-        {
-            PlaceContent?.Invoke(place);
-        }
-    }
 
-    private static Portal MakePortal(Place place, string name, Vector3 position, PortalLoader link)
-    {
-        Portal portal = Builder.Bare<Portal>(name, place.transform);
-        portal.cameraZone = place.GetComponentInChildren<ZoneCamera>();
-        portal.transform.localPosition = position;
-        portal.transform.rotation = Quaternion.LookRotation(new Vector3(0f, 0f, position.z), Vector3.up);
-        portal.enterOffset = new Vector3(0f, 0f, position.z > 0 ? -2f : 2f);
-        if (link != null)
-        {
-            portal.linkedPortalLoader = link;
-            StandInNavMeshArea door = portal.gameObject.AddComponent<StandInNavMeshArea>();
-            door.size = new Vector3(4f, 2f, 1.5f);
-            door.area = DOOR_AREA;
-            if (place.portalAreas.Length == 0)
-            {
-                place.portalAreas = new Portal[DOOR_AREA + 1];
-            }
-            place.portalAreas[DOOR_AREA] = portal;
-        }
-        return portal;
-    }
-
-    private static GameObject MakeGameController()
-    {
-        GameController gameController = Builder.Make<GameController>("GameController");
-        gameController.cursors.cursorSprites = new Sprite[Enum.GetValues(typeof(InteractiveCursorType)).Length];
-        for (int i = 0; i < gameController.cursors.cursorSprites.Length; i++)
-        {
-            gameController.cursors.cursorSprites[i] = new Sprite();
-        }
-        CutoffUI cutoffUI = gameController.uiController.cutoffUI;
-        cutoffUI.unzoomUI.zoomEffect = cutoffUI.zoomUI.zoomEffect;
-        cutoffUI.zoomUI.zoom = true;
-        MainMenu menu = gameController.uiController.mainMenu;
-        menu.selectSaveMenu.levelsI18n = Array.ConvertAll(new string[9], level => new I18nEntry());
-        Layout(menu.rootMenu.playButton, 0, 960, 640);
-        Layout(menu.rootMenu.quitButton, 1, 960, 440);
-        Layout(menu.rootMenu.resumeButton, 2, 960, 640);
-        Layout(menu.rootMenu.titleButton, 3, 960, 440);
-        Layout(menu.selectSaveMenu.save1Button, 0, 960, 760);
-        Layout(menu.selectSaveMenu.save2Button, 1, 960, 540);
-        Layout(menu.selectSaveMenu.save3Button, 2, 960, 320);
-        Layout(menu.selectSaveMenu.backButton, 3, 200, 100);
-        Layout(menu.playMenu.continueButton, 0, 960, 640);
-        Layout(menu.playMenu.newGameButton, 1, 960, 540);
-        Layout(menu.playMenu.backButton, 2, 200, 100);
-        ItemType[] itemTypes = (ItemType[])Enum.GetValues(typeof(ItemType));
-        InventoryItemManager itemManager = gameController.uiController.inventoryUI.itemManager;
-        itemManager.items = Array.ConvertAll(itemTypes, type => Builder.Child(type.ToString(), itemManager.transform));
-        gameController.uiController.inventoryUI.itemDefs = Array.ConvertAll(itemTypes, type => new ItemDefinition { itemType = type, ownedState = new AbstractInteractiveLoader { interactiveId = (int)type } });
-        LanguageController languages = gameController.languageController;
-        languages.devotLanguage = MakeLanguage("devot");
-        languages.guerrierLanguage = MakeLanguage("guerrier");
-        languages.bardeLanguage = MakeLanguage("barde");
-        languages.alchimisteLanguage = MakeLanguage("alchimiste");
-        languages.reclusLanguage = MakeLanguage("reclus");
-        return gameController.gameObject;
-    }
-
-    // A menu button: its id for the menu, and where it stands on the 1920x1080 screen.
-    private static void Layout(MainMenuButton button, int buttonId, float x, float y)
-    {
-        button.buttonId = buttonId;
-        RectTransform rect = (RectTransform)button.transform;
-        rect.position = new Vector3(x, y, 0f);
-        rect.sizeDelta = new Vector2(400f, 80f);
-    }
-
-    private static LanguageDefinition MakeLanguage(string prefix)
-    {
-        LanguageDefinition language = new LanguageDefinition();
-        language.i18nPrefix = prefix;
-        language.nbRunes = 4;
-        language.runes = new RuneDefinition[language.nbRunes];
-        for (int i = 0; i < language.runes.Length; i++)
-        {
-            language.runes[i] = new RuneDefinition();
-        }
-        return language;
-    }
-
-    private static GameObject MakePlayer()
-    {
-        GameObject player = new GameObject("Player");
-        HumanoidMove move = Builder.Make<HumanoidMove>("Humanoid", player.transform);
-        move.walkSpeed = 2f;
-        move.runSpeed = 4f;
-        move.acceleration = 20f;
-        move.angularSpeed = 720f;
-        move.walkOnPortal = true;
-        move.rotationSpeed = move.iddleRotationSpeed = 720f;
-        Builder.Fill(player.AddComponent<PlayerController>(), 0);
-        return player;
-    }
 }

@@ -1,3 +1,7 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -20,5 +24,41 @@ public class HostTests
         Boot.Run("click 1200 700; frames 120");
         Vector3 end = game.GetPlayerController().GetHumanoid().transform.position;
         Assert.True(end.z - start.z > 5f);
+    }
+
+    private static string Source([CallerFilePath] string path = "")
+    {
+        return path;
+    }
+
+    // The README's example, run by the host's own start: each step shows in what it prints.
+    [Fact]
+    public void ReadmeExampleRunsFromTitleToGameAndBack()
+    {
+        string readme = Path.Combine(Path.GetDirectoryName(Source()), "..", "README.md");
+        string example = Regex.Match(File.ReadAllText(readme), "dotnet run --project host -- \"([^\"]+)\"").Groups[1].Value;
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString()));
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            Program.Main(new[] { example });
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        string[] steps = output.ToString().Split("\n> ");
+        Assert.Contains("ui: title, press a button | place: A00_TitleScreen", steps[2]);
+        Assert.Matches("ui: game \\| place: A00_TitleScreen \\| player: \\(0.0, 0.0, -3.0\\)", steps[7]);
+        Assert.Contains("player: (-4.5, 0.0, 3.0)", steps[9]);
+        Assert.Contains("ui: inventory", steps[10]);
+        Assert.Matches("place: A01_Cloitre(.|\\n)*saved: .*places_0.cos", steps[15]);
+        Assert.Contains("sounds: Play_pnj_talk, Play_rune_new_alert", steps[17]);
+        Assert.Contains("ui: journal", steps[18]);
+        Assert.Contains("ui: game", steps[21]);
+        Assert.Contains("ui: main menu", steps[23]);
+        Assert.Contains("ui: title, press a button | place: A00_TitleScreen | player: none", steps[25]);
     }
 }

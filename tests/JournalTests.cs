@@ -5,95 +5,9 @@ using Xunit;
 
 public class JournalTests
 {
-    // What the designers saved in the prefabs: each language's journal with its language, a grid of keys (one per
-    // rune: the host gives 4) and two pages, runes 0 | 1 and 2 | 3 (left | right half); the reminder bubbles in
-    // their groups, the slot box and speech bubble templates in place, the buttons laid out, a picture per kind of
-    // controller, the tabs' clip, the clip of the journal in the player's hand, the language popup's pictures and
-    // texts (5 languages and the link).
-    private static void JournalData()
-    {
-        Journal journal = Prefab<Journal>("journal", "Journal");
-        UIController ui = Prefab<GameController>("gamecontroller", "GameController").uiController;
-        SpeechUI speechUI = ui.speechUITemplate;
-        PlayerController player = Prefab<PlayerController>("player", "Player");
-        StandIn.Prefab(() =>
-        {
-            for (int l = 0; l < 5; l++)
-            {
-                JournalLanguageUI lang = journal.GetJournalLanguageUI((LanguageType)l);
-                lang.language = (LanguageType)l;
-                lang.keys = new JournalKeyUI[4];
-                lang.nbLine = lang.nbRaw = 2;
-                for (int i = 0; i < lang.keys.Length; i++)
-                {
-                    lang.keys[i] = Builder.Make<JournalKeyUI>("Key" + i, lang.transform);
-                    lang.keys[i].runeId = i;
-                    Layout(lang.keys[i], 200 + 100 * i, 100);
-                }
-                lang.pages = new[] { Page(journal, lang.language, 0, 1), Page(journal, lang.language, 2, 3) };
-                foreach (JournalLanguageUI.JournalOnglet onglet in new[] { lang.ongletLeft, lang.ongletRight, lang.ongletActive })
-                {
-                    onglet.ongletAnimator.gameObject.AddComponent<JournalOngletImageUI>().language = lang.language;
-                }
-            }
-            journal.bulle.transform.SetParent(Builder.Child("PnjRappel", journal.transform).transform, false);
-            journal.inscription.transform.SetParent(Builder.Child("InscriptionRappel", journal.transform).transform, false);
-            journal.pageSlotBoxTemplate = Builder.Make<JournalSlotBoxUI>("SlotBox", journal.ui2DRoot);
-            Layout(journal.pageSlotBoxTemplate, 0, 0);
-            Layout(journal.prevPage, 100, 540);
-            Layout(journal.nextPage, 1820, 540);
-            Layout(journal.prevRappel, 100, 900);
-            Layout(journal.nextRappel, 400, 900);
-            speechUI.bulles = new[] { Builder.Make<BulleUI>("Bulle", speechUI.transform) };
-            speechUI.tipsSprites = journal.bulleTipsSprites = Sprites();
-            journal.journalPadTips.assignIndics = journal.journalPadTips.annotationIndics = journal.journalPadTips.deleteIndics = Sprites();
-            player.playerJournal.gameObject.AddComponent<Animator>();
-            ui.languageValidationUI.pictos = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite(), new Sprite() };
-            ui.languageValidationUI.i18nTexts = Array.ConvertAll(new int[6], i => Builder.Make<I18nText>("Text", ui.languageValidationUI.transform));
-            return journal.gameObject;
-        });
-    }
-
-    private static T Prefab<T>(string bundle, string name)
-    {
-        return AssetBundle.LoadFromFile(bundle).LoadAsset<GameObject>(name).GetComponent<T>();
-    }
-
-    private static Sprite[] Sprites()
-    {
-        return Array.ConvertAll(new int[Enum.GetValues(typeof(InputsController.ControllerType)).Length], i => new Sprite());
-    }
-
-    private static JournalLanguageUI.JournalPage Page(Journal journal, LanguageType language, int leftRune, int rightRune)
-    {
-        return new JournalLanguageUI.JournalPage { leftPage = HalfPage(journal, language, leftRune, -2f), rightPage = HalfPage(journal, language, rightRune, 2f) };
-    }
-
-    // A half page with one slot, in front of the journal's camera.
-    private static JournalHalfPageUI HalfPage(Journal journal, LanguageType language, int runeId, float x)
-    {
-        JournalHalfPageUI half = Builder.Make<JournalHalfPageUI>("HalfPage", journal.journalRoot);
-        JournalSlotUI slot = Builder.Make<JournalSlotUI>("Slot" + runeId, half.transform);
-        slot.runeId = runeId;
-        slot.language = language;
-        slot.lookRunes = null;
-        slot.transform.position = new Vector3(x, 0f, 10f);
-        half.pageSlots = new[] { slot };
-        half.additionnalPageRunes = new JournalLookRune[0];
-        return half;
-    }
-
-    private static void Layout(Component ui, float x, float y)
-    {
-        RectTransform rect = (RectTransform)ui.transform;
-        rect.position = new Vector3(x, y, 0f);
-        rect.sizeDelta = new Vector2(80f, 80f);
-    }
-
     private static GameController NewGame()
     {
         Boot.Start();
-        JournalData();
         Boot.Run(Boot.NEW_GAME);
         return GameController.GetInstance();
     }
@@ -372,7 +286,6 @@ public class JournalTests
 
         // The game starts again and continues the save of the first slot.
         GameHost.Start();
-        JournalData();
         Boot.Run("frames 10; accept; frames 60; click 960 540; click 960 640; click 960 760; click 960 640; frames 120");
         game = GameController.GetInstance();
         journal = game.GetJournal();

@@ -106,7 +106,7 @@ public class PlaceTests
 
             // A click on the floor of the door's NavMesh area: the player walks onto it and goes through
             Boot.Run("click 960 815; frames 300");
-            Assert.Equal(GameHost.SECOND_SCENE_NAME, placeController.GetCurrentPlace().gameObject.scene.name);
+            Assert.Equal(Places.SECOND_SCENE_NAME, placeController.GetCurrentPlace().gameObject.scene.name);
             Assert.Equal(new PlaceId(LevelType.ABBAYE, 1), placeController.GetGameSave().GetCurrentPlaceId());
             Assert.Equal(1, placeController.GetGameSave().GetPlaceData(LevelType.ABBAYE, 0).GetState(0));
             Portal arrival = placeController.GetCurrentPlace().portals.Get(0);

@@ -6,61 +6,7 @@ using Xunit;
 // PNJ, guards, detection and sound, placed in the place as a level designer would.
 public class PnjTests
 {
-    // TEMP until the host has them: bodies, triggers and humanoid settings of the player and skin prefabs, and the
-    // pools of speech and detection UIs live in the UI as the code expects (it instantiates under template.parent).
-    private static void CompletePrefabs()
-    {
-        StandIn.Prefab(() =>
-        {
-            GameObject player = AssetBundle.LoadFromFile("player").LoadAsset<GameObject>("Player");
-            HumanoidMove move = player.GetComponentInChildren<HumanoidMove>();
-            Settle(move);
-            Body(move.gameObject, "Player");
-            BoxCollider trigger = Builder.Child("CollisionTrigger", move.transform).AddComponent<BoxCollider>();
-            trigger.isTrigger = true;
-            trigger.size = new Vector3(1f, 1.8f, 1f);
-            trigger.center = new Vector3(0f, 1f, 0f);
-            trigger.gameObject.AddComponent<PlayerCollisionTrigger>();
-            UIController ui = AssetBundle.LoadFromFile("gamecontroller").LoadAsset<GameObject>("GameController").GetComponent<GameController>().uiController;
-            ui.detectionUITemplate = Builder.Make<DetectionUI>("DetectionUI", ui.transform);
-            ui.detectionUITemplate.jaugeImgs = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite() };
-            ui.speechUITemplate = Builder.Make<SpeechUI>("SpeechUI", ui.transform);
-            foreach (PNJSkinType skinType in Enum.GetValues(typeof(PNJSkinType)))
-            {
-                string name = "skin_" + skinType.ToString().ToLower();
-                PNJSkin skin = AssetBundle.LoadFromFile(name).LoadAsset<GameObject>(name).GetComponent<PNJSkin>();
-                skin.variations = new GameObject[0];
-                HumanoidMove pnjMove = skin.gameObject.AddComponent<HumanoidMove>();
-                Builder.Fill(pnjMove, 0);
-                Settle(pnjMove);
-                pnjMove.GetComponentInChildren<HumanoidAnimator>().footStepSound.footStepSoundEvents = new[] { "Play_FS_Pnj" };
-            }
-            return player;
-        });
-    }
-
-    private static void Settle(HumanoidMove move)
-    {
-        move.walkSpeed = 2f;
-        move.runSpeed = 4f;
-        move.acceleration = 20f;
-        move.angularSpeed = 720f;
-        move.rotationSpeed = 720f;
-        move.iddleRotationSpeed = 720f;
-        move.onStopSpeed = 10f;
-        move.onStartSpeed = 10f;
-        move.lookAngleMax = 90f;
-    }
-
-    private static void Body(GameObject body, string layer)
-    {
-        body.layer = LayerMask.NameToLayer(layer);
-        BoxCollider box = body.AddComponent<BoxCollider>();
-        box.size = new Vector3(0.6f, 1.8f, 0.6f);
-        box.center = new Vector3(0f, 0.9f, 0f);
-    }
-
-    // TEMP: the title place is also the first game place, where a PNJ loops before the player exists (PNJ.Loop and
+    // The title place is also the first game place, where a PNJ loops before the player exists (PNJ.Loop and
     // PNJDetector.PhysicLoop read it) and stops the title menu's input: the new game is launched as its button does.
     private static GameController Start(Action<Place> content)
     {
@@ -68,7 +14,6 @@ public class PnjTests
         try
         {
             Boot.Start();
-            CompletePrefabs();
             Boot.Run("accept; frames 60");
             PlaceController places = GameController.GetInstance().GetPlaceController();
             places.SelectGameSave(0);
@@ -92,7 +37,7 @@ public class PnjTests
         pnj.tasks = steps;
         pnj.defaultSpot = new InteractionSpot { distanceTargetMax = 1.5f, distanceToActionMax = -1f };
         pnj.padInfos = new AbstractInteractive.InteractionPadInfo { dists = new[] { 3f } };
-        Body(pnj.gameObject, "PNJ");
+        Prefabs.Body(pnj.gameObject, "PNJ");
         return pnj;
     }
 
@@ -440,7 +385,7 @@ public class PnjTests
             door.initialState = 1;
             guard = Builder.Child("Guard", place.transform).AddComponent<Guard>();
             guard.transform.position = new Vector3(4f, 0f, -5f);
-            Body(guard.gameObject, "PNJ");
+            Prefabs.Body(guard.gameObject, "PNJ");
             portal.door = door;
             portal.guard = guard;
         });
@@ -473,7 +418,7 @@ public class PnjTests
             bell.actionTimeMin = 2f;
             bell.interactionSpot = new InteractionSpot { distanceTargetMax = 1.5f, distanceToActionMax = -1f };
             bell.padInfos = new AbstractInteractive.InteractionPadInfo { dists = new float[0] };
-            Body(bell.gameObject, "Decors");
+            Prefabs.Body(bell.gameObject, "Decors");
             PNJ facing = MakePnj(place, new Vector3(5f, 0f, 0f), -90f, Step(null, PNJ.PNJWaitType.NONE));
             facing.detectorTemplate = Detector(PNJDetector.DetectionType.ALERT_LOOK);
             turned = MakePnj(place, new Vector3(3f, 0f, 2f), 0f, Step(null, PNJ.PNJWaitType.NONE), Step(null, PNJ.PNJWaitType.NONE));
@@ -529,7 +474,7 @@ public class PnjTests
         Assert.Contains(AkSoundEngine.calls, call => call.kind == "SetRTPCValue" && call.name == "wind_force" && 0.7f.Equals(call.value) && call.gameObject == wind.gameObject);
         Assert.False(Posted("PostEvent", "Stop_wind_tower"));
         Boot.Run("click 960 815; frames 300");
-        Assert.Equal(GameHost.SECOND_SCENE_NAME, game.GetPlaceController().GetCurrentPlace().gameObject.scene.name);
+        Assert.Equal(Places.SECOND_SCENE_NAME, game.GetPlaceController().GetCurrentPlace().gameObject.scene.name);
         Assert.True(Posted("PostEvent", "Stop_wind_tower"));
     }
 }

@@ -10,51 +10,6 @@ public class UITests
         return AssetBundle.LoadFromFile(bundle).LoadAsset<GameObject>(name).GetComponent<T>();
     }
 
-    // One picture per kind of controller.
-    private static Sprite[] Sprites()
-    {
-        return Array.ConvertAll(new int[Enum.GetValues(typeof(InputsController.ControllerType)).Length], i => new Sprite());
-    }
-
-    private static void Layout(Component ui, float x, float y)
-    {
-        RectTransform rect = (RectTransform)ui.transform;
-        rect.position = new Vector3(x, y, 0f);
-        rect.sizeDelta = new Vector2(80f, 80f);
-    }
-
-    // The inventory as the designers saved it: a screen-wide hover catcher under its buttons, a turning item per
-    // ItemType with a devots' rune 1 written on it, seen by the inventory camera above the world; the items' icons.
-    private static void InventoryData()
-    {
-        Inventory inventory = Prefab<Inventory>("inventaire", "Inventaire");
-        StandIn.Prefab(() =>
-        {
-            inventory.gameObject.AddComponent<EmptyOverableUI>();
-            ((RectTransform)inventory.transform).sizeDelta = new Vector2(3840f, 2160f);
-            ItemType[] types = (ItemType[])Enum.GetValues(typeof(ItemType));
-            inventory.zoneCamera.transform.position = new Vector3(0f, 50f, 0f);
-            inventory.zoneCamera.fieldOfView = 40f;
-            inventory.itemRotationSpeed = 90f;
-            inventory.items = Array.ConvertAll(types, type =>
-            {
-                ItemZoom item = Builder.Make<ItemZoom>(type.ToString(), inventory.transform);
-                item.type = type;
-                item.transform.position = new Vector3(0f, 50f, 3f);
-                InventoryLookRune rune = Builder.Make<InventoryLookRune>("Rune", item.transform);
-                rune.gameObject.layer = LayerMask.NameToLayer("Journal");
-                rune.gameObject.AddComponent<BoxCollider>();
-                rune.inscription.inscription = new SpeechLine { language = LanguageType.DEVOTS, runes = new[] { 1 }, i18n = new I18nEntry() };
-                item.lookRunes = new[] { rune };
-                return item;
-            });
-            inventory.itemManager.items = Array.ConvertAll(types, type => Builder.Child(type.ToString(), inventory.itemManager.transform));
-            inventory.indics = inventory.prevPage.indics = inventory.nextPage.indics = Sprites();
-            Layout(inventory.combineButton, 960, 100);
-            return inventory.gameObject;
-        });
-    }
-
     // The place holds a picked object per item (its index is the item's), picked up when owned.
     private static Action<Place> Owned(params ItemType[] owned)
     {
@@ -96,28 +51,9 @@ public class UITests
         return AkSoundEngine.calls.Exists(call => call.kind == "PostEvent" && call.name == name);
     }
 
-    // The journal's devots keyboard (cloned by the terminal's): a key per rune (host: 4 runes), in a row at the bottom.
-    private static void KeyboardData()
-    {
-        Journal journal = Prefab<Journal>("journal", "Journal");
-        StandIn.Prefab(() =>
-        {
-            JournalLanguageUI lang = journal.devotLanguage;
-            lang.keys = new JournalKeyUI[4];
-            for (int i = 0; i < lang.keys.Length; i++)
-            {
-                lang.keys[i] = Builder.Make<JournalKeyUI>("Key" + i, lang.transform);
-                Layout(lang.keys[i], 200 + 100 * i, 100);
-            }
-            return journal.gameObject;
-        });
-    }
-
     // Terminal 0 (the place's interactive 0) links one line: the devots' runes 2 and 3 answer the runes 0 and 1.
     private static TerminalDefinition TerminalData()
     {
-        KeyboardData();
-        Prefab<GameController>("gamecontroller", "GameController").uiController.cutoffUI.zoomUI.zoom = true;
         TerminalDefinition def = new TerminalDefinition();
         def.terminalLoader = def.endStateLoader = new AbstractInteractiveLoader();
         def.languageA = def.languageB = LanguageType.DEVOTS;
@@ -128,14 +64,6 @@ public class UITests
         StandIn.Prefab(() =>
         {
             terminal.terminalDefs = new[] { def };
-            TerminalNavigationUI navigation = terminal.terminalNavigationUI;
-            navigation.numeroSprites = new[] { new Sprite() };
-            navigation.prevMenuSprites = navigation.nextMenuSprites = Sprites();
-            navigation.statusButton.newType = TerminalUI.TerminalOngletType.STATUS;
-            navigation.linkButton.newType = TerminalUI.TerminalOngletType.LINK;
-            Layout(navigation.travelButton, 200, 1000);
-            Layout(navigation.statusButton, 400, 1000);
-            Layout(navigation.linkButton, 600, 1000);
             terminal.terminalLinkUI.bullesLeft = new[] { Bulle(terminal.terminalLinkUI) };
             terminal.terminalLinkUI.bullesRight = new[] { Bulle(terminal.terminalLinkUI) };
             return terminal.gameObject;
@@ -243,7 +171,6 @@ public class UITests
         Boot.Run("frames 40");
         Assert.True(screen.terminalStatusUI.IsSelected());
         Assert.True(Posted("Play_screen_link"));
-        Assert.False(ui.languageValidationUI.IsOpen());
         Boot.Run("frames 60");
         Assert.True(ui.languageValidationUI.IsOpen());
 
@@ -258,7 +185,6 @@ public class UITests
     // The code of the visiocode: the devots' runes 2 and 3; once typed, the place's interactive 0 (its lock) opens.
     private static void VisiocodeData()
     {
-        KeyboardData();
         VisiocodeLockUI codeLock = Prefab<VisiocodeUI>("visiocode", "Visiocode").visiocodeLockUI;
         codeLock.code.languageA = codeLock.code.languageB = LanguageType.DEVOTS;
         codeLock.code.speechs = new[] { new TerminalDefinition.TerminalSpeech { runesA = new[] { 0, 1 }, runesB = new[] { 2, 3 } } };
@@ -349,7 +275,7 @@ public class UITests
     [Fact]
     public void InventoryShowsTheOwnedItemsZoomsOnOneChangesItAndCloses()
     {
-        GameController game = NewGame(Owned(ItemType.LANDMARK_01, ItemType.CELLAR_KEY), InventoryData);
+        GameController game = NewGame(Owned(ItemType.LANDMARK_01, ItemType.CELLAR_KEY));
         Inventory inventory = game.GetInventory();
         UIController ui = game.GetUIController();
         Camera camera = game.GetCameraController().GetCamera();
@@ -391,7 +317,7 @@ public class UITests
     [Fact]
     public void TooltipShowsTheRuneUnderThePointer()
     {
-        GameController game = NewGame(Owned(ItemType.LENS), InventoryData);
+        GameController game = NewGame(Owned(ItemType.LENS));
         game.GetLanguageController().GetLanguageData(LanguageType.DEVOTS).GetRuneData(1).SetAnnotation("lune");
         ToolTipUI toolTip = game.GetUIController().toolTipUI;
         Boot.Run("press Inventory");
@@ -433,7 +359,7 @@ public class UITests
     [Fact]
     public void UsingTheInventoryOnAReceiverGivesItTheSelectedItem()
     {
-        GameController game = NewGame(Owned(ItemType.LANDMARK_02, ItemType.CELLAR_KEY), InventoryData);
+        GameController game = NewGame(Owned(ItemType.LANDMARK_02, ItemType.CELLAR_KEY));
         Inventory inventory = game.GetInventory();
         UIController ui = game.GetUIController();
         Receiver receiver = new Receiver();

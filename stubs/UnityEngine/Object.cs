@@ -23,6 +23,11 @@ namespace UnityEngine
             set => objectName = value;
         }
 
+        public override string ToString()
+        {
+            return name + " (" + GetType().FullName + ")";
+        }
+
         public int GetInstanceID()
         {
             return id;
