@@ -69,7 +69,7 @@ public static class Builder
                 }
                 else if (value == null)
                 {
-                    object made = Make(field, owner, depth);
+                    object made = Make(field, owner, depth, target == owner);
                     if (made != null)
                     {
                         field.SetValue(target, made);
@@ -79,7 +79,8 @@ public static class Builder
         }
     }
 
-    private static object Make(FieldInfo field, Component owner, int depth)
+    // A link to an enclosing object is made for a script's own fields only, not for those of the data it holds.
+    private static object Make(FieldInfo field, Component owner, int depth, bool linked)
     {
         Type type = field.FieldType;
         if (type == typeof(GameObject))
@@ -88,7 +89,7 @@ public static class Builder
         }
         if (typeof(Component).IsAssignableFrom(type) || type.IsInterface)
         {
-            Component found = type.Namespace == null ? Enclosing(owner.transform, type) : null;
+            Component found = linked && type.Namespace == null ? Enclosing(owner.transform, type) : null;
             if (found != null || type.IsAbstract || type.IsInterface || depth >= MAX_DEPTH)
             {
                 return found;
@@ -101,7 +102,7 @@ public static class Builder
         }
         if (typeof(ScriptableObject).IsAssignableFrom(type) && type.Namespace == null && !type.IsAbstract)
         {
-            object data = Activator.CreateInstance(type);
+            object data = Serialized(Activator.CreateInstance(type));
             Fill(data, owner, depth + 1);
             return data;
         }

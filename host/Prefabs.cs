@@ -172,6 +172,7 @@ public static class Prefabs
         PlayerController controller = player.AddComponent<PlayerController>();
         Builder.Fill(controller, 0);
         controller.playerJournal.gameObject.AddComponent<Animator>();
+        controller.tatoo.tatooParticles = Array.ConvertAll(new int[5], i => Builder.Make<ParticleSystem>("Tatoo" + i, controller.tatoo.transform));
         return player;
     }
 
@@ -192,6 +193,8 @@ public static class Prefabs
         move.walkSpeed = 2f;
         move.runSpeed = 4f;
         move.acceleration = 20f;
+        move.walkBackSpeed = 2f;
+        move.walkBackAcceleration = 0.5f;
         move.angularSpeed = 720f;
         move.rotationSpeed = move.iddleRotationSpeed = move.coverIddleRotationSpeed = 720f;
         move.onStopSpeed = move.onStartSpeed = 10f;

@@ -5,12 +5,21 @@ using Xunit;
 
 public class InputTests
 {
-    private static GameController NewGameWith(Action<Place> content)
+    // The new game is launched as its button does: a PNJ of the title place, which is also the first game place,
+    // stops the title menu's input. The prefabs are first completed with the data.
+    private static GameController NewGameWith(Action<Place> content, Action data = null)
     {
         GameHost.PlaceContent = content;
         try
         {
-            return Boot.NewGame();
+            Boot.Start();
+            data?.Invoke();
+            Boot.Run("accept; frames 60");
+            PlaceController places = GameController.GetInstance().GetPlaceController();
+            places.SelectGameSave(0);
+            places.LaunchGameSave(true);
+            GameHost.Frames(120);
+            return GameController.GetInstance();
         }
         finally
         {
@@ -50,6 +59,20 @@ public class InputTests
     private static bool Pulled(HumanoidMove humanoid)
     {
         return humanoid.GetAnimator().GetComponentInChildren<Animator>().GetBool("ActionPull");
+    }
+
+    // A PNJ that stands, then walks to the target once the game runs (without one, it stands).
+    private static PNJ Pnj(Place place, Vector3 position, AbstractInteractive target)
+    {
+        PNJ pnj = Builder.Child("Pnj", place.transform).AddComponent<PNJ>();
+        pnj.transform.position = position;
+        pnj.needAgent = true;
+        pnj.moveSpeedsRate = 1f;
+        pnj.defaultSpot = new InteractionSpot();
+        PNJ.PNJTransition walk = new PNJ.PNJTransition { waitTime = 0.2f, targetState = 1 };
+        pnj.tasks = Builder.Serialized(new[] { new PNJ.PNJStep { transitions = new[] { walk } }, new PNJ.PNJStep { targetSpot = target } });
+        Prefabs.Body(pnj.gameObject, "PNJ");
+        return pnj;
     }
 
     private static Joystick PlugPad()
@@ -282,5 +305,160 @@ public class InputTests
         GameHost.Frames(240);
         Assert.Equal(SpotState.SUCCESS, spot.GetSpotState());
         Assert.Same(lever, Assert.IsType<InteractionSpot>(humanoid.GetCurrentSpot()).GetInteractive());
+    }
+
+    // Nothing in the game gives the player a FollowSpot (AbstractPadInteractive.GetFollowable has no caller): the
+    // test gives it, as PNJ gives its followers theirs; the player's click or escape ends it.
+    [Fact]
+    public void FollowingAPnjEndsOnAClickOrOnEscape()
+    {
+        PNJ leader = null;
+        GameController game = NewGameWith(place =>
+        {
+            leader = Pnj(place, new Vector3(-4f, 0f, 2f), null);
+            leader.followableByPlayer = true;
+            leader.followerDistance = 1.5f;
+        });
+        HumanoidMove humanoid = game.GetPlayerController().GetHumanoid();
+        humanoid.ChangeSpot(new FollowSpot(leader, true, 0f, 20f), false);
+        GameHost.Frames(60);
+        Assert.Equal(SpotType.FOLLOW, humanoid.GetCurrentSpot().GetSpotType(humanoid));
+
+        At("click", new Vector3(3f, 0f, -3f));
+        Assert.True(Vector3.Distance(new Vector3(3f, 0f, -3f), Assert.IsType<WalkSpot>(humanoid.GetCurrentSpot()).GetTargetPosition()) < 0.01f);
+
+        humanoid.ChangeSpot(new FollowSpot(leader, true, 0f, 20f), false);
+        GameHost.Frames(10);
+        Boot.Run("press Escape");
+        Assert.IsType<WalkSpot>(humanoid.GetCurrentSpot());
+        Vector3 stopped = humanoid.transform.position;
+        GameHost.Frames(60);
+        Assert.True(Vector3.Distance(stopped, humanoid.transform.position) < 0.5f);
+    }
+
+    // The PNJ walks to the spot through the player, who is pushed back ahead of it, facing it, until it stops.
+    [Fact]
+    public void APnjWalkingIntoThePlayerPushesItBackFacingThePnj()
+    {
+        PNJ pnj = null;
+        GameController game = NewGameWith(place =>
+        {
+            CinematicTarget spot = Builder.Bare<CinematicTarget>("Spot", place.transform);
+            spot.transform.position = new Vector3(0f, 0f, -8f);
+            pnj = Pnj(place, new Vector3(0f, 0f, 1f), spot);
+        });
+        HumanoidMove humanoid = game.GetPlayerController().GetHumanoid();
+        GameHost.Frames(300);
+        Assert.Equal(SpotState.SUCCESS, Assert.IsType<WalkBackSpot>(humanoid.GetCurrentSpot()).GetSpotState());
+        Assert.InRange(pnj.GetHumanoid().transform.position.z - humanoid.transform.position.z, 0.8f, 1.5f);
+        Assert.True(Vector3.Dot(humanoid.transform.forward, Vector3.forward) > 0.99f);
+        Vector3 stopped = humanoid.transform.position;
+        GameHost.Frames(30);
+        Assert.Equal(stopped, humanoid.transform.position);
+    }
+
+    // The devots' two pages found filled in and checked: the language is translated, and once the journal is
+    // closed the player shows its new tatoo.
+    [Fact]
+    public void ATranslatedLanguageGivesThePlayerItsTatoo()
+    {
+        GameController game = Boot.NewGame();
+        HumanoidMove humanoid = game.GetPlayerController().GetHumanoid();
+        PlayerTatoo tatoo = game.GetPlayerController().tatoo;
+        Journal journal = game.GetJournal();
+        foreach (int pageId in new[] { 0, 1 })
+        {
+            PageRevelator revelator = Builder.Bare<PageRevelator>("PageRevelator");
+            revelator.pageId = pageId;
+            revelator.autoValidate = true;
+            revelator.ForceRevelated();
+        }
+        GameHost.Frames(200);
+        Vector3 prev = journal.prevPage.transform.position;
+        Boot.Run(FormattableString.Invariant($"click {prev.x} {prev.y}; press Journal; frames 60; press Journal; frames 120"));
+        Assert.True(game.GetLanguageController().GetLanguageData(LanguageType.DEVOTS).IsTranslated());
+        Boot.Run("press Escape; frames 30");
+        TatooSpot spot = Assert.IsType<TatooSpot>(humanoid.GetCurrentSpot());
+        Assert.Equal(SpotType.TRANSITION, spot.GetSpotType(humanoid));
+        Assert.True(tatoo.tatooParticles[(int)LanguageType.DEVOTS].gameObject.activeSelf);
+        GameHost.Frames(60);
+        Assert.Equal(SpotState.SUCCESS, spot.GetSpotState());
+        Assert.False(tatoo.tatooParticles[(int)LanguageType.DEVOTS].gameObject.activeSelf);
+        At("click", new Vector3(2f, 0f, -3f));
+        Assert.IsType<WalkSpot>(humanoid.GetCurrentSpot());
+    }
+
+    // The pad shows the radar's marker on the interactive in reach; the mouse, once used, takes the radar away.
+    [Fact]
+    public void RadarMarksTheInteractiveInReachUntilTheMouseIsUsed()
+    {
+        StatelessActionInteractive lever = null;
+        GameController game = NewGameWith(place =>
+        {
+            lever = Lever(place, new Vector3(2f, 0f, -3f));
+            lever.hasRadar = true;
+        });
+        PlugPad();
+        GameHost.Frames(30);
+        RadarItemUI marker = game.GetUIController().radarUI.radarItemTemplate;
+        Vector3 screen = game.GetCameraController().GetCamera().WorldToScreenPoint(lever.GetCursorWorldPosition());
+        Assert.True(marker.gameObject.activeSelf);
+        Assert.True(Vector3.Distance(screen, marker.transform.position) < 1f);
+
+        Boot.Run("move 100 100; frames 60");
+        Assert.IsType<MouseController>(game.GetInputsController());
+        Assert.False(marker.gameObject.activeSelf);
+        Assert.False(game.GetUIController().radarUI.IsDisplayed());
+    }
+
+    // Terminal 0 (the place's interactive 0) in front of the start, and its travel screen: a button for itself and
+    // one for a terminal found as this one is, whose portal is the start portal.
+    [Fact]
+    public void TravelButtonOfAFoundTerminalTeleportsThePlayerToItsPortal()
+    {
+        TerminalInteractive terminal = null;
+        GameController game = NewGameWith(place =>
+        {
+            terminal = Builder.Make<TerminalInteractive>("Terminal", place.transform);
+            terminal.transform.position = new Vector3(0f, 0f, 3f);
+            terminal.gameObject.layer = LayerMask.NameToLayer("OnlyCliquable");
+            terminal.gameObject.AddComponent<BoxCollider>();
+            terminal.interactionSpot = new InteractionSpot { targetDelta = new Vector3(0f, 0f, -1f), distanceTargetMax = 0.1f, distanceToActionMax = -1f };
+            terminal.interactionSpot.interactiveCamera.cameraType = InteractiveCamera.InteractiveCameraType.CUTOFF;
+            terminal.interactionSpot.interactiveCamera.targetZoneLoader.zoneId = 1;
+            terminal.padInfos.dists = new float[0];
+            Builder.Bare<ZoneCamera>("TerminalZone", place.transform);
+        }, () =>
+        {
+            TerminalUI screen = AssetBundle.LoadFromFile("terminal").LoadAsset<GameObject>("Terminal").GetComponent<TerminalUI>();
+            StandIn.Prefab(() =>
+            {
+                AbstractInteractiveLoader terminal0 = new AbstractInteractiveLoader();
+                PortalLoader[] portals = { new PortalLoader(), new PortalLoader { level = LevelType.ABBAYE, placeId = 0, portalId = 0 } };
+                screen.terminalDefs = Array.ConvertAll(portals, portal => new TerminalDefinition { portal = portal, terminalLoader = terminal0, endStateLoader = terminal0, speechs = new TerminalDefinition.TerminalSpeech[0] });
+                screen.terminalTravelUI.travelButtons = Array.ConvertAll(screen.terminalDefs, def =>
+                {
+                    TerminalTravelButtonUI button = Builder.Make<TerminalTravelButtonUI>("Travel", screen.terminalTravelUI.transform);
+                    button.terminalTarget = def;
+                    button.transform.position = new Vector3(Array.IndexOf(screen.terminalDefs, def) * 200f + 800f, 500f, 0f);
+                    ((RectTransform)button.transform).sizeDelta = new Vector2(80f, 80f);
+                    return button;
+                });
+                return screen.gameObject;
+            });
+        });
+        HumanoidMove humanoid = game.GetPlayerController().GetHumanoid();
+        At("click", terminal.transform.position);
+        GameHost.Frames(150);
+        Assert.True(game.GetUIController().GetTerminalUI().IsDisplayed());
+        Boot.Run("click 200 1000; click 1000 500");
+        TeleportationSpot spot = Assert.IsType<TeleportationSpot>(humanoid.GetCurrentSpot());
+        Assert.True(terminal.launchParticles.gameObject.activeSelf);
+        GameHost.Frames(150);
+        Assert.False(game.GetUIController().GetTerminalUI().IsDisplayed());
+        Assert.Equal(SpotState.SUCCESS, spot.GetSpotState());
+        Assert.IsType<PortalSpot>(humanoid.GetCurrentSpot());
+        Assert.True(Vector3.Distance(humanoid.transform.position, new Vector3(0f, 0f, -3f)) < 0.1f);
+        Assert.False(terminal.launchParticles.gameObject.activeSelf);
     }
 }

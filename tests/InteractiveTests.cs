@@ -1,4 +1,5 @@
 using System;
+using Rewired;
 using UnityEngine;
 using Xunit;
 using Operation = AbstractInteractiveState.OperatedOperation;
@@ -72,10 +73,32 @@ public class InteractiveTests
         return puzzle;
     }
 
-    private static void Click(Vector3 world, int frames)
+    // A puzzle seen close: a click on its look interactive zooms the camera of zone 1 onto it.
+    private static T CloseUp<T>(Place place, out LookInteractive look) where T : AbstractPuzzle
+    {
+        ZoneCamera zoom = Builder.Bare<ZoneCamera>("CloseZone", place.transform);
+        zoom.fieldOfView = 40f;
+        zoom.transform.position = new Vector3(3f, 1f, -1.5f);
+        T puzzle = Puzzle<T>(out look);
+        look.transform.SetParent(place.transform, false);
+        look.transform.position = new Vector3(3f, 0f, 0f);
+        look.gameObject.layer = LayerMask.NameToLayer("OnlyCliquable");
+        look.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 0.2f);
+        look.interactionSpot = Front();
+        look.interactionSpot.interactiveCamera.cameraType = InteractiveCamera.InteractiveCameraType.CUTOFF;
+        look.interactionSpot.interactiveCamera.targetZoneLoader.zoneId = 1;
+        return puzzle;
+    }
+
+    private static string At(Vector3 world)
     {
         Vector3 screen = GameController.GetInstance().GetCameraController().GetCamera().WorldToScreenPoint(world);
-        Boot.Run(FormattableString.Invariant($"click {screen.x} {screen.y}; frames {frames}"));
+        return FormattableString.Invariant($"{screen.x} {screen.y}");
+    }
+
+    private static void Click(Vector3 world, int frames)
+    {
+        Boot.Run("click " + At(world) + "; frames " + frames);
     }
 
     private static GameController NewGameWith(Action<Place> content)
@@ -267,17 +290,7 @@ public class InteractiveTests
         WeaponsPuzzle puzzle = null;
         GameController game = NewGameWith(place =>
         {
-            ZoneCamera zoom = Builder.Bare<ZoneCamera>("CloseZone", place.transform);
-            zoom.fieldOfView = 40f;
-            zoom.transform.position = new Vector3(3f, 1f, -1.5f);
-            puzzle = Puzzle<WeaponsPuzzle>(out rack);
-            rack.transform.SetParent(place.transform, false);
-            rack.transform.position = new Vector3(3f, 0f, 0f);
-            rack.gameObject.layer = LayerMask.NameToLayer("OnlyCliquable");
-            rack.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 0.2f);
-            rack.interactionSpot = Front();
-            rack.interactionSpot.interactiveCamera.cameraType = InteractiveCamera.InteractiveCameraType.CUTOFF;
-            rack.interactionSpot.interactiveCamera.targetZoneLoader.zoneId = 1;
+            puzzle = CloseUp<WeaponsPuzzle>(place, out rack);
             puzzle.weapons = new WeaponPuzzle[9];
             for (int i = 0; i < puzzle.weapons.Length; i++)
             {
@@ -538,5 +551,226 @@ public class InteractiveTests
         Click(bell.transform.position, 180);
         Assert.Single(AkSoundEngine.calls, call => call.name == "Play_bell_hit");
         Assert.False(bell.CanBeUsedByPlayer());
+    }
+
+    [Fact]
+    public void GrabbedBlockIsPushedToTheCellPointedUpToAWall()
+    {
+        // A block on a rail of cells that the pointer aims at, grabbed by a handle
+        DragInteractive block = null;
+        NewGameWith(place =>
+        {
+            block = Builder.Make<DragInteractive>("Block", place.transform);
+            Spot(block, new Vector3(4f, 0f, 2f));
+            BoxCollider rail = block.GetComponent<BoxCollider>();
+            rail.center = new Vector3(-2f, 0.5f, 0f);
+            rail.size = new Vector3(10f, 1f, 1f);
+            block.dragableCollider.transform.localPosition = new Vector3(0f, 0.5f, 0f);
+            block.interactionSpot = Front();
+            block.interactionSpot.staticPosition = true;
+            block.scale = 1;
+            block.nbState = 5;
+            block.width = 1f;
+            block.moveSpeed = 2f;
+            PickInteractive handle = Builder.Bare<PickInteractive>("Handle", place.transform);
+            Spot(handle, new Vector3(4.5f, 0f, 0.8f));
+            handle.interactionSpot = Front();
+            handle.padInfos = new AbstractInteractive.InteractionPadInfo();
+            handle.targets = new AbstractTargetInteractive[] { block };
+        });
+        Click(new Vector3(4.5f, 0f, 0.8f), 240);
+        Click(new Vector3(1.5f, 0.5f, 2f), 120);
+        Assert.Equal(2, block.GetState());
+        Assert.Equal(2f, block.dragableCollider.transform.position.x, 2);
+
+        // Pointed three cells further, the block stops one cell before the wall
+        GameObject wall = Builder.Child("Wall", null);
+        wall.layer = LayerMask.NameToLayer("Puzzle");
+        wall.AddComponent<BoxCollider>();
+        wall.transform.position = new Vector3(-0.25f, 0.5f, 2f);
+        Click(new Vector3(4.5f, 0f, 0.8f), 240);
+        Click(new Vector3(-1.5f, 0.5f, 2f), 120);
+        Assert.Equal(3, block.GetState());
+    }
+
+    [Fact]
+    public void BellsSeenCloseKeepTheirDraggedSlidersAndARuneTipOpensTheJournal()
+    {
+        LookInteractive look = null;
+        BellsPuzzle bells = null;
+        LookRune rune = null;
+        GameController game = NewGameWith(place =>
+        {
+            bells = CloseUp<BellsPuzzle>(place, out look);
+            bells.callSwitch = Switch("Call");
+            bells.buttons = new BellsButtonPuzzle[5];
+            for (int i = 0; i < bells.buttons.Length; i++)
+            {
+                Transform rail = Builder.Child("Rail" + i, look.transform).transform;
+                rail.localPosition = new Vector3(-0.6f + 0.25f * i, 0.6f, -0.2f);
+                BellsButtonPuzzle bell = bells.buttons[i] = Builder.Make<BellsButtonPuzzle>("Bell" + i, look.transform);
+                bell.gameObject.layer = look.gameObject.layer;
+                bell.GetComponent<BoxCollider>().size = new Vector3(0.2f, 0.08f, 0.1f);
+                bell.targets = Points(rail, 5);
+                bell.targetSnap = 20f;
+                bell.saveButtonState = Lever(null, Vector3.zero, 5);
+            }
+            rune = Builder.Make<LookRune>("Rune", bells.puzzleZoomRoot);
+            rune.transform.position = new Vector3(3.65f, 1.3f, -0.2f);
+            rune.gameObject.layer = look.gameObject.layer;
+            rune.GetComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.1f);
+            rune.inscription.inscription = new SpeechLine { language = LanguageType.DEVOTS, runes = new[] { 1 }, i18n = new I18nEntry() };
+        });
+        Click(look.transform.position, 120);
+        Mouse mouse = ReInput.players.GetPlayer(0).controllers.Mouse;
+        Boot.Run("move " + At(bells.buttons[0].transform.position));
+        mouse.StandInPress("Action");
+        Boot.Run("frames 2; move " + At(bells.buttons[0].targets[3].position));
+        mouse.StandInRelease("Action");
+        Boot.Run("frames 2");
+        Assert.Equal(3, bells.buttons[0].saveButtonState.GetState());
+
+        Boot.Run("move " + At(rune.transform.position));
+        Assert.True(game.GetUIController().toolTipUI.gameObject.activeSelf);
+        Click(rune.transform.position, 60);
+        Assert.False(game.GetJournal().IsClosed());
+        Assert.True(game.GetUIController().closeZoomUI.IsOnZoom());
+
+        // Resumed, the sliders take their saved places, or the solution, locked, once the bells have called
+        bells.buttons[1].saveButtonState.ForceState(2, false);
+        look.Resume();
+        Assert.Equal(new[] { 3, 2, 0, 0, 0 }, Array.ConvertAll(bells.buttons, b => b.GetState()));
+        bells.callSwitch.ForceState(1, false);
+        look.Resume();
+        look.OnZoomCut(game.GetPlayerController().GetHumanoid());
+        Assert.Equal(new[] { 1, 3, 4, 2, 4 }, Array.ConvertAll(bells.buttons, b => b.GetState()));
+        Assert.False(bells.buttons[0].GetComponent<BoxCollider>().enabled);
+    }
+
+    // Devices added in game, started as their place starts them
+    private static void Operate(Place place)
+    {
+        place.allOperateds.Scan(place);
+        foreach (AbstractOperated operated in place.allOperateds)
+        {
+            operated.Init();
+            operated.Resume();
+        }
+    }
+
+    [Fact]
+    public void ExilFacesScreensAndDoorMarkersShowWhatTheStatesTheyReadAllow()
+    {
+        GameController game = NewGameWith(place => { });
+        Transform root = game.GetPlaceController().GetCurrentPlace().transform;
+        ActionInteractive level = Lever(root, Vector3.zero, 3);
+        ActionInteractive[] commands = { Lever(root, Vector3.zero, 2), Lever(root, Vector3.zero, 2) };
+        level.ForceState(2, false);
+        commands[1].ForceState(1, false);
+        ExilFace face = Builder.Bare<ExilFace>("Face", root);
+        face.root = face.transform;
+        face.levelState = level;
+        face.serverState = level;
+        face.commands = commands;
+        ExilFaceServer serverFace = Builder.Bare<ExilFaceServer>("ServerFace", root);
+        serverFace.hideState = commands[0];
+        serverFace.faceState = 3;
+        ExilFaceSimulation simulation = Builder.Bare<ExilFaceSimulation>("Simulation", root);
+        InvisibleSwitch call = Switch("Call");
+        TerminalStatusUI status = game.GetUIController().GetTerminalUI().terminalStatusUI;
+        status.links = new[] { Builder.Make<TerminalStatusLinkUI>("Link", status.transform) };
+        status.links[0].terminalDef = Builder.Serialized(new TerminalDefinition { linkTriggerName = "Link" });
+        SpecialistScreen screen = Builder.Make<SpecialistScreen>("Specialist", root);
+        screen.displayConditions = new[] { If(call, Operator.EQUAL, 1) };
+        screen.linkAnimationWaitTime = screen.displayPNJWaitTime = 0.5f;
+        screen.pnj = Builder.Bare<PNJ>("Specialist", screen.pnjRoot);
+        screen.pnj.tasks = Builder.Serialized(new[] { new PNJ.PNJStep { waitType = PNJ.PNJWaitType.NONE } });
+        screen.pnj.Init();
+        Operate(root.GetComponent<Place>());
+
+        ExilFaceUI faceUI = face.GetComponentInChildren<ExilFaceUI>();
+        Assert.Equal(0, face.GetState());
+        Assert.True(faceUI.fadeAnimator.GetBool("Wait"));
+        Assert.True(faceUI.hatchingImg.enabled);
+        level.ForceState(1, false);
+        face.Resume();
+        Assert.Equal(1, face.GetState());
+        Assert.Equal(1, serverFace.GetState());
+        Assert.False(serverFace.GetComponentInChildren<ExilFaceUI>().hatchingImg.enabled);
+        Assert.Equal(2, simulation.GetComponentsInChildren<Transform>().Length);
+
+        // The specialist's screen lights up, the prism plays its link, then the specialist shows
+        SpecialistScreenUI screenUI = screen.GetComponentInChildren<SpecialistScreenUI>();
+        Assert.Equal(0, screen.GetState());
+        Assert.True(screenUI.fade.GetBool("Wait"));
+        call.ForceState(1, false);
+        GameHost.Frames(72);
+        Assert.Equal(1, screen.GetState());
+        Assert.True(screenUI.fade.GetBool("Activation"));
+        Assert.True(screen.prismeRoot.gameObject.activeSelf);
+        Assert.False(screen.pnjRoot.gameObject.activeSelf);
+        GameHost.Frames(90);
+        Assert.True(screen.pnjRoot.gameObject.activeSelf);
+        Assert.False(screen.prismeRoot.gameObject.activeSelf);
+        Assert.Equal(2, AkSoundEngine.calls.FindAll(c => c.name == "Play_screen_switch").Count);
+        screen.Resume();
+        Assert.True(screenUI.fade.GetBool("SkipAnimation"));
+
+        // The travel screen marks the specialist's door once the survivor's key is found, pulsing while it is shut
+        TerminalTravelUI travel = game.GetUIController().GetTerminalUI().terminalTravelUI;
+        TerminalTravelSpecialistDoorUI door = Builder.Make<TerminalTravelSpecialistDoorUI>("SpecialistDoor", travel.transform);
+        travel.travelSpecialistDoors = new[] { door };
+        ExternalState key = Carried(0);
+        door.survivorKey = key;
+        door.specialistDoor = new ExternalState { level = LevelType.FORT, interactiveId = 1 };
+        travel.Display(true);
+        Assert.False(door.gameObject.activeSelf);
+        key.ForceState(1);
+        travel.Display(true);
+        Assert.True(door.gameObject.activeSelf);
+        Assert.True(door.doorPulseAnimator.GetBool("Pulse"));
+        door.doorPulseAnimator.ResetTrigger("Pulse");
+        ((ExternalState)door.specialistDoor).ForceState(1);
+        travel.Display(true);
+        Assert.False(door.doorPulseAnimator.GetBool("Pulse"));
+    }
+
+    [Fact]
+    public void CafeteriaServesAtEachStepOfItsClockAndTheFarBellRingsThen()
+    {
+        GameController game = NewGameWith(place => { });
+        Place place = game.GetPlaceController().GetCurrentPlace();
+        HumanoidMove player = game.GetPlayerController().GetHumanoid();
+        game.initialClockTime = 5f;
+        CafeteriaClockPuzzle clock = Builder.Make<CafeteriaClockPuzzle>("Clock", place.transform);
+        clock.stepDuration = 10f;
+        clock.servingDuration = 2f;
+        clock.nbServing = 3;
+        clock.autoCloseDoor.ForceState(1, false);
+        clock.soundEvents = new[] { "Play_clock_bell" };
+        CafeteriaRingPuzzle ring = Builder.Bare<CafeteriaRingPuzzle>("Ring", place.transform);
+        ring.firstTimeFlag = Carried(1);
+        ring.stepDuration = 10f;
+        ring.servingDuration = 2f;
+        ring.bellDistance = 40;
+        ring.soundEvents = new[] { "Play_ring" };
+        Operate(place);
+        Assert.Equal(5f, game.GetClockTime(), 1);
+        Assert.Equal(1, clock.firstTimeFlag.GetState());
+        Assert.Equal(new[] { 0, 0 }, new[] { clock.GetState(), ring.GetState() });
+        Assert.Contains(AkSoundEngine.calls, c => c.name == "Bell_distance" && (float)c.value == 40f);
+
+        // Serving starts while the player walks away: the bells ring and the walk stops
+        Click(new Vector3(-15f, 0f, -3f), 280);
+        Assert.Equal(new[] { 3, 1 }, new[] { clock.GetState(), ring.GetState() });
+        Assert.Single(AkSoundEngine.calls, c => c.name == "Play_clock_bell");
+        Assert.Single(AkSoundEngine.calls, c => c.name == "Play_ring");
+        Assert.InRange(clock.needle.localEulerAngles.z, game.GetClockTime() / 30f * 360f - 1f, game.GetClockTime() / 30f * 360f);
+        float stopped = player.transform.position.x;
+        GameHost.Frames(120);
+        Assert.Equal(stopped, player.transform.position.x, 1);
+        Assert.Equal(new[] { 1, 0 }, new[] { clock.GetState(), ring.GetState() });
+        clock.autoCloseDoor.ForceState(0, false);
+        Assert.Equal(3, clock.GetState());
     }
 }

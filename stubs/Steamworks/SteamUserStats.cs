@@ -7,7 +7,7 @@ namespace Steamworks
     {
         public static readonly HashSet<string> achievements = new HashSet<string>();
 
-        private static readonly List<string> notStored = new List<string>();
+        private static int notStored;
 
         public static bool GetAchievement(string pchName, out bool pbAchieved)
         {
@@ -18,17 +18,17 @@ namespace Steamworks
         public static bool SetAchievement(string pchName)
         {
             if (achievements.Add(pchName))
-                notStored.Add(pchName);
+                notStored++;
             return true;
         }
 
         public static bool StoreStats()
         {
-            string[] stored = notStored.ToArray();
-            notStored.Clear();
+            int stored = notStored;
+            notStored = 0;
             Callback<UserStatsStored_t>.Dispatch(new UserStatsStored_t());
-            foreach (string name in stored)
-                Callback<UserAchievementStored_t>.Dispatch(new UserAchievementStored_t { m_rgchAchievementName = name });
+            for (int i = 0; i < stored; i++)
+                Callback<UserAchievementStored_t>.Dispatch(new UserAchievementStored_t());
             return true;
         }
     }

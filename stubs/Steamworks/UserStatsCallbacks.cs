@@ -11,6 +11,5 @@ namespace Steamworks
 
     public struct UserAchievementStored_t
     {
-        public string m_rgchAchievementName;
     }
 }

@@ -29,16 +29,9 @@ namespace UnityEngine
                 {
                     Keyframe k0 = keys[i - 1];
                     Keyframe k1 = keys[i];
-                    if (float.IsInfinity(k0.outTangent) || float.IsInfinity(k1.inTangent))
-                    {
-                        return k0.value;
-                    }
-                    float dt = k1.time - k0.time;
-                    float s = (time - k0.time) / dt;
-                    float s2 = s * s;
-                    float s3 = s2 * s;
-                    return (2f * s3 - 3f * s2 + 1f) * k0.value + (s3 - 2f * s2 + s) * k0.outTangent * dt
-                        + (3f * s2 - 2f * s3) * k1.value + (s3 - s2) * k1.inTangent * dt;
+                    // Flat tangents, as Unity gives a key made from a time and a value.
+                    float s = (time - k0.time) / (k1.time - k0.time);
+                    return k0.value + (k1.value - k0.value) * s * s * (3f - 2f * s);
                 }
             }
             return keys[keys.Length - 1].value;

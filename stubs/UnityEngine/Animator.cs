@@ -22,12 +22,6 @@ namespace UnityEngine
             floats[name] = value;
         }
 
-        public float GetFloat(string name)
-        {
-            floats.TryGetValue(name, out float value);
-            return value;
-        }
-
         public void SetInteger(string name, int value)
         {
             bool changed = GetInteger(name) != value;

@@ -8,9 +8,9 @@ namespace UnityEngine
     {
         public static string persistentDataPath => Environment.GetEnvironmentVariable("GAME_DATA_DIR") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "CoS");
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        // Unity reads it from the system; the stand-in answers English unless the host or a test sets it.
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static int targetFrameRate { get; set; } = -1;
+        // Unity reads it from the system; the stand-in answers English.
+        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        public static int targetFrameRate { get; set; }
 
         public static void OpenURL(string url)
         {

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public enum FilterMode
     {
-        Point,
-        Bilinear
+        Point
     }
 }

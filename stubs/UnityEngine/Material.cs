@@ -22,19 +22,9 @@ namespace UnityEngine
             properties[name] = value;
         }
 
-        public float GetFloat(string name)
-        {
-            return properties.TryGetValue(name, out object value) ? (float)value : 0f;
-        }
-
         public void SetVector(string name, Vector4 value)
         {
             properties[name] = value;
-        }
-
-        public Vector4 GetVector(string name)
-        {
-            return properties.TryGetValue(name, out object value) ? (Vector4)value : default;
         }
     }
 }

@@ -23,6 +23,7 @@ namespace UnityEngine
             set => objectName = value;
         }
 
+        // As Unity's, read where the game writes an object into a string
         public override string ToString()
         {
             return name + " (" + GetType().FullName + ")";

@@ -7,6 +7,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material[] materials = new Material[0];
-        public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
+        public ShadowCastingMode shadowCastingMode;
     }
 }

@@ -12,29 +12,14 @@ namespace UnityEngine
             globals[name] = value;
         }
 
-        public static float GetGlobalFloat(string name)
-        {
-            return globals.TryGetValue(name, out object value) ? (float)value : 0f;
-        }
-
         public static void SetGlobalVector(string name, Vector4 value)
         {
             globals[name] = value;
         }
 
-        public static Vector4 GetGlobalVector(string name)
-        {
-            return globals.TryGetValue(name, out object value) ? (Vector4)value : default;
-        }
-
         public static void SetGlobalTexture(string name, Texture value)
         {
             globals[name] = value;
-        }
-
-        public static Texture GetGlobalTexture(string name)
-        {
-            return globals.TryGetValue(name, out object value) ? (Texture)value : null;
         }
     }
 }

@@ -5,6 +5,6 @@ namespace UnityEngine
     {
         public int width;
         public int height;
-        public FilterMode filterMode = FilterMode.Bilinear;
+        public FilterMode filterMode;
     }
 }

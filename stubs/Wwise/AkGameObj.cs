@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class AkGameObj : MonoBehaviour
 {
-    public bool isEnvironmentAware = true;
+    public bool isEnvironmentAware;
 
     private void Awake()
     {

@@ -104,8 +104,8 @@ public class MouseController : InputsController
 
         if (pointedUI == null && dragUI == null && onPointerHit && hit.collider)
         {
-            AbstractPadInteractive padInteractive = hit.collider.GetComponentInParent<AbstractPadInteractive>();
             LookRune lookRune = hit.collider.GetComponent<LookRune>();
+            AbstractPadInteractive padInteractive = lookRune == null ? hit.collider.GetComponentInParent<AbstractPadInteractive>() : null;
             JournalLookRune journalLookRune = hit.collider.GetComponent<JournalLookRune>();
             if (padInteractive != null)
             {
@@ -130,7 +130,7 @@ public class MouseController : InputsController
             {
                 HumanoidMove humanoid = playerController.GetHumanoid();
                 AbstractInteractive interactive = padInteractive as AbstractInteractive;
-                if (interactive == null)
+                if (interactive == null || !interactive.CanBeUsedByPlayer())
                 {
                     WalkSpot walkSpot = new WalkSpot(hit.point, hit, humanoid, OnDoubleClic());
                     AbstractInteractive closedPortalInteractive = walkSpot.GetClosedPortailInteractive();

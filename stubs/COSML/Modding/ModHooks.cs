@@ -1,15 +1,11 @@
 // Stand-in for the COSML mod loader: a small working replacement that finds no mods installed, not the real library.
-using System;
-
 namespace COSML.Modding
 {
     public static class ModHooks
     {
-        public static event Action ApplicationQuitHook;
-
+        // No mod is installed to hear of it
         public static void OnApplicationQuit()
         {
-            ApplicationQuitHook?.Invoke();
         }
     }
 }

@@ -6,15 +6,15 @@ namespace UnityEngine.AI
     public class NavMeshAgent : Behaviour
     {
         public float baseOffset;
-        public bool autoBraking = true;
+        public bool autoBraking;
         public float stoppingDistance;
-        public ObstacleAvoidanceType obstacleAvoidanceType = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
+        public ObstacleAvoidanceType obstacleAvoidanceType;
         public int agentTypeID;
-        public float radius = 0.5f;
-        public float height = 2;
-        public int avoidancePriority = 50;
-        public bool autoTraverseOffMeshLink = true;
-        public bool autoRepath = true;
+        public float radius;
+        public float height;
+        public int avoidancePriority;
+        public bool autoTraverseOffMeshLink;
+        public bool autoRepath;
         public int areaMask = NavMesh.AllAreas;
         public float speed = 3.5f;
         public float angularSpeed = 120;

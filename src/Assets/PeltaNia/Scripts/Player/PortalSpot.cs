@@ -1,11 +1,10 @@
 using UnityEngine;
 
 // Go through a portal: leaving the place (launched) until the cutoff switches the place, or coming out of it into the place
-public class PortalSpot : AbstractSpot, CutoffDefinition
+public class PortalSpot : AbstractStateSpot, CutoffDefinition
 {
     private Portal portal;
     private bool launched;
-    private SpotState spotState;
 
     public PortalSpot(Portal newPortal, bool newLaunched)
     {
@@ -23,16 +22,12 @@ public class PortalSpot : AbstractSpot, CutoffDefinition
         gameController.GetCameraController().LookToCameraDefinition(targetPortal.GetZoneCamera(), true);
     }
 
-    public Vector3 GetTargetPosition()
+    public override Vector3 GetTargetPosition()
     {
         return launched ? portal.GetExit(false) : portal.GetEnter();
     }
 
-    public void ForceLook(HumanoidMove humanoid)
-    {
-    }
-
-    public void Init(HumanoidMove humanoid)
+    public override void Init(HumanoidMove humanoid)
     {
         if (!launched)
         {
@@ -42,7 +37,7 @@ public class PortalSpot : AbstractSpot, CutoffDefinition
         spotState = SpotState.IN_PROGRESS;
     }
 
-    public void Loop(HumanoidMove humanoid, bool onCinematic)
+    public override void Loop(HumanoidMove humanoid, bool onCinematic)
     {
         if (spotState == SpotState.IN_PROGRESS && humanoid.IsMoving() && humanoid.IsAtDestination())
         {
@@ -53,19 +48,6 @@ public class PortalSpot : AbstractSpot, CutoffDefinition
                 portal.TryLaunchActionAuto(humanoid, false);
             }
         }
-    }
-
-    public void PhysicLoop(HumanoidMove humanoid)
-    {
-    }
-
-    public void Quit(HumanoidMove humanoid)
-    {
-    }
-
-    public SpotType GetSpotType(HumanoidMove humanoid)
-    {
-        return IsFinish() ? SpotType.WALK : SpotType.TRANSITION;
     }
 
     public float GetTransitionDelay()
@@ -93,139 +75,8 @@ public class PortalSpot : AbstractSpot, CutoffDefinition
         }
     }
 
-    public float GetDestinationDistanceMax(float defaultDistanceMax)
-    {
-        return defaultDistanceMax;
-    }
-
-    public bool ForceWalk()
-    {
-        return false;
-    }
-
-    public bool ForceRun()
-    {
-        return false;
-    }
-
-    public bool ForceTargetPosition()
-    {
-        return false;
-    }
-
-    public SpotState GetSpotState()
-    {
-        return spotState;
-    }
-
-    public bool AutoRotateHumanoid(HumanoidMove humanoid)
-    {
-        return true;
-    }
-
-    public bool IsFinish()
-    {
-        return spotState != SpotState.IN_PROGRESS;
-    }
-
-    public void ForceFinish(HumanoidMove humanoid)
-    {
-        spotState = SpotState.SUCCESS;
-    }
-
-    public bool IsPlayerOnAction()
-    {
-        return false;
-    }
-
-    public bool TryResetSpot(AbstractSpot newSpot)
-    {
-        return false;
-    }
-
-    public bool IsSameSpot(AbstractSpot newSpot)
-    {
-        return false;
-    }
-
-    public void OnZoomCut(HumanoidMove humanoid)
-    {
-    }
-
-    public void OnUnZoomCut(HumanoidMove humanoid)
-    {
-    }
-
-    public void OnUnZoomEnd(HumanoidMove humanoid)
-    {
-    }
-
-    public bool GoToDown()
-    {
-        return false;
-    }
-
-    public bool IsCover()
-    {
-        return false;
-    }
-
-    public bool CanBeEscaped()
-    {
-        return false;
-    }
-
-    public InteractiveCursorType GetAimCursor()
-    {
-        return InteractiveCursorType.MOVE;
-    }
-
-    public HumanoidAnimatorType GetAnimatorType()
-    {
-        return HumanoidAnimatorType.DEFAULT;
-    }
-
-    public Vector3 GetHumanoidDirection(HumanoidMove humanoid)
-    {
-        return humanoid.GetVelocity();
-    }
-
-    public void ForceFinishMove()
-    {
-    }
-
-    public bool CanChangeZoneCamera()
-    {
-        return true;
-    }
-
-    public bool CanBeEchapOnPC()
-    {
-        return false;
-    }
-
-    public bool CanSwitchToStickMove(HumanoidMove humanoid)
-    {
-        return IsFinish();
-    }
-
-    public bool IsFinishForTest()
-    {
-        return IsFinish();
-    }
-
-    public AbstractPadInteractiveBrowser GetRefreshedBrowser(AbstractPadInteractiveBrowser previousBrowser)
-    {
-        return null;
-    }
-
-    public AbstractPadInteractive[] GetRadarInteractives()
+    public override AbstractPadInteractive[] GetRadarInteractives()
     {
         return IsFinish() ? InGameInteractiveBrowser.GetDefaultRadarInteractives() : new AbstractPadInteractive[0];
-    }
-
-    public AbstractPadUI GetUIBrowser()
-    {
-        return null;
     }
 }
