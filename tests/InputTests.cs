@@ -5,8 +5,7 @@ using Xunit;
 
 public class InputTests
 {
-    // The new game is launched as its button does: a PNJ of the title place, which is also the first game place,
-    // stops the title menu's input. The prefabs are first completed with the data.
+    // A new game in a place holding the content, the prefabs first completed with the data.
     private static GameController NewGameWith(Action<Place> content, Action data = null)
     {
         GameHost.PlaceContent = content;
@@ -14,11 +13,7 @@ public class InputTests
         {
             Boot.Start();
             data?.Invoke();
-            Boot.Run("accept; frames 60");
-            PlaceController places = GameController.GetInstance().GetPlaceController();
-            places.SelectGameSave(0);
-            places.LaunchGameSave(true);
-            GameHost.Frames(120);
+            Boot.Run(Boot.NEW_GAME);
             return GameController.GetInstance();
         }
         finally

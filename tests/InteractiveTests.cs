@@ -463,20 +463,19 @@ public class InteractiveTests
     [Fact]
     public void ItemGivenToALockIsUsedOnceOpensTheGateAndSavesThePlace()
     {
-        // Added once in game: the title loops the place without a player, which a padlock does not bear
-        GameController game = NewGameWith(place => { });
+        UseItemInteractive padlock = null;
+        ActionInteractive gate = null;
+        GameController game = NewGameWith(place =>
+        {
+            padlock = Builder.Bare<UseItemInteractive>("Padlock", place.transform);
+            Spot(padlock, new Vector3(2f, 0f, 0f));
+            padlock.interactionSpot = Front();
+            padlock.needItem = ItemType.CELLAR_KEY;
+            padlock.hasSavePortal = true;
+            gate = Lever(place.transform, new Vector3(4f, 0f, 0f), 2);
+            padlock.interactiveToForces = new[] { new Portal.PortalActionInteractiveState { actionInteractive = gate, forceState = 1, conditions = new AbstractInteractiveState.InteractiveOperation[0] } };
+        });
         Place place = game.GetPlaceController().GetCurrentPlace();
-        UseItemInteractive padlock = Builder.Bare<UseItemInteractive>("Padlock", place.transform);
-        Spot(padlock, new Vector3(2f, 0f, 0f));
-        padlock.interactionSpot = Front();
-        padlock.needItem = ItemType.CELLAR_KEY;
-        padlock.hasSavePortal = true;
-        ActionInteractive gate = Lever(place.transform, new Vector3(4f, 0f, 0f), 2);
-        padlock.interactiveToForces = new[] { new Portal.PortalActionInteractiveState { actionInteractive = gate, forceState = 1, conditions = new AbstractInteractiveState.InteractiveOperation[0] } };
-        place.allInteractives.Scan(place);
-        padlock.Init();
-        padlock.Resume();
-        padlock.OnChangeCamera(game.GetCameraController().GetTargetZone());
         ExternalState carried = Carried(1);
 
         padlock.OnItem(new ItemDefinition { itemType = ItemType.LENS, ownedState = carried });

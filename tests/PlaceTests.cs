@@ -93,6 +93,35 @@ public class PlaceTests
         }
     }
 
+    // The title place is also the first game place: what a designer puts there waits for the player.
+    [Fact]
+    public void TitlePlaceHoldsPnjLockAndRevelatorWithoutAPlayer()
+    {
+        GameHost.PlaceContent = place =>
+        {
+            PNJ pnj = Builder.Child("Pnj", place.transform).AddComponent<PNJ>();
+            pnj.transform.position = new Vector3(4f, 0f, 4f);
+            pnj.needAgent = true;
+            pnj.defaultSpot = new InteractionSpot();
+            pnj.detectorTemplate = new PNJDetector { detectionType = PNJDetector.DetectionType.ALERT, lookAngleMax = 60f, lookDistMax = 12f };
+            pnj.tasks = Builder.Serialized(new[] { new PNJ.PNJStep { waitType = PNJ.PNJWaitType.NONE } });
+            Prefabs.Body(pnj.gameObject, "PNJ");
+            Builder.Bare<UseItemInteractive>("Padlock", place.transform).needItem = ItemType.CELLAR_KEY;
+            Builder.Bare<PageRevelator>("PageRevelator", place.transform).conditions = new AbstractInteractiveState.OperatedOperation[0];
+        };
+        try
+        {
+            GameController game = Boot.NewGame();
+            Assert.DoesNotContain("Exception", GameHost.Describe());
+            Assert.False(game.GetPlaceController().IsOnTitleScreen());
+            Assert.False(game.GetLanguageController().GetLanguageData(LanguageType.DEVOTS).CanRevelePage(0));
+        }
+        finally
+        {
+            GameHost.PlaceContent = null;
+        }
+    }
+
     [Fact]
     public void WalkingOntoTheDoorLeadsToTheLinkedPlaceAndSavesThePlaceLeft()
     {

@@ -6,20 +6,12 @@ using Xunit;
 // PNJ, guards, detection and sound, placed in the place as a level designer would.
 public class PnjTests
 {
-    // The title place is also the first game place, where a PNJ loops before the player exists (PNJ.Loop and
-    // PNJDetector.PhysicLoop read it) and stops the title menu's input: the new game is launched as its button does.
     private static GameController Start(Action<Place> content)
     {
         GameHost.PlaceContent = content;
         try
         {
-            Boot.Start();
-            Boot.Run("accept; frames 60");
-            PlaceController places = GameController.GetInstance().GetPlaceController();
-            places.SelectGameSave(0);
-            places.LaunchGameSave(true);
-            GameHost.Frames(120);
-            return GameController.GetInstance();
+            return Boot.NewGame();
         }
         finally
         {

@@ -77,6 +77,19 @@ public class SaveTests
         Assert.True(game.GetPlaceController().GetGameSave().GetGameTime() >= (int)played);
     }
 
+    // Saved in the cloister: the first place, loaded beside it but not resumed, answers with the slot's states.
+    [Fact]
+    public void ContinuedSlotOwnsTheItemPickedInAnotherPlace()
+    {
+        Boot.NewGame();
+        Boot.Run("click 745 685; frames 240; click 960 815; frames 300");
+        GameHost.Start();
+        Boot.Run("accept; frames 60; click 960 540; click 960 640; click 960 760; click 960 640; frames 120");
+        GameController game = GameController.GetInstance();
+        Assert.Equal(Places.SECOND_SCENE_NAME, game.GetPlaceController().GetCurrentPlace().gameObject.scene.name);
+        Assert.True(game.GetUIController().inventoryUI.GetItem(ItemType.CELLAR_KEY).IsOwned());
+    }
+
     [Fact]
     public void NewGameOnAUsedSlotStartsFromNothing()
     {

@@ -55,6 +55,7 @@ public class Place : MonoBehaviour
     private Dictionary<HumanoidMove, KeyValuePair<Vector3, PNJ>> spotsToUpdate;
     private bool init;
     private bool onCatch;
+    private bool hasSaveStates;
 
     public void Awake()
     {
@@ -127,21 +128,25 @@ public class Place : MonoBehaviour
                 }
             }
         }
+        hasSaveStates = gameSave != null;
 
         onCatch = false;
         spotsToUpdate.Clear();
 
-        foreach(AbstractInteractive interactive in interactives)
+        if(HasPlayer())
         {
-            interactive.Resume();
-        }
-        foreach(AbstractOperated operated in allOperateds)
-        {
-            operated.Resume();
-        }
-        foreach(Portal portal in portals)
-        {
-            portal.Resume();
+            foreach(AbstractInteractive interactive in interactives)
+            {
+                interactive.Resume();
+            }
+            foreach(AbstractOperated operated in allOperateds)
+            {
+                operated.Resume();
+            }
+            foreach(Portal portal in portals)
+            {
+                portal.Resume();
+            }
         }
         foreach(AbstractLoopSound loopSound in loopSounds)
         {
@@ -153,17 +158,20 @@ public class Place : MonoBehaviour
 
     public void Loop()
     {
-        foreach(AbstractInteractive interactive in interactives)
+        if(HasPlayer())
         {
-            interactive.Loop();
-        }
-        foreach(AbstractOperated operated in allOperateds)
-        {
-            operated.Loop();
-        }
-        foreach(Portal portal in portals)
-        {
-            portal.Loop();
+            foreach(AbstractInteractive interactive in interactives)
+            {
+                interactive.Loop();
+            }
+            foreach(AbstractOperated operated in allOperateds)
+            {
+                operated.Loop();
+            }
+            foreach(Portal portal in portals)
+            {
+                portal.Loop();
+            }
         }
         foreach(AbstractLoopSound loopSound in loopSounds)
         {
@@ -181,6 +189,10 @@ public class Place : MonoBehaviour
 
     public void PhysicLoop()
     {
+        if(!HasPlayer())
+        {
+            return;
+        }
         foreach(AbstractInteractive interactive in interactives)
         {
             interactive.PhysicLoop();
@@ -207,10 +219,20 @@ public class Place : MonoBehaviour
 
     public void LateLoop()
     {
+        if(!HasPlayer())
+        {
+            return;
+        }
         foreach(AbstractOperated operated in allOperateds)
         {
             operated.LateLoop();
         }
+    }
+
+    // On the title no player exists for the interactives and operateds to read : only the sounds go on
+    private bool HasPlayer()
+    {
+        return GameController.GetInstance().GetPlayerController() != null;
     }
 
     public void AddSpotToUpdate(HumanoidMove humanoid, Vector3 target, PNJ leader = null)
@@ -322,6 +344,12 @@ public class Place : MonoBehaviour
     public PNJ[] GetPnjs()
     {
         return GetComponentsInChildren<PNJ>(true);
+    }
+
+    // Until resumed with the slot, the place holds its scene defaults : the slot's states are in the save
+    public bool HasSaveStates()
+    {
+        return hasSaveStates;
     }
 
     public bool CanCover()

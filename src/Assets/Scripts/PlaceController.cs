@@ -162,8 +162,8 @@ public class PlaceController : MonoBehaviour, CutoffDefinition
         gameController.GetInputsController().DisplayCursor(true);
 
         portal.ForcePortalActionInteractiveState();
-        ResumePlace(portal.GetPlace(), portal, false, true, true, portal.GetZoneCamera());
         gameController.InitPlayerController(portal);
+        ResumePlace(portal.GetPlace(), portal, false, true, true, portal.GetZoneCamera());
         cameraController.LookToCameraDefinition(portal.GetZoneCamera(), true);
         return true;
     }

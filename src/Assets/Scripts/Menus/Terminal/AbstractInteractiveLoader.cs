@@ -21,15 +21,19 @@ public class AbstractInteractiveLoader
     public int GetState()
     {
         AbstractStatefullInteractive interactive = SearchInteractive();
-        if (interactive == null)
+        PlaceData placeData = GetPlaceData();
+        int savedState = placeData == null ? -1 : placeData.GetState(interactiveId);
+        // A place not resumed with the slot holds its scene defaults : the slot's states come first
+        if (interactive == null || (savedState >= 0 && !interactive.GetComponentInParent<Place>().HasSaveStates()))
         {
-            return Mathf.Max(GetPlaceData().GetState(interactiveId), 0);
+            return Mathf.Max(savedState, 0);
         }
         return interactive.GetState();
     }
 
     protected PlaceData GetPlaceData()
     {
-        return GameController.GetInstance().GetPlaceController().GetGameSave().GetPlaceData(level, placeId);
+        GameSave gameSave = GameController.GetInstance().GetPlaceController().GetGameSave();
+        return gameSave == null ? null : gameSave.GetPlaceData(level, placeId);
     }
 }
