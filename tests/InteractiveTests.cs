@@ -593,7 +593,7 @@ public class InteractiveTests
     }
 
     [Fact]
-    public void BellsSeenCloseKeepTheirDraggedSlidersAndARuneTipOpensTheJournal()
+    public void BellsSeenCloseKeepTheirDraggedSlidersAndTheirRuneOpensTheJournalOnItsLanguage()
     {
         LookInteractive look = null;
         BellsPuzzle bells = null;
@@ -618,9 +618,11 @@ public class InteractiveTests
             rune.transform.position = new Vector3(3.65f, 1.3f, -0.2f);
             rune.gameObject.layer = look.gameObject.layer;
             rune.GetComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.1f);
-            rune.inscription.inscription = new SpeechLine { language = LanguageType.DEVOTS, runes = new[] { 1 }, i18n = new I18nEntry() };
+            rune.inscription.inscription = new SpeechLine { language = LanguageType.GUERRIERS, runes = new[] { 1 }, i18n = new I18nEntry() };
         });
         Click(look.transform.position, 120);
+        Assert.Equal(RuneStateData.NEW, game.GetLanguageController().GetLanguageData(LanguageType.GUERRIERS).GetRuneData(1).GetState());
+        Assert.True(game.GetUIController().journalOpenUI.gameObject.activeSelf);
         Mouse mouse = ReInput.players.GetPlayer(0).controllers.Mouse;
         Boot.Run("move " + At(bells.buttons[0].transform.position));
         mouse.StandInPress("Action");
@@ -631,8 +633,11 @@ public class InteractiveTests
 
         Boot.Run("move " + At(rune.transform.position));
         Assert.True(game.GetUIController().toolTipUI.gameObject.activeSelf);
+        // The journal opens on the rune's language, its words shown.
         Click(rune.transform.position, 60);
-        Assert.False(game.GetJournal().IsClosed());
+        Assert.True(game.GetJournal().IsOpened());
+        Assert.Equal(LanguageType.GUERRIERS, game.GetJournal().GetLanguage());
+        Assert.True(game.GetJournal().guerrierLanguage.gameObject.activeSelf);
         Assert.True(game.GetUIController().closeZoomUI.IsOnZoom());
 
         // Resumed, the sliders take their saved places, or the solution, locked, once the bells have called

@@ -51,12 +51,13 @@ public class UITests
         return AkSoundEngine.calls.Exists(call => call.kind == "PostEvent" && call.name == name);
     }
 
-    // Terminal 0 (the place's interactive 0) links one line: the devots' runes 2 and 3 answer the runes 0 and 1.
+    // Terminal 0 (the place's interactive 0) links one line: the devots' runes 2 and 3 answer the guerriers' runes 0 and 1.
     private static TerminalDefinition TerminalData()
     {
         TerminalDefinition def = new TerminalDefinition();
         def.terminalLoader = def.endStateLoader = new AbstractInteractiveLoader();
-        def.languageA = def.languageB = LanguageType.DEVOTS;
+        def.languageA = LanguageType.GUERRIERS;
+        def.languageB = LanguageType.DEVOTS;
         def.linkTriggerName = "Link";
         def.solveLinkTime = 0.5f;
         def.speechs = new[] { new TerminalDefinition.TerminalSpeech { runesA = new[] { 0, 1 }, runesB = new[] { 2, 3 } } };
@@ -156,6 +157,7 @@ public class UITests
         Assert.True(ui.terminalKeyboardsUI.IsOpen());
         TerminalBulleUI bulle = screen.terminalLinkUI.bullesLeft[0];
         Assert.True(bulle.gameObject.activeSelf);
+        Assert.Equal(RuneStateData.NEW, game.GetLanguageController().GetLanguageData(LanguageType.GUERRIERS).GetRuneData(1).GetState());
 
         Boot.Run(Key(2) + ";" + Key(1) + "; frames 10");
         Assert.True(Posted("Play_runes_incorrect"));

@@ -35,6 +35,8 @@ public class LookRune : MonoBehaviour, AbstractRuneTip, AbstractPostEffectMaskMe
     public void Activate(bool isActive)
     {
         runeCollider.enabled = isActive;
+        if (isActive)
+            GetLanguage().AddRunes(GetSpeechLine());
     }
 
     public void OnEnter()

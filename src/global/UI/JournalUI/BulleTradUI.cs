@@ -25,6 +25,7 @@ public class BulleTradUI : PointableUI, OverableUI, AbstractRuneTip, AbstractPad
     public void InitTerminal(SpeechLine[] newLines, int newLineId, int newLineMax, Transform pointe)
     {
         Init(newLines, newLineId, newLineMax, null, null, JournalPnjRappelType.PNJ, pointe);
+        GetLanguage().AddRunes(GetSpeechLine());
         Activate();
     }
 
