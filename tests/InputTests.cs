@@ -446,10 +446,23 @@ public class InputTests
         At("click", terminal.transform.position);
         GameHost.Frames(150);
         Assert.True(game.GetUIController().GetTerminalUI().IsDisplayed());
+        CutoffUI cutoffUI = game.GetUIController().cutoffUI;
+        GameHost.Describe();
         Boot.Run("click 200 1000; click 1000 500");
         TeleportationSpot spot = Assert.IsType<TeleportationSpot>(humanoid.GetCurrentSpot());
         Assert.True(terminal.launchParticles.gameObject.activeSelf);
-        GameHost.Frames(150);
+
+        // The screen unzooms from the terminal, then the teleport blinks: one transition at a time, no error.
+        bool blinked = false;
+        for (int i = 0; i < 150; i++)
+        {
+            GameHost.Frames(1);
+            Assert.False(cutoffUI.blinkUI.IsActive() && cutoffUI.unzoomUI.IsActive());
+            blinked |= cutoffUI.blinkUI.IsActive();
+        }
+        Assert.True(blinked);
+        Assert.False(cutoffUI.unzoomUI.IsActive());
+        Assert.DoesNotContain("log:", GameHost.Describe());
         Assert.False(game.GetUIController().GetTerminalUI().IsDisplayed());
         Assert.Equal(SpotState.SUCCESS, spot.GetSpotState());
         Assert.IsType<PortalSpot>(humanoid.GetCurrentSpot());

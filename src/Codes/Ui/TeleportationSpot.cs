@@ -5,6 +5,7 @@ public class TeleportationSpot : AbstractStateSpot, CutoffDefinition
 {
     private PortalLoader targetPortalLoader;
     private TerminalInteractive terminalInteractive;
+    private bool blinkLaunched;
 
     public TeleportationSpot(Vector3 newTargetPosition, PortalLoader newTargetPortalLoader, TerminalInteractive newTerminalInteractive)
     {
@@ -17,8 +18,18 @@ public class TeleportationSpot : AbstractStateSpot, CutoffDefinition
     {
         humanoid.Stop(false, false, false);
         terminalInteractive.launchParticles.gameObject.SetActive(true);
-        GameController.GetInstance().GetUIController().cutoffUI.LaunchBink(this, BlinkType.TELEPORT);
         spotState = SpotState.IN_PROGRESS;
+    }
+
+    // The blink waits for the unzoom of the terminal to end
+    public override void Loop(HumanoidMove humanoid, bool onCinematic)
+    {
+        CutoffUI cutoffUI = GameController.GetInstance().GetUIController().cutoffUI;
+        if (!blinkLaunched && !cutoffUI.IsOnTransition())
+        {
+            blinkLaunched = true;
+            cutoffUI.LaunchBink(this, BlinkType.TELEPORT);
+        }
     }
 
     public float GetTransitionDelay()
