@@ -36,7 +36,9 @@ public class LookRune : MonoBehaviour, AbstractRuneTip, AbstractPostEffectMaskMe
     {
         runeCollider.enabled = isActive;
         if (isActive)
+        {
             GetLanguage().AddRunes(GetSpeechLine());
+        }
     }
 
     public void OnEnter()
