@@ -123,13 +123,32 @@ public class InputTests
         Assert.True(Pulled(humanoid));
     }
 
-    [Fact]
-    public void StickMovesThePlayerWhilePushedAndRunsOnlyWhenPushedFully()
+    private static void Push(Joystick pad, string button)
     {
-        GameController game = Boot.NewGame();
+        pad.StandInPress(button);
+        GameHost.Frames(1);
+        pad.StandInRelease(button);
+        GameHost.Frames(30);
+    }
+
+    // A pad alone: the menus select their first button, which its Action takes, to a new game; then the stick moves
+    // the player at each push.
+    [Fact]
+    public void PadStartsAGameFromTheMenuAndItsStickMovesThePlayerWhilePushed()
+    {
+        Boot.Start();
+        Boot.Run("accept; frames 60");
+        GameController game = GameController.GetInstance();
+        Joystick pad = ReInput.StandInConnectJoystick("Xbox Controller");
+        Push(pad, "Valid");
+        Assert.Same(game.GetUIController().mainMenu.rootMenu.playButton, game.GetInputsController().GetOverUI());
+        foreach (string button in new[] { "Action", "Action", "Action" })
+        {
+            Push(pad, button);
+        }
+        GameHost.Frames(120);
         HumanoidMove humanoid = game.GetPlayerController().GetHumanoid();
         Vector3 start = humanoid.transform.position;
-        Joystick pad = ReInput.StandInConnectJoystick("Xbox Controller");
 
         pad.StandInSetAxis("MoveHorizontal", 1f);
         GameHost.Frames(60);
@@ -147,6 +166,10 @@ public class InputTests
         Vector3 stopped = humanoid.transform.position;
         GameHost.Frames(30);
         Assert.Equal(stopped, humanoid.transform.position);
+
+        pad.StandInSetAxis("MoveHorizontal", -1f);
+        GameHost.Frames(30);
+        Assert.True(stopped.x - humanoid.transform.position.x > 1f);
     }
 
     [Fact]
@@ -163,13 +186,19 @@ public class InputTests
         GameHost.Frames(2);
         Assert.True(unplugged.IsOpen());
         Assert.True(game.GetPauseController().InPause());
-        ReInput.StandInConnectJoystick("Xbox Controller");
+        pad = ReInput.StandInConnectJoystick("Xbox Controller");
         GameHost.Frames(2);
         Assert.False(unplugged.IsOpen());
         Assert.False(game.GetPauseController().InPause());
 
         Boot.Run("move 100 100");
         Assert.IsType<MouseController>(game.GetInputsController());
+        // The pad's first press is not a click of the mouse
+        Vector3 start = game.GetPlayerController().GetHumanoid().transform.position;
+        Push(pad, "Action");
+        GameHost.Frames(60);
+        Assert.IsType<PadController>(game.GetInputsController());
+        Assert.Equal(start, game.GetPlayerController().GetHumanoid().transform.position);
     }
 
     [Fact]

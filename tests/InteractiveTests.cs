@@ -318,6 +318,10 @@ public class InteractiveTests
         Boot.Run("press Escape; frames 90");
         Assert.False(game.GetUIController().closeZoomUI.IsOnZoom());
         Assert.False(puzzle.weapons[3].GetComponent<BoxCollider>().enabled);
+        // Once left, the pad's stick moves the player again
+        ReInput.StandInConnectJoystick("Xbox Controller").StandInSetAxis("MoveHorizontal", -1f);
+        GameHost.Frames(30);
+        Assert.IsType<PadSpot>(game.GetPlayerController().GetHumanoid().GetCurrentSpot());
         Place place = game.GetPlaceController().GetCurrentPlace();
         game.GetPlaceController().GetGameSave().SavePlace(place);
         Assert.Equal(8, game.GetPlaceController().GetGameSave().GetPlaceData(place).GetState(0));

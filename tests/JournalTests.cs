@@ -304,4 +304,33 @@ public class JournalTests
         Assert.Equal(1, journal.devotLanguage.GetCurrentPageId());
         Assert.Equal(new[] { 3, 0, 1, 2 }, Array.ConvertAll(journal.devotLanguage.keys, key => key.runeId));
     }
+
+    // The pad goes through the keys with the stick: only the key selected is rolled over, and it is the one annotated.
+    [Fact]
+    public void ThePadRollsOverOneKeyAtATimeAndAnnotatesIt()
+    {
+        GameController game = NewGame();
+        Journal journal = game.GetJournal();
+        Speak(game, Line(LanguageType.DEVOTS, 0, 1, 2, 3));
+        Boot.Run("press Journal; frames 60");
+        JournalKeyUI[] keys = journal.devotLanguage.keys;
+        Joystick pad = ReInput.StandInConnectJoystick("Xbox Controller");
+        // The pad is taken and selects the first key, then down, right and up
+        foreach ((string axis, float push) in new[] { ("MoveVertical", -1f), ("MoveVertical", -1f), ("MoveVertical", -1f), ("MoveHorizontal", 1f), ("MoveVertical", 1f) })
+        {
+            pad.StandInSetAxis(axis, push);
+            Boot.Run("frames 2");
+            pad.StandInSetAxis(axis, 0f);
+            Boot.Run("frames 10");
+        }
+        Assert.Equal(new[] { false, false, true, false }, Array.ConvertAll(keys, key => key.IsOver()));
+        Assert.Same(keys[2], game.GetInputsController().GetOverUI());
+
+        pad.StandInPress("Annotation");
+        Boot.Run("frames 2");
+        game.GetUIController().annotationUI.inputField.text = "dieu";
+        pad.StandInPress("Valid");
+        Boot.Run("frames 2");
+        Assert.Equal("dieu", keys[2].GetRuneData().GetAnnotation(false));
+    }
 }

@@ -147,29 +147,36 @@ public abstract class InputsController
         forceClic = true;
     }
 
+    // A press belongs to the controller of its device: the switch to the other controller comes after the loop
+    protected bool OnActionDown()
+    {
+        Rewired.Controller lastController = player.controllers.GetLastActiveController();
+        return player.GetButtonDown(ACTION) && (lastController == null || (lastController.type == Rewired.ControllerType.Joystick) == (this is PadController));
+    }
+
     public bool OnGameClic()
     {
-        return player.GetButtonDown(ACTION) || forceClic;
+        return OnActionDown() || forceClic;
     }
 
     public bool OnUiClic()
     {
-        return player.GetButtonDown(ACTION);
+        return OnActionDown();
     }
 
     public bool OnOpenJournalClic()
     {
-        return player.GetButtonDown(ACTION);
+        return OnActionDown();
     }
 
     public bool OnDoubleClic()
     {
-        return player.GetButtonDown(ACTION) && nbClics == 2;
+        return OnActionDown() && nbClics == 2;
     }
 
     public bool OnTripleClic()
     {
-        return player.GetButtonDown(ACTION) && nbClics == 3;
+        return OnActionDown() && nbClics == 3;
     }
 
     public abstract bool OnStartDrag();

@@ -178,7 +178,7 @@ public class MouseController : InputsController
 
     public override bool OnStartDrag()
     {
-        return player.GetButtonDown(ACTION);
+        return OnActionDown();
     }
 
     public override bool OnEndDrag()

@@ -70,7 +70,12 @@ public class PadController : InputsController
         uiBrowser = newBrowser;
         if (uiBrowser != null)
         {
+            OverableUI previousUI = overUI;
             uiBrowser.RefreshSelectedUI(overUI, padStick, padUI.GetBulles(), IsCursorOff());
+            if (previousUI != null && previousUI != overUI)
+            {
+                previousUI.AutoExit(true);
+            }
         }
     }
 
@@ -82,6 +87,10 @@ public class PadController : InputsController
         if (unpluggedUI.IsOpen())
         {
             return unpluggedUI;
+        }
+        if (gameController.GetUIController().mainMenu.IsOpen())
+        {
+            return gameController.GetUIController().mainMenu;
         }
         if (gameController.GetJournal().IsOpened())
         {
@@ -156,7 +165,7 @@ public class PadController : InputsController
         {
             HumanoidMove humanoid = playerController.GetHumanoid();
             AbstractSpot spot = humanoid.GetCurrentSpot();
-            browser = spot.GetRefreshedBrowser(browser);
+            browser = spot.IsFinish() ? null : spot.GetRefreshedBrowser(browser);
             if (browser == null)
             {
                 browser = inGameBrowser;
@@ -237,7 +246,7 @@ public class PadController : InputsController
 
     public override bool OnStartDrag()
     {
-        return dragBrowser == null && player.GetButtonDown(ACTION);
+        return dragBrowser == null && OnActionDown();
     }
 
     // A pad drag ends when the action button is pressed again
@@ -321,7 +330,7 @@ public class PadController : InputsController
         forceClic = false;
         HumanoidMove humanoid = GameController.GetInstance().GetPlayerController().GetHumanoid();
         AbstractSpot spot = humanoid.GetCurrentSpot();
-        if (uiBrowser == null && browser == inGameBrowser && GetStickForce() >= STICK_MOVE_MIN && !spot.GetType().Equals(typeof(PadSpot)) && spot.CanSwitchToStickMove(humanoid))
+        if (uiBrowser == null && browser == inGameBrowser && GetStickForce() >= STICK_MOVE_MIN && (spot.IsFinish() || !spot.GetType().Equals(typeof(PadSpot))) && spot.CanSwitchToStickMove(humanoid))
         {
             humanoid.ChangeSpot(new PadSpot(), false);
         }
