@@ -139,6 +139,7 @@ public static class Prefabs
         inventory.itemManager.items = Array.ConvertAll(types, type => Builder.Child(type.ToString(), inventory.itemManager.transform));
         inventory.indics = inventory.prevPage.indics = inventory.nextPage.indics = Sprites();
         Layout(inventory.combineButton, 960, 100);
+        Layout(inventory.quitButton, 1800, 1000);
         return inventory.gameObject;
     }
 

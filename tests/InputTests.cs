@@ -331,10 +331,9 @@ public class InputTests
         Assert.Same(lever, Assert.IsType<InteractionSpot>(humanoid.GetCurrentSpot()).GetInteractive());
     }
 
-    // Nothing in the game gives the player a FollowSpot (AbstractPadInteractive.GetFollowable has no caller): the
-    // test gives it, as PNJ gives its followers theirs; the player's click or escape ends it.
+    // A click on a PNJ followable by the player: the player follows it until Escape, which stops it where it stands.
     [Fact]
-    public void FollowingAPnjEndsOnAClickOrOnEscape()
+    public void AClickOnAFollowablePnjFollowsItUntilEscape()
     {
         PNJ leader = null;
         GameController game = NewGameWith(place =>
@@ -342,22 +341,24 @@ public class InputTests
             leader = Pnj(place, new Vector3(-4f, 0f, 2f), null);
             leader.followableByPlayer = true;
             leader.followerDistance = 1.5f;
+            leader.followerTeleportDist = 20f;
+            leader.padInfos.dists = new[] { 3f };
         });
         HumanoidMove humanoid = game.GetPlayerController().GetHumanoid();
-        humanoid.ChangeSpot(new FollowSpot(leader, true, 0f, 20f), false);
-        GameHost.Frames(60);
-        Assert.Equal(SpotType.FOLLOW, humanoid.GetCurrentSpot().GetSpotType(humanoid));
+        At("click", leader.transform.position + Vector3.up);
+        Assert.Same(leader, Assert.IsType<FollowSpot>(humanoid.GetCurrentSpot()).GetLeader());
+        GameHost.Frames(120);
+        Assert.InRange(Vector3.Distance(leader.GetHumanoid().transform.position, humanoid.transform.position), 1f, 2f);
 
-        At("click", new Vector3(3f, 0f, -3f));
-        Assert.True(Vector3.Distance(new Vector3(3f, 0f, -3f), Assert.IsType<WalkSpot>(humanoid.GetCurrentSpot()).GetTargetPosition()) < 0.01f);
-
-        humanoid.ChangeSpot(new FollowSpot(leader, true, 0f, 20f), false);
-        GameHost.Frames(10);
         Boot.Run("press Escape");
         Assert.IsType<WalkSpot>(humanoid.GetCurrentSpot());
         Vector3 stopped = humanoid.transform.position;
         GameHost.Frames(60);
         Assert.True(Vector3.Distance(stopped, humanoid.transform.position) < 0.5f);
+
+        // The pad's Action on its radar marker follows it again
+        Push(PlugPad(), "Action");
+        Assert.IsType<FollowSpot>(humanoid.GetCurrentSpot());
     }
 
     // The PNJ walks to the spot through the player, who is pushed back ahead of it, facing it, until it stops.

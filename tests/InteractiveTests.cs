@@ -635,8 +635,10 @@ public class InteractiveTests
         Boot.Run("frames 2");
         Assert.Equal(3, bells.buttons[0].saveButtonState.GetState());
 
+        AkSoundEngine.calls.Clear();
         Boot.Run("move " + At(rune.transform.position));
         Assert.True(game.GetUIController().toolTipUI.gameObject.activeSelf);
+        Assert.Single(AkSoundEngine.calls, call => call.name == "Play_world_rune_hover");
         // The journal opens on the rune's language, its words shown.
         Click(rune.transform.position, 60);
         Assert.True(game.GetJournal().IsOpened());

@@ -316,6 +316,19 @@ public class UITests
         Assert.Equal(worldMask, camera.cullingMask);
     }
 
+    // The inventory's quit button opens the pause menu over the inventory: its resume button, on top, takes the click.
+    [Fact]
+    public void ResumeOfThePauseMenuOpenedFromTheInventoryTakesTheClick()
+    {
+        GameController game = NewGame(Owned(ItemType.CELLAR_KEY));
+        MainMenu menu = game.GetUIController().mainMenu;
+        Boot.Run("press Inventory; click " + At(game.GetInventory().quitButton.transform.position));
+        Assert.True(menu.rootMenu.IsOpen());
+        Boot.Run("click " + At(menu.rootMenu.resumeButton.transform.position));
+        Assert.False(menu.IsOpen());
+        Assert.True(game.GetInventory().IsOpened());
+    }
+
     [Fact]
     public void TooltipShowsTheRuneUnderThePointer()
     {

@@ -36,7 +36,8 @@ public class InGameInteractiveBrowser : AbstractPadInteractiveBrowser
             foreach (AbstractPadInteractive interactive in humanoid.GetCurrentSpot().GetRadarInteractives())
             {
                 Vector3 position = interactive.GetCursorWorldPosition();
-                if (interactive.IsActivate() && interactive.CanBeUsedByPlayer()
+                AbstractInteractive followable = interactive as AbstractInteractive;
+                if (interactive.IsActivate() && (interactive.CanBeUsedByPlayer() || (followable != null && followable.CanBeFollowedByPlayer()))
                     && (interactive.SkipSeenTest() || Utils.IsSeen(position, mainCamera.WorldToScreenPoint(position), mainCamera)))
                 {
                     int priority;

@@ -38,11 +38,14 @@ public class MouseController : InputsController
         CheckShortcuts(IsCursorOff());
     }
 
-    // The UI is a screen space overlay: the UI under the pointer is the last one drawn whose rect holds it, as Rect.Contains
+    // The UI is a screen space overlay: the UI under the pointer is the one on top whose rect holds it, as Rect.Contains:
+    // the main menu while it is open, else the one of the canvas sorted last, else the last one drawn
     private void UpdatePointedUI()
     {
         Vector3 position = GetCursorPosition();
+        MainMenu mainMenu = GameController.GetInstance().GetUIController().mainMenu;
         PointableUI newPointedUI = null;
+        int orderMax = int.MinValue;
         foreach (PointableUI pointableUI in Object.FindObjectsOfType<PointableUI>())
         {
             RectTransform rectTransform = pointableUI.transform as RectTransform;
@@ -53,7 +56,13 @@ public class MouseController : InputsController
                 if (position.x >= origin.x + rect.x && position.x < origin.x + rect.x + rect.width
                     && position.y >= origin.y + rect.y && position.y < origin.y + rect.y + rect.height)
                 {
-                    newPointedUI = pointableUI;
+                    Canvas canvas = pointableUI.GetComponentInParent<Canvas>();
+                    int order = mainMenu.IsOpen() && pointableUI.GetComponentInParent<MainMenu>() == mainMenu ? int.MaxValue : (canvas == null ? int.MinValue : canvas.sortingOrder);
+                    if (order >= orderMax)
+                    {
+                        newPointedUI = pointableUI;
+                        orderMax = order;
+                    }
                 }
             }
         }
@@ -130,7 +139,7 @@ public class MouseController : InputsController
             {
                 HumanoidMove humanoid = playerController.GetHumanoid();
                 AbstractInteractive interactive = padInteractive as AbstractInteractive;
-                if (interactive == null || !interactive.CanBeUsedByPlayer())
+                if (interactive == null || !(interactive.CanBeUsedByPlayer() || interactive.CanBeFollowedByPlayer()))
                 {
                     WalkSpot walkSpot = new WalkSpot(hit.point, hit, humanoid, OnDoubleClic());
                     AbstractInteractive closedPortalInteractive = walkSpot.GetClosedPortailInteractive();
@@ -140,7 +149,7 @@ public class MouseController : InputsController
                 }
                 else
                 {
-                    newSpot = interactive.GetNewInteractionSpot(humanoid);
+                    newSpot = interactive.GetNewSpot(humanoid);
                     outCursorType = interactive.GetCursorType();
                     newItemReceiver = interactive.GetItemReceiver();
                     overInteractive = interactive;
@@ -151,6 +160,10 @@ public class MouseController : InputsController
         if (lookedUI != null && (hitUI == null || hitUI.GetInstanceId() != lookedUI.GetInstanceId()))
         {
             lookedUI.AutoExit(true);
+        }
+        if (hitUI != null && !(hitUI is OverableInteractive) && (lookedUI == null || hitUI.GetInstanceId() != lookedUI.GetInstanceId()))
+        {
+            hitUI.OnOver();
         }
         lookedUI = hitUI;
         if (overUI != null)

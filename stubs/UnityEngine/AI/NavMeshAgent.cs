@@ -78,7 +78,7 @@ namespace UnityEngine.AI
                 velocity = offset.normalized * currentSpeed;
                 if (currentSpeed * deltaTime >= distance)
                 {
-                    transform.position = position + offset.normalized * Mathf.Max(distance, 0);
+                    transform.position = target - offset.normalized * Mathf.Min(stoppingDistance, offset.magnitude);
                     velocity = Vector3.zero;
                     hasPath = false;
                 }

@@ -202,8 +202,20 @@ public abstract class AbstractInteractive : AbstractInteractiveState, AbstractPa
         return padInfos != null && padInfos.GetInteractionOffset(playerPosition, playerDirection, out priority, false, false, true, transform, transform.position) >= 0f;
     }
 
+    public bool CanBeFollowedByPlayer()
+    {
+        PNJ followable = GetFollowable();
+        return followable != null && followable.FollowableByPlayer();
+    }
+
+    // A PNJ followable by the player is followed at the end of its queue, as its own followers follow it
     public AbstractSpot GetNewSpot(HumanoidMove humanoid)
     {
+        if (CanBeFollowedByPlayer())
+        {
+            PNJ followable = GetFollowable();
+            return new FollowSpot(followable.GetEndQueue(), true, followable.leaderOffsetY, followable.followerTeleportDist);
+        }
         return GetNewInteractionSpot(humanoid);
     }
 
