@@ -536,7 +536,6 @@ public class InteractiveTests
             bell = Builder.Child("Bell", place.transform).AddComponent<TargetInteractive>();
             Spot(bell, new Vector3(-2f, 0f, 4f));
             bell.interactionSpot = Front();
-            bell.interactionSpot.staticPosition = true;
             bell.padInfos = new AbstractInteractive.InteractionPadInfo();
             bell.actions = new TargetAction[0];
             bell.soundEvents = new[] { "Play_bell_hit" };
@@ -551,7 +550,9 @@ public class InteractiveTests
         Assert.True(bell.CanBeUsedByPlayer());
         Assert.Equal(SpotType.AIM, game.GetPlayerController().GetHumanoid().GetCurrentSpot().GetSpotType(game.GetPlayerController().GetHumanoid()));
 
+        // The bell is reached by a walk
         Click(bell.transform.position, 180);
+        Assert.True(Vector3.Distance(game.GetPlayerController().GetHumanoid().transform.position, new Vector3(-2f, 0f, 3f)) < 0.5f);
         Assert.Single(AkSoundEngine.calls, call => call.name == "Play_bell_hit");
         Assert.False(bell.CanBeUsedByPlayer());
     }
@@ -559,7 +560,7 @@ public class InteractiveTests
     [Fact]
     public void GrabbedBlockIsPushedToTheCellPointedUpToAWall()
     {
-        // A block on a rail of cells that the pointer aims at, grabbed by a handle
+        // A block on a rail of cells that the pointer aims at, grabbed by a handle, pushed from a spot reached by a walk
         DragInteractive block = null;
         NewGameWith(place =>
         {
@@ -570,7 +571,8 @@ public class InteractiveTests
             rail.size = new Vector3(10f, 1f, 1f);
             block.dragableCollider.transform.localPosition = new Vector3(0f, 0.5f, 0f);
             block.interactionSpot = Front();
-            block.interactionSpot.staticPosition = true;
+            block.interactionSpot.distanceTargetMax = 0.1f;
+            block.interactionSpot.distanceToActionMax = -1f;
             block.scale = 1;
             block.nbState = 5;
             block.width = 1f;

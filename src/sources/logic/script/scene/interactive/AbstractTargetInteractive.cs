@@ -9,7 +9,21 @@ public abstract class AbstractTargetInteractive : AbstractStatefullInteractive
 
     protected PickInteractive pickInteractive;
     protected bool interact;
-    protected bool waitInteraction;
+    private bool prepared;
+
+    // Prepared, or walked to: quitting the pick's spot for this one let go of the picked object
+    protected bool waitInteraction
+    {
+        get
+        {
+            InteractionSpot spot = GameController.GetInstance().GetPlayerController().GetHumanoid().GetCurrentSpot() as InteractionSpot;
+            return prepared || (spot != null && ReferenceEquals(spot.GetTargetInteractive(), this));
+        }
+        set
+        {
+            prepared = value;
+        }
+    }
 
     protected abstract void OnInit();
 
