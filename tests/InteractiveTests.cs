@@ -63,12 +63,13 @@ public class InteractiveTests
         return points;
     }
 
-    // A puzzle on the object of the look interactive that zooms onto it.
+    // A puzzle on the object of the look interactive that zooms onto it, added first: the pointer finds the look all the same.
     private static T Puzzle<T>(out LookInteractive look) where T : AbstractPuzzle
     {
-        look = Builder.Bare<LookInteractive>(typeof(T).Name);
+        T puzzle = Builder.Child(typeof(T).Name, null).AddComponent<T>();
+        look = puzzle.gameObject.AddComponent<LookInteractive>();
+        look.gameObject.AddComponent<BoxCollider>();
         look.interactionSpot = new InteractionSpot();
-        T puzzle = look.gameObject.AddComponent<T>();
         Builder.Fill(puzzle, 0);
         return puzzle;
     }
@@ -331,29 +332,38 @@ public class InteractiveTests
     }
 
     [Fact]
-    public void ChapelIsSolvedWithTheLensInPlaceAndTheThreeWheelsTurned()
+    public void ChapelIsSolvedWithTheLensInPlaceAndTheThreeWheelsTurnedThenItsInscriptionOpensTheJournal()
     {
-        GameController game = Boot.NewGame();
-        ExternalState carried = Carried(1);
-        LookInteractive look;
-        ChapelPuzzle chapel = Puzzle<ChapelPuzzle>(out look);
-        chapel.objectsToDestroy = new GameObject[0];
-        chapel.lens.lensState = carried;
-        chapel.lensOperated.conditions = new Operation[0];
-        chapel.wheels = new ChapelWheelPuzzle[3];
-        for (int i = 0; i < chapel.wheels.Length; i++)
+        LookInteractive look = null;
+        ChapelPuzzle chapel = null;
+        GameController game = NewGameWith(place =>
         {
-            chapel.wheels[i] = Builder.Make<ChapelWheelPuzzle>("Wheel" + i, look.transform);
-            chapel.wheels[i].nbPositions = 4;
-            chapel.wheels[i].angleStep = 90;
-            chapel.wheels[i].snapAngle = 10f;
-            chapel.wheels[i].rotationSpeedRate = 1f;
-            chapel.wheels[i].solvePosition = i == 0 ? 1 : 3;
-        }
+            chapel = CloseUp<ChapelPuzzle>(place, out look);
+            chapel.objectsToDestroy = new GameObject[0];
+            chapel.lensOperated.conditions = new Operation[0];
+            chapel.solvedInscription.inscription = new SpeechLine { language = LanguageType.DEVOTS, runes = new[] { 1 }, i18n = new I18nEntry() };
+            chapel.wheels = new ChapelWheelPuzzle[3];
+            for (int i = 0; i < chapel.wheels.Length; i++)
+            {
+                chapel.wheels[i] = Builder.Make<ChapelWheelPuzzle>("Wheel" + i, look.transform);
+                chapel.wheels[i].nbPositions = 4;
+                chapel.wheels[i].angleStep = 90;
+                chapel.wheels[i].snapAngle = 10f;
+                chapel.wheels[i].rotationSpeedRate = 1f;
+                chapel.wheels[i].solvePosition = i == 0 ? 1 : 3;
+            }
+        });
+        // The procession, which waits while the chapel is seen close, added once in game: the title bears no PNJ
+        PNJ procession = Builder.Bare<PNJ>("Procession", game.GetPlaceController().GetCurrentPlace().transform);
+        procession.tasks = Builder.Serialized(new[] { new PNJ.PNJStep { waitType = PNJ.PNJWaitType.NONE } });
+        procession.Init();
+        look.resultInteractive = procession;
         look.Init();
-        look.Resume();
-        HumanoidMove player = game.GetPlayerController().GetHumanoid();
-        look.StartInteraction(player, null);
+        look.OnChangeCamera(game.GetCameraController().GetTargetZone());
+        ExternalState carried = Carried(1);
+        chapel.lens.lensState = carried;
+        Click(look.transform.position, 120);
+        Assert.True(game.GetUIController().closeZoomUI.IsOnZoom());
 
         // The first wheel is turned by a quarter with the mouse, the others are set
         Boot.Run("move 500 500");
@@ -365,19 +375,24 @@ public class InteractiveTests
         Assert.True(chapel.wheels[0].IsSolved());
         chapel.ForceElementState(1, 3);
         chapel.ForceElementState(2, 2);
-        look.LoopInteraction(player);
+        GameHost.Frames(2);
         Assert.Equal(0, look.GetState());
 
         chapel.lens.OnItem(new ItemDefinition { itemType = ItemType.LENS, ownedState = carried });
         Assert.Equal(1, chapel.lens.GetState());
         Assert.Equal(0, carried.GetState());
-        look.LoopInteraction(player);
+        GameHost.Frames(2);
         Assert.Equal(0, look.GetState());
 
         chapel.ForceElementState(2, 3);
-        look.LoopInteraction(player);
+        GameHost.Frames(2);
         Assert.Equal(1, look.GetState());
-        Assert.True(chapel.GetComponent<Collider>().enabled);
+
+        // Solved, its inscription is pointed and opens the journal
+        Boot.Run("move " + At(new Vector3(3.7f, 0.7f, 0f)));
+        Assert.True(game.GetUIController().toolTipUI.gameObject.activeSelf);
+        Click(new Vector3(3.7f, 0.7f, 0f), 60);
+        Assert.False(game.GetJournal().IsClosed());
     }
 
     [Fact]

@@ -296,6 +296,12 @@ public class LookInteractive : AbstractStatefullInteractive
 
     public override OverableUI TryEnterUI(bool onSelect)
     {
+        // Seen close, the pointer reaches its puzzle, as the solved chapel's inscription
+        AbstractPadInteractive padPuzzle = puzzle as AbstractPadInteractive;
+        if (padPuzzle != null && GameController.GetInstance().GetUIController().closeZoomUI.IsOnZoom())
+        {
+            return padPuzzle.TryEnterUI(onSelect);
+        }
         return null;
     }
 

@@ -114,7 +114,9 @@ public class MouseController : InputsController
         if (pointedUI == null && dragUI == null && onPointerHit && hit.collider)
         {
             LookRune lookRune = hit.collider.GetComponent<LookRune>();
-            AbstractPadInteractive padInteractive = lookRune == null ? hit.collider.GetComponentInParent<AbstractPadInteractive>() : null;
+            // A look interactive first, whatever the order of its object's components: seen close, it hands the pointer to its puzzle
+            LookInteractive lookInteractive = hit.collider.GetComponent<LookInteractive>();
+            AbstractPadInteractive padInteractive = lookRune == null ? (lookInteractive != null ? lookInteractive : hit.collider.GetComponentInParent<AbstractPadInteractive>()) : null;
             JournalLookRune journalLookRune = hit.collider.GetComponent<JournalLookRune>();
             if (padInteractive != null)
             {
