@@ -77,6 +77,8 @@ public static class Clips
         new ClipEvent(typeof(DetectionUI), "", 0.3f, "EndDisplayAnimation"),
         new ClipEvent(typeof(DetectionUI), "Stop", 0.3f, "EndHideAnimation"),
         new ClipEvent(typeof(SoundUI), "Sound", 1f, "EndAnimation"),
+        new ClipEvent(typeof(CloseZoomUI), "Out", 0.3f, "Hide"),
+        new ClipEvent(typeof(TutorialElementUI), "", 0.3f, "PlaySound"),
         new ClipEvent(typeof(TransmutationMeltingPuzzle), null, 1f, "StopAnimation"),
     };
 

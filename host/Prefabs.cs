@@ -19,6 +19,12 @@ public static class Prefabs
         ui.speechUITemplate.tipsSprites = Sprites();
         ui.languageValidationUI.pictos = Sprites(5);
         ui.languageValidationUI.i18nTexts = Array.ConvertAll(new int[6], i => Builder.Make<I18nText>("Text", ui.languageValidationUI.transform));
+        Layout(ui.closeZoomUI, 1820, 980);
+        // The tutorials' clips, which sound as they show
+        foreach (TutorialElementUI tutorial in gameController.GetComponentsInChildren<TutorialElementUI>(true))
+        {
+            tutorial.gameObject.AddComponent<Animator>();
+        }
 
         MainMenu menu = ui.mainMenu;
         menu.selectSaveMenu.levelsI18n = Array.ConvertAll(new int[9], level => new I18nEntry());
@@ -138,6 +144,9 @@ public static class Prefabs
         });
         inventory.itemManager.items = Array.ConvertAll(types, type => Builder.Child(type.ToString(), inventory.itemManager.transform));
         inventory.indics = inventory.prevPage.indics = inventory.nextPage.indics = Sprites();
+        inventory.prevPage.prev = true;
+        Layout(inventory.prevPage, 100, 540);
+        Layout(inventory.nextPage, 1820, 540);
         Layout(inventory.combineButton, 960, 100);
         Layout(inventory.quitButton, 1800, 1000);
         return inventory.gameObject;

@@ -316,8 +316,10 @@ public class InteractiveTests
         Click(puzzle.weapons[5].transform.position, 0);
         Assert.Equal(8, rack.GetState());
 
-        Boot.Run("press Escape; frames 90");
+        // The close-zoom button unzooms, then hides
+        Boot.Run("click 1820 980; frames 90");
         Assert.False(game.GetUIController().closeZoomUI.IsOnZoom());
+        Assert.False(game.GetUIController().closeZoomUI.gameObject.activeSelf);
         Assert.False(puzzle.weapons[3].GetComponent<BoxCollider>().enabled);
         // Once left, the pad's stick moves the player again
         ReInput.StandInConnectJoystick("Xbox Controller").StandInSetAxis("MoveHorizontal", -1f);

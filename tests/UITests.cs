@@ -277,7 +277,7 @@ public class UITests
     [Fact]
     public void InventoryShowsTheOwnedItemsZoomsOnOneChangesItAndCloses()
     {
-        GameController game = NewGame(Owned(ItemType.LANDMARK_01, ItemType.CELLAR_KEY));
+        GameController game = NewGame(Owned(ItemType.LANDMARK_01, ItemType.CELLAR_KEY, ItemType.LENS));
         Inventory inventory = game.GetInventory();
         UIController ui = game.GetUIController();
         Camera camera = game.GetCameraController().GetCamera();
@@ -289,7 +289,7 @@ public class UITests
         Boot.Run("press Inventory");
         Assert.True(inventory.IsOpened());
         Assert.True(game.GetPauseController().InPause());
-        Assert.Equal(new[] { ItemType.LANDMARK_01, ItemType.CELLAR_KEY }, Array.ConvertAll(inventory.ownedItems, item => item.type));
+        Assert.Equal(new[] { ItemType.LANDMARK_01, ItemType.CELLAR_KEY, ItemType.LENS }, Array.ConvertAll(inventory.ownedItems, item => item.type));
         Assert.Equal(ItemType.CELLAR_KEY, inventory.GetSelectedItem().itemType);
         Assert.True(inventory.items[(int)ItemType.CELLAR_KEY].gameObject.activeSelf);
         Assert.False(inventory.items[(int)ItemType.LANDMARK_01].gameObject.activeSelf);
@@ -299,10 +299,12 @@ public class UITests
         Assert.True(ui.tutorialUI.inventoryTuto.gameObject.activeSelf);
         Assert.False(inventory.combineButton.closeImg.enabled);
 
-        Boot.Run("press Next");
+        // The left button turns to the previous item; the tutorial sounds as it shows
+        Boot.Run("click 100 540");
         Assert.Equal(ItemType.LANDMARK_01, inventory.GetSelectedItem().itemType);
         Assert.True(inventory.items[(int)ItemType.LANDMARK_01].gameObject.activeSelf);
         Assert.False(inventory.items[(int)ItemType.CELLAR_KEY].gameObject.activeSelf);
+        Assert.True(Posted("Play_help_tooltip"));
         Boot.Run("press Next");
         Assert.Equal(ItemType.CELLAR_KEY, inventory.GetSelectedItem().itemType);
         Assert.True(Posted("Play_generic_valid"));
