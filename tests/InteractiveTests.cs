@@ -354,14 +354,11 @@ public class InteractiveTests
                 chapel.wheels[i].rotationSpeedRate = 1f;
                 chapel.wheels[i].solvePosition = i == 0 ? 1 : 3;
             }
+            // The procession, which waits while the chapel is seen close
+            PNJ procession = Builder.Bare<PNJ>("Procession", place.transform);
+            procession.tasks = Builder.Serialized(new[] { new PNJ.PNJStep { waitType = PNJ.PNJWaitType.NONE } });
+            look.resultInteractive = procession;
         });
-        // The procession, which waits while the chapel is seen close, added once in game: the title bears no PNJ
-        PNJ procession = Builder.Bare<PNJ>("Procession", game.GetPlaceController().GetCurrentPlace().transform);
-        procession.tasks = Builder.Serialized(new[] { new PNJ.PNJStep { waitType = PNJ.PNJWaitType.NONE } });
-        procession.Init();
-        look.resultInteractive = procession;
-        look.Init();
-        look.OnChangeCamera(game.GetCameraController().GetTargetZone());
         ExternalState carried = Carried(1);
         chapel.lens.lensState = carried;
         Click(look.transform.position, 120);
@@ -588,7 +585,6 @@ public class InteractiveTests
             rail.size = new Vector3(10f, 1f, 1f);
             block.dragableCollider.transform.localPosition = new Vector3(0f, 0.5f, 0f);
             block.interactionSpot = Front();
-            block.interactionSpot.distanceTargetMax = 0.1f;
             block.interactionSpot.distanceToActionMax = -1f;
             block.scale = 1;
             block.nbState = 5;
