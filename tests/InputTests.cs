@@ -329,6 +329,12 @@ public class InputTests
         GameHost.Frames(240);
         Assert.Equal(SpotState.SUCCESS, spot.GetSpotState());
         Assert.Same(lever, Assert.IsType<InteractionSpot>(humanoid.GetCurrentSpot()).GetInteractive());
+
+        // On the portal's area, only an action that can't be interrupted launches
+        Portal.PortailActionAuto auto = game.GetPlaceController().GetCurrentPlace().GetComponentInChildren<Portal>().actionsAuto[0];
+        Assert.False(auto.CanLaunchActionAuto(true));
+        auto.cannotBeInterrupted = true;
+        Assert.True(auto.CanLaunchActionAuto(true));
     }
 
     // A click on a PNJ followable by the player: the player follows it until Escape, which stops it where it stands.

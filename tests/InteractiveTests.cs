@@ -123,7 +123,14 @@ public class InteractiveTests
     public void ClickedLeverChangesStateAndStatesAreSavedByTheirPlace()
     {
         ActionInteractive lever = null;
-        GameController game = NewGameWith(place => lever = Lever(place.transform, new Vector3(2f, 0f, 0f), 2));
+        ActionInteractive turned = null;
+        GameController game = NewGameWith(place =>
+        {
+            lever = Lever(place.transform, new Vector3(2f, 0f, 0f), 2);
+            turned = Lever(place.transform, new Vector3(-1f, 0f, 3f), 2);
+            turned.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+            turned.interactionSpot.allowSeveralAngles = true;
+        });
         Place place = game.GetPlaceController().GetCurrentPlace();
         Assert.Equal(0, lever.GetState());
 
@@ -146,6 +153,10 @@ public class InteractiveTests
         Assert.Equal(3, far.GetState());
         Assert.True(new ItemDefinition { ownedState = far }.IsOwned());
         Assert.Equal(0, new AbstractInteractiveLoader { level = LevelType.FORT, interactiveId = 1 }.GetState());
+
+        // A spot allowed from several angles turns with the side the player comes from, here the front
+        Click(turned.transform.position, 120);
+        Assert.True(Vector3.Distance(game.GetPlayerController().GetHumanoid().transform.position, new Vector3(-1f, 0f, 2f)) < 0.5f);
     }
 
     [Fact]
@@ -258,8 +269,10 @@ public class InteractiveTests
             puzzle.buttons[i].targets = Points(puzzle.buttons[i].transform.parent, 4);
             puzzle.buttons[i].saveButtonState = null;
         }
+        puzzle.buttons[0].initialDragTarget = 1;
         look.Init();
         look.Resume();
+        Assert.Equal(1, puzzle.buttons[0].GetState());
 
         int[] wrong = { 2, 0, 1, 3 };
         for (int i = 0; i < wrong.Length; i++)
@@ -567,6 +580,7 @@ public class InteractiveTests
         // The bell is reached by a walk
         Click(bell.transform.position, 180);
         Assert.True(Vector3.Distance(game.GetPlayerController().GetHumanoid().transform.position, new Vector3(-2f, 0f, 3f)) < 0.5f);
+        Assert.True(Vector3.Angle(bell.GetLookDirection(game.GetPlayerController().GetHumanoid()), Vector3.forward) < 10f);
         Assert.Single(AkSoundEngine.calls, call => call.name == "Play_bell_hit");
         Assert.False(bell.CanBeUsedByPlayer());
     }
@@ -649,6 +663,15 @@ public class InteractiveTests
         mouse.StandInRelease("Action");
         Boot.Run("frames 2");
         Assert.Equal(3, bells.buttons[0].saveButtonState.GetState());
+        // Let go between two places, the slider takes the nearest
+        Boot.Run("move " + At(bells.buttons[0].transform.position));
+        mouse.StandInPress("Action");
+        Boot.Run("frames 2; move " + At(bells.buttons[0].targets[3].position - new Vector3(0f, 0.035f, 0f)));
+        Assert.NotEqual(bells.buttons[0].targets[3].position, bells.buttons[0].transform.position);
+        mouse.StandInRelease("Action");
+        Boot.Run("frames 30");
+        Assert.Equal(3, bells.buttons[0].saveButtonState.GetState());
+        Assert.Equal(bells.buttons[0].targets[3].position, bells.buttons[0].transform.position);
 
         AkSoundEngine.calls.Clear();
         Boot.Run("move " + At(rune.transform.position));
@@ -670,6 +693,15 @@ public class InteractiveTests
         look.OnZoomCut(game.GetPlayerController().GetHumanoid());
         Assert.Equal(new[] { 1, 3, 4, 2, 4 }, Array.ConvertAll(bells.buttons, b => b.GetState()));
         Assert.False(bells.buttons[0].GetComponent<BoxCollider>().enabled);
+
+        // The pad's stick takes a slider to the nearest place in its direction, whatever the order of the places
+        PuzzleDragElementBrowser browser = new PuzzleDragElementBrowser(true, bells.buttons[2], 0, new[] { 0f, 400f, 100f, 200f, 300f }, 0);
+        PadStick stick = new PadStick();
+        ReInput.StandInConnectJoystick("Xbox Controller").StandInSetAxis("MoveVertical", 1f);
+        stick.Loop(ReInput.players.GetPlayer(0));
+        AbstractPadInteractive selected = null;
+        browser.UpdateSelectedInteractive(ref selected, stick, null, false);
+        Assert.Equal(100f, browser.GetCursorPosition().y);
     }
 
     // Devices added in game, started as their place starts them

@@ -207,6 +207,10 @@ public class JournalTests
         // A validated word can no longer be taken.
         Drag(OnScreen(keys[0]), OnScreen(slot1));
         Assert.Same(devots.GetRuneData(1), slot1.GetRuneData());
+
+        // A slot for another language's word is checked with that language's word
+        slot1.language = LanguageType.GUERRIERS;
+        Assert.False(devots.IsValidPage(0));
     }
 
     [Fact]

@@ -38,6 +38,12 @@ public class PlaceTests
     [Fact]
     public void GameWaitsForTheEulaBeforeLoadingTheTower()
     {
+        // A bundle controller already in the scene is the one taken
+        StandIn.Reset();
+        AssetBundleController found = new GameObject("Bundles").AddComponent<AssetBundleController>();
+        Assert.Same(found, AssetBundleController.TryInstantiate());
+        Assert.False(found.HasPlaceLoader(LevelDefinition.TITLE_SCENE_NAME));
+
         Boot.Start();
         GameHost.Frames(200);
         Assert.Null(UnityEngine.Object.FindObjectOfType<PlaceController>());

@@ -97,9 +97,12 @@ public class PnjTests
         {
             CinematicTarget far = Spot(place, new Vector3(4f, 0f, 0f));
             pnj = MakePnj(place, new Vector3(-4f, 0f, 0f), 0f, Step(null, PNJ.PNJWaitType.NONE, After(0.5f, 1)), Step(far, PNJ.PNJWaitType.NONE));
+            // One with no step stands where it is
+            MakePnj(place, new Vector3(4f, 0f, 4f), 0f);
         });
         Assert.Equal(0, pnj.GetState());
         Boot.Run("frames 300");
+        Assert.DoesNotContain("Exception", GameHost.Describe());
         Assert.Equal(1, pnj.GetState());
         Assert.True(Distance(pnj.GetHumanoid(), new Vector3(4f, 0f, 0f)) < 0.2f);
     }

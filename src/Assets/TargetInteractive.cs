@@ -104,7 +104,7 @@ public class TargetInteractive : AbstractTargetInteractive, AbstractPostEffectMa
 
 	public override Vector3 GetLookDirection(HumanoidMove humanoid)
 	{
-		return transform.position - humanoid.transform.forward;
+		return transform.position - humanoid.transform.position;
 	}
 
 	public override void ForceState(int newState, bool allowTransition)

@@ -705,8 +705,8 @@ public class AssetBundleController : MonoBehaviour
 
     // ATTRIBUTES
     private static AssetBundleController staticInstance;
-    private Dictionary<string, AssetBundle> assetBundles;
-    private Dictionary<string, PlaceLoader> placeLoaders;
+    private Dictionary<string, AssetBundle> assetBundles = new Dictionary<string, AssetBundle>();
+    private Dictionary<string, PlaceLoader> placeLoaders = new Dictionary<string, PlaceLoader>();
 
     // COMMON BUNDLE
     private AssetBundleCreateRequest gameControllerBundle;

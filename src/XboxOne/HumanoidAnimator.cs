@@ -462,7 +462,7 @@ public class HumanoidAnimator : MonoBehaviour
 		}
 		else
 		{
-			transform.localPosition = Vector3.Slerp(transform.localPosition, offset, Time.deltaTime * 10f);
+			transform.localPosition = Vector3.Lerp(transform.localPosition, offset, Time.deltaTime * 10f);
 		}
 	}
 

@@ -17,7 +17,7 @@ public abstract class AbstractDragElementPuzzle : AbstractPuzzleElement, Dragabl
 	public void InitDragElement(AbstractPuzzle newPuzzle)
 	{
 		this.InitPuzzleElement(newPuzzle);
-		this.ForceTarget(0);
+		this.ForceTarget(this.initialDragTarget);
 	}
 
 	public void ForceTarget(int newTarget)
@@ -62,6 +62,19 @@ public abstract class AbstractDragElementPuzzle : AbstractPuzzleElement, Dragabl
 	public void QuitDrag(OverableUI targetUI, ItemReceiver targetItemReceiver)
 	{
 		this.currentDragTarget = this.DragElement();
+		if (this.currentDragTarget == -1)
+		{
+			float y = GameController.GetInstance().GetInputsController().GetCursorPosition().y;
+			this.currentDragTarget = 0;
+			for (int i = 1; i < this.targets.Length; i++)
+			{
+				if (Mathf.Abs(this.targets1D[i] - y) < Mathf.Abs(this.targets1D[this.currentDragTarget] - y))
+				{
+					this.currentDragTarget = i;
+				}
+			}
+			this.MoveElement(this.targets[this.currentDragTarget].position);
+		}
 		this.prevDragTarget = this.currentDragTarget;
 		if (saveButtonState != null)
 		{
@@ -75,15 +88,20 @@ public abstract class AbstractDragElementPuzzle : AbstractPuzzleElement, Dragabl
 		if (this.targetSnap < 0f)
 		{
 			float num = Mathf.Abs(this.targets1D[this.prevDragTarget] - y);
+			int nearest = this.prevDragTarget;
 			for (int i = 0; i < this.targets.Length; i++)
 			{
 				if (Mathf.Abs(this.targets1D[i] - y) < num)
 				{
-					this.MoveElement(this.targets[i].position);
-					return i;
+					num = Mathf.Abs(this.targets1D[i] - y);
+					nearest = i;
 				}
 			}
-			return this.prevDragTarget;
+			if (nearest != this.prevDragTarget)
+			{
+				this.MoveElement(this.targets[nearest].position);
+			}
+			return nearest;
 		}
 		else
 		{

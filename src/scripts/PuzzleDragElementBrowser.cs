@@ -67,9 +67,10 @@ public class PuzzleDragElementBrowser : AbstractDragBrowser
         }
         float way = vertical ? padStick.GetAxis().y : padStick.GetAxis().x;
         float distMin = float.MaxValue;
+        float from = targets1D[currentTarget];
         for (int i = 0; i < targets1D.Length; i++)
         {
-            float dist = (targets1D[i] - targets1D[currentTarget]) * way;
+            float dist = (targets1D[i] - from) * way;
             if (dist > 0 && dist < distMin)
             {
                 currentTarget = i;

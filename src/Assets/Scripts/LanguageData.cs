@@ -413,7 +413,7 @@ public class LanguageData
         JournalLanguageUI.JournalPage uiPage = journal.GetJournalLanguageUI(languageType).pages[pageId];
         foreach (JournalSlotUI slot in uiPage.GetPageSlots())
         {
-            RuneStateData state = runes[slot.runeId].GetState();
+            RuneStateData state = GameController.GetInstance().GetLanguageController().GetLanguageData(slot.language).GetRuneData(slot.runeId).GetState();
             if(state != RuneStateData.VALIDATED)
             {
                 return false;

@@ -150,7 +150,7 @@ public class PNJDetector : ScriptableObject
                     {
                         // I know you are there
                         detectionLevelLeft -= Time.deltaTime;
-                        startCalmTimeLeft = startCalmTime;
+                        startCalmTimeLeft = playerSee ? startCalmTime : startCollisionCalmTime;
                         if (detectionLevelLeft <= 0F)
                         {
                             LaunchAttack(pnj, pnjMove, player);

@@ -99,9 +99,11 @@ public class Portal : MonoBehaviour, AbstractPadInteractive, OverableInteractive
 		 * isOnPortal : Is the player on portal
 		 */
 		public bool CanLaunchActionAuto(bool isOnPortal) {
+			if(isOnPortal && !cannotBeInterrupted) {
+				return false;
+			}
 			foreach(AbstractInteractiveState.OperatedOperation actionCondition in actionConditions) {
-				if(!actionCondition.IsValid()
-						|| (isOnPortal && !cannotBeInterrupted)) {
+				if(!actionCondition.IsValid()) {
 					return false;
 				}
 			}

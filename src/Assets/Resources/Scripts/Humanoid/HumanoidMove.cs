@@ -372,7 +372,7 @@ public class HumanoidMove : MonoBehaviour
         }
         else
         {
-            transform.position += (lerpTarget - transform.position).normalized * Mathf.Min(Vector3.Distance(lerpTarget, transform.position), lerpSpeed * Time.deltaTime * lerpSpeed);
+            transform.position += (lerpTarget - transform.position).normalized * Mathf.Min(Vector3.Distance(lerpTarget, transform.position), step);
             return true;
         }
     }

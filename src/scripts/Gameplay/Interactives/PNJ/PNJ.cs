@@ -57,6 +57,7 @@ public class PNJ : AbstractStatefullInteractive, AbstractPostEffectMaskMesh
     private SpeechUI speechUI;
     private DetectionUI detectionUI;
     private bool end;
+    private static readonly PNJStep NO_STEP = new PNJStep { transitions = new PNJTransition[0] };
     private bool hasTalked;
 
     private PNJDetector detector;
@@ -122,7 +123,7 @@ public class PNJ : AbstractStatefullInteractive, AbstractPostEffectMaskMesh
         }
         else
         {
-            pnjMove.Init(new WalkSpot(transform.position, pnjMove, false, false), false, needAgent, moveSpeedsRate, tasks[0].animatorType, 0, obstacleAvoidanceType);
+            pnjMove.Init(new WalkSpot(transform.position, pnjMove, false, false), false, needAgent, moveSpeedsRate, HumanoidAnimatorType.DEFAULT, 0, obstacleAvoidanceType);
             goToNextSpot = false;
             isCinematic = false;
             SetEnd();
@@ -847,7 +848,7 @@ public class PNJ : AbstractStatefullInteractive, AbstractPostEffectMaskMesh
             return tasks[step];
         }
 
-        return tasks[tasks.Length - 1];
+        return tasks.Length > 0 ? tasks[tasks.Length - 1] : NO_STEP;
     }
 
     private PNJStep GetPrevStep()
@@ -857,7 +858,7 @@ public class PNJ : AbstractStatefullInteractive, AbstractPostEffectMaskMesh
             return tasks[prevStep];
         }
 
-        return tasks[tasks.Length - 1];
+        return tasks.Length > 0 ? tasks[tasks.Length - 1] : NO_STEP;
     }
 
     public override InteractiveCursorType GetCursorType()
@@ -1081,7 +1082,7 @@ public class PNJ : AbstractStatefullInteractive, AbstractPostEffectMaskMesh
 
     public void ChangeState(int newState, bool forcePosition, bool forceStopAction)
     {
-        if ((step != newState || forcePosition) && !pnjMove.IsOnAction())
+        if ((step != newState || forcePosition) && (forceStopAction || !pnjMove.IsOnAction()))
         {
             if (detector == null || !detector.IsOnAttack())
             {

@@ -108,7 +108,7 @@ public class InteractionSpot : AbstractSpot
         {
             Vector3 dir = aposition - GameController.GetInstance().GetPlayerController().transform.position;
             Vector3 newForward = Quaternion.Euler(0, (int)((Utils.SignedAngle2D(Vector3.forward, dir) + 360.0f + 45.0f) / 90.0f) * 90, 0) * Vector3.forward;
-            targetPosition = aposition + new Vector3(newForward.z, 0, newForward.x) * targetDelta.x + Vector3.up * targetDelta.y + new Vector3(newForward.x, 0, -newForward.z) * targetDelta.z;
+            targetPosition = aposition + new Vector3(newForward.z, 0, -newForward.x) * targetDelta.x + Vector3.up * targetDelta.y + new Vector3(newForward.x, 0, newForward.z) * targetDelta.z;
 
             if (humanoid.IsOnNavMesh(targetPosition) == false)
             {
