@@ -156,6 +156,11 @@ public class JournalTests
         Boot.Run("press PrevOnglet; frames 60");
         Assert.Equal(LanguageType.DEVOTS, journal.GetLanguage());
         Assert.True(devots.pages[1].leftPage.gameObject.activeSelf);
+
+        // A page of one half
+        JournalLanguageUI.JournalPage half = new JournalLanguageUI.JournalPage { leftPage = devots.pages[0].leftPage };
+        half.Init(journal);
+        Assert.Single(half.GetPageSlots());
     }
 
     [Fact]
@@ -256,6 +261,7 @@ public class JournalTests
         Reveal(LanguageType.DEVOTS, true, 0, 1);
         Assert.True(journal.IsOpened());
         Assert.True(Slot(journal, 1, 2).IsValid());
+        Assert.False(journal.devotLanguage.IsOnLinkPage());
         Assert.Equal(RuneStateData.ASSIGNATED, devots.GetRuneData(0).GetState());
         Assert.False(devots.IsTranslated());
         Click(journal.prevPage);

@@ -145,8 +145,10 @@ public class OptionsTests
         nintendo.SetSaturation(3);
         nintendo.SetNeedSave();
         nintendo.TrySaveOptions(switchSave);
+        nintendo.SaveAchivementsInfos("", "lu", switchSave);
         nintendo = new SwitchOptions(I18nType.ENGLISH, switchSave);
         Assert.Equal(3, nintendo.GetSaturation());
+        Assert.Equal("lu", nintendo.LoadAchivementsInfos(""));
         Screen.SetResolution(1920, 1080, true);
         Assert.Equal(7, nintendo.GetSaturation());
     }

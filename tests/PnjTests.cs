@@ -468,6 +468,15 @@ public class PnjTests
         Assert.True(Posted("PostEvent", "Play_wind_tower"));
         Assert.Contains(AkSoundEngine.calls, call => call.kind == "SetRTPCValue" && call.name == "wind_force" && 0.7f.Equals(call.value) && call.gameObject == wind.gameObject);
         Assert.False(Posted("PostEvent", "Stop_wind_tower"));
+        // Through a weather, the zone's ambiance still changes with the next zone
+        Place current = game.GetPlaceController().GetCurrentPlace();
+        current.ambiance = AmbianceSoundType.RAIN;
+        Boot.Run("frames 2");
+        Assert.True(Posted("SetState", "SS_Weather", "RAIN"));
+        AkSoundEngine.calls.Clear();
+        current.ambiance = AmbianceSoundType.ABBAYE_CAVE;
+        Boot.Run("frames 2");
+        Assert.True(Posted("PostEvent", "Stop_Ambiance_WATER") && Posted("PostEvent", "Play_Ambiance_OPEN"));
         Boot.Run("click 960 815; frames 300");
         Assert.Equal(Places.SECOND_SCENE_NAME, game.GetPlaceController().GetCurrentPlace().gameObject.scene.name);
         Assert.True(Posted("PostEvent", "Stop_wind_tower"));

@@ -51,7 +51,8 @@ public class UITests
         return AkSoundEngine.calls.Exists(call => call.kind == "PostEvent" && call.name == name);
     }
 
-    // Terminal 0 (the place's interactive 0) links one line: the devots' runes 2 and 3 answer the guerriers' runes 0 and 1.
+    // Terminal 0 (the place's interactive 0) links one line: the devots' runes 2 and 3 answer the guerriers' runes 0 and 1,
+    // said by one character, the other left out.
     private static TerminalDefinition TerminalData()
     {
         TerminalDefinition def = new TerminalDefinition();
@@ -61,12 +62,16 @@ public class UITests
         def.linkTriggerName = "Link";
         def.solveLinkTime = 0.5f;
         def.speechs = new[] { new TerminalDefinition.TerminalSpeech { runesA = new[] { 0, 1 }, runesB = new[] { 2, 3 } } };
+        Builder.Serialized(def);
         TerminalUI terminal = Prefab<TerminalUI>("terminal", "Terminal");
         StandIn.Prefab(() =>
         {
             terminal.terminalDefs = new[] { def };
             terminal.terminalLinkUI.bullesLeft = new[] { Bulle(terminal.terminalLinkUI) };
             terminal.terminalLinkUI.bullesRight = new[] { Bulle(terminal.terminalLinkUI) };
+            TerminalLinkPnjsUI pnjs = Builder.Make<TerminalLinkPnjsUI>("Pnjs", terminal.terminalLinkUI.transform);
+            pnjs.pnjB = null;
+            terminal.terminalLinkUI.pnjsLinks = new[] { pnjs };
             return terminal.gameObject;
         });
         return def;
@@ -158,6 +163,8 @@ public class UITests
         TerminalBulleUI bulle = screen.terminalLinkUI.bullesLeft[0];
         Assert.True(bulle.gameObject.activeSelf);
         Assert.Equal(RuneStateData.NEW, game.GetLanguageController().GetLanguageData(LanguageType.GUERRIERS).GetRuneData(1).GetState());
+        Assert.True(screen.terminalLinkUI.pnjsLinks[0].pnjA.gameObject.activeSelf);
+        Assert.DoesNotContain("Exception", GameHost.Describe());
 
         Boot.Run(Key(2) + ";" + Key(1) + "; frames 10");
         Assert.True(Posted("Play_runes_incorrect"));
@@ -350,6 +357,13 @@ public class UITests
 
         Boot.Run("move 100 900");
         Assert.False(toolTip.gameObject.activeSelf);
+
+        // Shown when the inventory pauses the game, it keeps its speed through the pause
+        Boot.Run("press Inventory; frames 60");
+        toolTip.gameObject.SetActive(true);
+        game.GetPauseController().EnterPause(false, true, false);
+        game.GetPauseController().ExitPause();
+        Assert.Equal(1f, toolTip.GetAnimator().speed);
     }
 
     // What the player points at in the world, waiting for an item (as a PNJ or a puzzle does).

@@ -37,6 +37,7 @@ public class RadarItemUI : MonoBehaviour {
 				else {
 					animator.SetTrigger("Out");
 				}
+				onAnimation = true;
 				state = RadarState.OUT;
 			}
 		}

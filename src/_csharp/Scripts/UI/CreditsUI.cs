@@ -104,7 +104,7 @@ public class CreditsUI : MonoBehaviour {
       float coef = Screen.height / 2160f;
 
       foreach (CreditsLineUI creditsLine in creditsLines) {
-        float posY = creditsLine.rect.position.y * coef;
+        float posY = creditsLine.rect.position.y / coef;
         creditsLine.gameObject.SetActive(posY > -100 && posY < 2400);
       }
 

@@ -83,7 +83,7 @@ public class CutoffUI : MonoBehaviour {
           if (cutoffDefinition.SwitchCamera()) {
 						waitLaunchTransition = 2;
 					} else {
-						waitLaunchTransition = 0;
+						waitLaunchTransition = 1;
 					}
         }
       }

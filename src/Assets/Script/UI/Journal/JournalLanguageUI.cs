@@ -77,8 +77,12 @@ public class JournalLanguageUI : MonoBehaviour
           pageRunesList.Add(pageSlot.lookRunes);
         }
       }
-      pageRunesList.AddRange(leftPage.additionnalPageRunes);
-      pageRunesList.AddRange(rightPage.additionnalPageRunes);
+      if (leftPage != null) {
+        pageRunesList.AddRange(leftPage.additionnalPageRunes);
+      }
+      if (rightPage != null) {
+        pageRunesList.AddRange(rightPage.additionnalPageRunes);
+      }
       pageRunes = pageRunesList.ToArray();
 
       foreach (JournalSlotUI journalSlot in pageSlots) {
@@ -632,7 +636,7 @@ public class JournalLanguageUI : MonoBehaviour
   }
 
   public bool IsOnLinkPage() {
-    return availablePages.Length != 0 && currentPageId >= 0 && currentPageId < availablePages.Length && availablePages[currentPageId].IsValid();
+    return availablePages.Length != 0 && currentPageId >= 0 && currentPageId < availablePages.Length && availablePages[currentPageId].IsOnLinkPage();
   }
 
   public int GetBrowserBulleId() {

@@ -27,8 +27,11 @@ public class TerminalKeyUI : RollButtonUI, AbstractRuneTip
     {
         SetRuneId(newRuneId);
         over.gameObject.SetActive(false);
-        animator.SetBool("WaitLinked", runeData.GetDefinition().isLinkedRune && !runeData.GetLinkedRune().IsTranslated());
-        animator.SetInteger("State", (int)runeData.GetState());
+        if (runeData != null)
+        {
+            animator.SetBool("WaitLinked", runeData.GetDefinition().isLinkedRune && !runeData.GetLinkedRune().IsTranslated());
+            animator.SetInteger("State", (int)runeData.GetState());
+        }
         isOver = false;
     }
 

@@ -86,11 +86,12 @@ public class SwitchOptions : AbstractOptions
         BuildOptionSave(BRIGHTNESS_PORTABLE_KEY, brightnessPortable, saveBuilder);
         BuildOptionSave(HATCHING_PORTABLE_KEY, hatchingPortable, saveBuilder);
         BuildOptionSave(GeEulaKey(""), eulaAccepted ? 1 : 0, saveBuilder);
+        BuildOptionSave(GetAchivementsKey(""), achivementsInfos, saveBuilder);
 
         saveManager.SaveFile(OPTIONS_FILE_NAME, saveBuilder.ToString());
     }
 
-    private void BuildOptionSave(string optionName, int optionValue, StringBuilder saveBuilder)
+    private void BuildOptionSave(string optionName, object optionValue, StringBuilder saveBuilder)
     {
         saveBuilder.Append(optionName);
         saveBuilder.Append("=");

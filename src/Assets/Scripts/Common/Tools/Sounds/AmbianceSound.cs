@@ -34,6 +34,7 @@ public class AmbianceSound
     GameObject gameObject;
 
     AmbianceSoundType lastState;
+    int lastDirState;
     MusicLoopType currentMusic;
 
     float dynFilter;
@@ -58,6 +59,7 @@ public class AmbianceSound
         TryResumeMusic();
 
         lastState = AmbianceSoundType.ABBAYE_CAVE;
+        lastDirState = 0;
         SoundUtils.SetState(STATE_NAMES[0], STATES[0]);
         SoundUtils.PostEvent(LEVEL_EVENT_PLAY[0], gameObject);
 
@@ -104,13 +106,14 @@ public class AmbianceSound
         if (lastState != newState)
         {
             int newDirState = STATES_LEVEL[(int)newState];
-            int oldDirState = STATES_LEVEL[(int)lastState];
+            int oldDirState = lastDirState;
             lastState = newState;
             SoundUtils.SetState(STATE_NAMES[newState < AmbianceSoundType.CLEAR ? 0 : 1], STATES[(int)lastState]);
             if (oldDirState != newDirState && oldDirState < LEVEL_EVENT_PLAY.Length && newDirState < LEVEL_EVENT_PLAY.Length)
             {
                 SoundUtils.PostEvent(LEVEL_EVENT_STOP[oldDirState], gameObject);
                 SoundUtils.PostEvent(LEVEL_EVENT_PLAY[newDirState], gameObject);
+                lastDirState = newDirState;
             }
         }
 

@@ -44,8 +44,8 @@ public class PauseController {
             animatorToResume.Add(animator, animator.speed);
             animator.speed = 0;
         }
-        if(journal || inventory)
-            animatorToResume.Remove(uiController.toolTipUI.GetAnimator());
+        if((journal || inventory) && animatorToResume.Remove(uiController.toolTipUI.GetAnimator(), out float toolTipSpeed))
+            uiController.toolTipUI.GetAnimator().speed = toolTipSpeed;
 
         foreach(UnityEngine.AI.NavMeshAgent navMeshAgent in GameObject.FindObjectsOfType<UnityEngine.AI.NavMeshAgent>()) {
             navMeshAgentToResume.Add(navMeshAgent, navMeshAgent.velocity);
