@@ -109,14 +109,18 @@ public static class Builder
         return Asset(type);
     }
 
-    // Data made in code as Unity's serialization leaves it: no array, string or [Serializable] object of the game null.
-    public static T Serialized<T>(T data)
+    // Data made in code as Unity's serialization leaves it: no array, string or [Serializable] object of the game null,
+    // down to MAX_DEPTH for a class that holds its own type.
+    public static T Serialized<T>(T data, int depth = 0)
     {
         if (data is Array array)
         {
             foreach (object element in array)
             {
-                Serialized(element);
+                if (element != null)
+                {
+                    Serialized(element, depth);
+                }
             }
             return data;
         }
@@ -128,9 +132,9 @@ public static class Builder
                 field.SetValue(data, type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : type == typeof(string) ? "" : Activator.CreateInstance(type));
             }
             object value = field.GetValue(data);
-            if (value != null && (type.IsArray && type.GetElementType().Namespace == null || type.Namespace == null && type.IsClass && !typeof(UnityEngine.Object).IsAssignableFrom(type)))
+            if (value != null && depth < MAX_DEPTH && (type.IsArray && type.GetElementType().Namespace == null || type.Namespace == null && type.IsClass && !typeof(UnityEngine.Object).IsAssignableFrom(type)))
             {
-                Serialized(value);
+                Serialized(value, depth + 1);
             }
         }
         return data;

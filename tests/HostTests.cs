@@ -42,4 +42,27 @@ public class HostTests
         Assert.Contains("ui: main menu", steps[23]);
         Assert.Contains("ui: title, press a button | place: A00_TitleScreen | player: none", steps[25]);
     }
+
+    [Serializable]
+    public class Link
+    {
+        public Link next;
+    }
+
+    // Data as the builder completes it: slots left empty stay empty, a class holding its own type ends.
+    [Fact]
+    public void SerializedDataKeepsEmptySlotsAndEndsOnItsOwnType()
+    {
+        TerminalDefinition def = Builder.Serialized(new TerminalDefinition { speechs = new TerminalDefinition.TerminalSpeech[2] });
+        Assert.Null(def.speechs[0]);
+        Assert.Equal("", def.linkTriggerName);
+
+        Link link = Builder.Serialized(new Link());
+        int depth = 0;
+        for (; link.next != null; link = link.next)
+        {
+            depth++;
+        }
+        Assert.InRange(depth, 1, 20);
+    }
 }
