@@ -115,7 +115,7 @@ public class GameController : MonoBehaviour
        PlayGlobalSound("Play_wind_global", false);
         SoundUtils.SetRTPCValue("wind_force", placeController.GetWindForceSound(), soundObject);
 
-        if(!((InputManager)FindObjectOfType<InputManager>()))
+        if(!FindObjectOfType<InputManager>())
         {
             Instantiate(rewired);
         }
@@ -223,7 +223,7 @@ public class GameController : MonoBehaviour
 
     public void Update()
     {
-        bool canSnap = uiController.annotationUI.IsOpen();
+        bool isAnnotationOpen = uiController.annotationUI.IsOpen();
 
         GameSave currentGameSave = placeController.GetGameSave();
 
@@ -374,7 +374,7 @@ public class GameController : MonoBehaviour
         {
             if(!cameraController.IsOnAnimation() || uiController.mainMenu.IsOpen() || uiController.unpluggedUI.IsOpen())
             {
-                if(inputsController.TrySwitchControllerType(ref inputsController, canSnap, false))
+                if(inputsController.TrySwitchControllerType(ref inputsController, isAnnotationOpen, false))
                 {
                     cursors.SetCursor(InteractiveCursorType.MOVE);
                     inputsController.DisplayCursor(true);

@@ -37,13 +37,13 @@ public class LanguageController : MonoBehaviour
     {
         GameController gameController = GameController.GetInstance();
 
-        string[] allLanguages = gameController.GetPlaceController().GetGameSave().LoadJournalData();
+        string[] journalData = gameController.GetPlaceController().GetGameSave().LoadJournalData();
         
-        devotData.Load(allLanguages[0], defaultRuneState, journal);
-        guerrierData.Load(allLanguages[1], defaultRuneState, journal);
-        bardeData.Load(allLanguages[2], defaultRuneState, journal);
-        alchimisteData.Load(allLanguages[3], defaultRuneState, journal);
-        reclusData.Load(allLanguages[4], defaultRuneState, journal);
+        devotData.Load(journalData[0], defaultRuneState, journal);
+        guerrierData.Load(journalData[1], defaultRuneState, journal);
+        bardeData.Load(journalData[2], defaultRuneState, journal);
+        alchimisteData.Load(journalData[3], defaultRuneState, journal);
+        reclusData.Load(journalData[4], defaultRuneState, journal);
 
         journal.GetJournalLanguageUI(LanguageType.DEVOTS).SelectPage(-1);
         journal.GetJournalLanguageUI(LanguageType.GUERRIERS).SelectPage(-1);

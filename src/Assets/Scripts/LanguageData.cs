@@ -139,16 +139,16 @@ public class LanguageData
 
         if (allInfos.Length > 3)
         {
-            string[] slotsOrder = allInfos[3].Split(new char[] { ';' });
+            string[] runesOrder = allInfos[3].Split(new char[] { ';' });
             foundRunesOrder.Clear();
-            foreach (string slotOrderString in slotsOrder)
+            foreach (string runeIdString in runesOrder)
             {
-                int slotId;
-                if (int.TryParse(slotOrderString, out slotId))
+                int runeId;
+                if (int.TryParse(runeIdString, out runeId))
                 {
-                    if (!foundRunesOrder.Contains(slotId))
+                    if (!foundRunesOrder.Contains(runeId))
                     {
-                        foundRunesOrder.Add(slotId);
+                        foundRunesOrder.Add(runeId);
                     }
                 }
             }
@@ -475,7 +475,7 @@ public class LanguageData
             final.Append("#");
 
             first = true;
-            foreach (int page in foundRunesOrder)
+            foreach (int runeId in foundRunesOrder)
             {
                 if (!first)
                 {
@@ -485,7 +485,7 @@ public class LanguageData
                 {
                     first = false;
                 }
-                final.Append(page.ToString());
+                final.Append(runeId.ToString());
             }
 
             serializedData = final.ToString();

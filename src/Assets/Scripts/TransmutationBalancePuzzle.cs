@@ -180,7 +180,7 @@ public class TransmutationBalancePuzzle : AbstractPuzzle
 		{
 			case -1: //Start
 				int state = melting.GetState();
-                bool needError = false;
+                bool handled = false;
 
                 UpdateWeight();
                 if (state < 3 && currentWeight > 0)
@@ -202,13 +202,13 @@ public class TransmutationBalancePuzzle : AbstractPuzzle
                                 PlaySound(0);
                             }
 
-                            needError = true;
+                            handled = true;
                             break;
                         }
                     }
                 }
 
-                if (!needError)
+                if (!handled)
                 {
                     startButton.LaunchError();
                     PlaySound(0);

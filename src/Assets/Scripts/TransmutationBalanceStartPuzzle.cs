@@ -45,11 +45,11 @@ public class TransmutationBalanceStartPuzzle : AbstractPuzzleElement, AbstractPo
 	public void DrawOnFX(CommandBuffer commandBuffer, bool isBloom)
 	{
 		GameController gameController = GameController.GetInstance();
-		UIController UIController = gameController.GetUIController();
+		UIController uiController = gameController.GetUIController();
 
 		if (gameController.IsInGame())
 		{
-			commandBuffer.DrawRenderer(overMesh, UIController.outlineBloomMat, 0);
+			commandBuffer.DrawRenderer(overMesh, uiController.outlineBloomMat, 0);
 		}
 	}
 

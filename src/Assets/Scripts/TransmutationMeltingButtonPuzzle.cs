@@ -55,11 +55,11 @@ public class TransmutationMeltingButtonPuzzle : AbstractPuzzleElement, AbstractP
 	public void DrawOnFX(CommandBuffer commandBuffer, bool isBloom)
 	{
 		GameController gameController = GameController.GetInstance();
-		UIController UIController = gameController.GetUIController();
+		UIController uiController = gameController.GetUIController();
 
 		if (gameController.IsInGame())
 		{
-			commandBuffer.DrawRenderer(overMesh, UIController.outlineBloomMat, 0);
+			commandBuffer.DrawRenderer(overMesh, uiController.outlineBloomMat, 0);
 		}
 
 		if (gameController.GetInputsController().GetControllerType() != InputsController.ControllerType.KEYBOARD)
@@ -88,7 +88,7 @@ public class TransmutationMeltingButtonPuzzle : AbstractPuzzleElement, AbstractP
 
 		if (gameController.GetInputsController().GetControllerType() != InputsController.ControllerType.KEYBOARD)
 		{
-			gameController.GetJournal().OpenJournal(new SpeechLine[] { lookRune.GetSpeechLine() }, 0, 0, (PNJ)null, true, (HumanoidAnimator)null, JournalPnjRappelType.PNJ);
+			gameController.GetJournal().OpenJournal(new SpeechLine[] { lookRune.GetSpeechLine() }, 0, 0, null, true, null, JournalPnjRappelType.PNJ);
 			return true;
 		}
 

@@ -40,11 +40,11 @@ public class TransmutationMeltingClearButtonPuzzle : AbstractPuzzleElement, Abst
 	public void DrawOnFX(CommandBuffer commandBuffer, bool isBloom)
 	{
 		GameController gameController = GameController.GetInstance();
-		UIController UIController = gameController.GetUIController();
+		UIController uiController = gameController.GetUIController();
 
 		if (gameController.IsInGame())
 		{
-			commandBuffer.DrawRenderer(overMesh, UIController.outlineBloomMat, 0);
+			commandBuffer.DrawRenderer(overMesh, uiController.outlineBloomMat, 0);
 		}
 	}
 

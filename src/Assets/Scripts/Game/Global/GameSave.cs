@@ -336,21 +336,21 @@ public class GameSave {
             if(saveRunes != null) {
                 string[] journal = LoadJournalData();
                 int nbPickUp = 0;
-                foreach(string placeData in journal) {
-                    string[] elements = placeData.Split(SEPARATOR_B.ToCharArray());
+                foreach(string languageData in journal) {
+                    string[] elements = languageData.Split(SEPARATOR_B.ToCharArray());
                     if(elements.Length > 0) {
-                        string[] interactivesData = elements[0].Split(GameSave.SEPARATOR_C.ToCharArray());
-                        foreach(string data in interactivesData) {
-                            int id;
+                        string[] runesData = elements[0].Split(GameSave.SEPARATOR_C.ToCharArray());
+                        foreach(string data in runesData) {
+                            int state;
                             string[] dataSplit = data.Split(GameSave.SEPARATOR_E.ToCharArray());
-                            if(int.TryParse(dataSplit[0], out id) && id == 4) {
+                            if(int.TryParse(dataSplit[0], out state) && state == (int)RuneStateData.VALIDATED) {
                                 nbPickUp++;
                             }
                         }
                     }
                 }
                 saveRunes.text = selectSaveMenu.saveRuneI18n.GetTranslation(i18nType)
-                    .Replace("$1", nbPickUp.ToString()).Replace("$2", 186.ToString())
+                    .Replace("$1", nbPickUp.ToString()).Replace("$2", LanguageController.NB_RUNES.ToString())
                     .ToUpper();
             }
         }

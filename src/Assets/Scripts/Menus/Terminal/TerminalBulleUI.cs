@@ -47,21 +47,21 @@ public class TerminalBulleUI : MonoBehaviour
         TerminalDefinition.TerminalSpeech terminalSpeech = terminalDefinition.speechs[lineId];
         if (terminalSpeech.rightSpeaking == alignOnRight)
         {
-            LanguageController c = GameController.GetInstance().GetLanguageController();
+            LanguageController languageController = GameController.GetInstance().GetLanguageController();
             int j = 0;
             LanguageData langageWhite, langageBlack;
             int[] whiteRunesID, blackRunesID;
             if (alignOnRight)
             {
-                langageWhite = c.GetLanguageData(terminalDefinition.languageB);
-                langageBlack = c.GetLanguageData(terminalDefinition.languageA);
+                langageWhite = languageController.GetLanguageData(terminalDefinition.languageB);
+                langageBlack = languageController.GetLanguageData(terminalDefinition.languageA);
                 whiteRunesID = terminalSpeech.runesB;
                 blackRunesID = terminalSpeech.runesA;
             }
             else
             {
-                langageWhite = c.GetLanguageData(terminalDefinition.languageA);
-                langageBlack = c.GetLanguageData(terminalDefinition.languageB);
+                langageWhite = languageController.GetLanguageData(terminalDefinition.languageA);
+                langageBlack = languageController.GetLanguageData(terminalDefinition.languageB);
                 whiteRunesID = terminalSpeech.runesA;
                 blackRunesID = terminalSpeech.runesB;
             }

@@ -85,16 +85,16 @@ public class TerminalKeyUI : RollButtonUI, AbstractRuneTip
     public override InteractiveCursorType GetCursorType()
     {
         GameController controller = GameController.GetInstance();
-        bool isAltar;
+        bool canEnterRune;
         if (controller.GetCameraController().GetColorEffect().IsTerminal())
         {
-            isAltar = controller.GetUIController().GetTerminalUI().terminalLinkUI.CanEnterRune();
+            canEnterRune = controller.GetUIController().GetTerminalUI().terminalLinkUI.CanEnterRune();
         }
         else
         {
-            isAltar = controller.GetUIController().GetVisiocodeUI().visiocodeLockUI.CanEnterRune();
+            canEnterRune = controller.GetUIController().GetVisiocodeUI().visiocodeLockUI.CanEnterRune();
         }
-        if (isAltar) return InteractiveCursorType.BUTTON;
+        if (canEnterRune) return InteractiveCursorType.BUTTON;
         return InteractiveCursorType.MOVE;
     }
 

@@ -18,7 +18,7 @@ public class ExilFace : AbstractOperated
     public override void Resume()
     {
         isVisible = commands[Mathf.Clamp(levelState.GetState() - 1, 0, commands.Length - 1)].GetState() == 0;
-        exilFaceUI.faceAnimator.SetFloat("ServerState", (float)serverState.GetState());
+        exilFaceUI.faceAnimator.SetFloat("ServerState", serverState.GetState());
         exilFaceUI.hatchingImg.enabled = true;
         if (!isVisible)
         {

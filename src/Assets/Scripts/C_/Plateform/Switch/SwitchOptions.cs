@@ -41,11 +41,11 @@ public class SwitchOptions : AbstractOptions
         volume = LoadOption(VOLUME_KEY, 20, 20, options);
         radar = LoadOption(RADAR_KEY, 0, 2, options);
         saturationDocked = LoadOption(SATURATION_DOCKED_KEY, 20, 20, options);
-        brightnessDocked = LoadOption(BRIGHTNESS_DOCKED_KEY, (int)10, 20, options);
-        hatchingDocked = LoadOption(HATCHING_DOCKED_KEY, (int)1, 1, options);
-        saturationPortable = LoadOption(SATURATION_PORTABLE_KEY, (int)20, 20, options);
-        brightnessPortable = LoadOption(BRIGHTNESS_PORTABLE_KEY, (int)10, 20, options);
-        hatchingPortable = LoadOption(HATCHING_PORTABLE_KEY, (int)1, 1, options);
+        brightnessDocked = LoadOption(BRIGHTNESS_DOCKED_KEY, 10, 20, options);
+        hatchingDocked = LoadOption(HATCHING_DOCKED_KEY, 1, 1, options);
+        saturationPortable = LoadOption(SATURATION_PORTABLE_KEY, 20, 20, options);
+        brightnessPortable = LoadOption(BRIGHTNESS_PORTABLE_KEY, 10, 20, options);
+        hatchingPortable = LoadOption(HATCHING_PORTABLE_KEY, 1, 1, options);
         eulaAccepted = LoadOption(GeEulaKey(""), 0, 1, options) == 1;
         if (!options.TryGetValue(GetAchivementsKey(""), out achivementsInfos))
             achivementsInfos = "";

@@ -21,7 +21,7 @@ public class ReloadScreen : AbstractGameLauncher {
             loader.gameObject.SetActive(true);
         }
         mainSceneLoader = assetBundleController.GetMainSceneLoader(false, LoadSceneMode.Additive);
-        titleSceneLoader = assetBundleController.AddPlaceLoader("A00_TitleScreen", false, LoadSceneMode.Additive);
+        titleSceneLoader = assetBundleController.AddPlaceLoader(LevelDefinition.TITLE_SCENE_NAME, false, LoadSceneMode.Additive);
 
         assetBundleController.TryLoadCommonBundles();
 

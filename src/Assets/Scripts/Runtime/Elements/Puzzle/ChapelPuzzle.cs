@@ -159,13 +159,12 @@ public class ChapelPuzzle : AbstractPuzzle, AbstractRuneTip, AbstractPostEffectM
 
     public override void ForceElementState(int elementId, int newState)
 	{
-		ChapelPuzzle me=this;
 		if (elementId < 0)
 		{
-			me.lens.ForceState(true);
+			lens.ForceState(true);
 			return;
 		}
-		me.wheels[elementId].ForceTarget(newState);
+		wheels[elementId].ForceTarget(newState);
 	}
 
     public override bool ElementIsDisplayed(int elementId)
@@ -263,10 +262,8 @@ public class ChapelPuzzle : AbstractPuzzle, AbstractRuneTip, AbstractPostEffectM
 
     public bool TryOpenJournal()
     {
-        ChapelPuzzle me = this;
-
         GameController gameController = GameController.GetInstance();
-        if (me.IsDisplayed() && me.IsSolved())
+        if (IsDisplayed() && IsSolved())
         {
             gameController.PlayGlobalSound("Play_journal_open", false);
             OpenJournal(this);
@@ -295,8 +292,7 @@ public class ChapelPuzzle : AbstractPuzzle, AbstractRuneTip, AbstractPostEffectM
     
 	public void OnEnter()
 	{
-		ChapelPuzzle me = this;
-		if (me.IsSolved())
+		if (IsSolved())
 		{
 			GameController gameController = GameController.GetInstance();
 			gameController.GetUIController().toolTipUI.EnterRune(this);

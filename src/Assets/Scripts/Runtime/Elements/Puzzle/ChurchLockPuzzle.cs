@@ -11,7 +11,7 @@ public class ChurchLockPuzzle : AbstractPuzzle
     public override void Init(AbstractInteractive result)
     {
         SetState(0);
-        churchDoor = (AbstractInteractive)result;
+        churchDoor = result;
         foreach(ChurchButtonPuzzle button in buttons)
         {
             button.Init(this);
@@ -24,8 +24,7 @@ public class ChurchLockPuzzle : AbstractPuzzle
 
     public override void StartInteraction(HumanoidMove humanoid)
     {
-        ChurchLockPuzzle me = this;
-        if (me.IsSolved())
+        if (IsSolved())
         {
             buttons[0].ForceTarget(2);
             buttons[1].ForceTarget(0);
@@ -44,9 +43,9 @@ public class ChurchLockPuzzle : AbstractPuzzle
     protected override void ResumePuzzleElementRunes()
     {
         LanguageController languageController = GameController.GetInstance().GetLanguageController();
-        foreach (ChurchButtonPuzzle wheel in buttons)
+        foreach (ChurchButtonPuzzle button in buttons)
         {
-            languageController.GetLanguageData(wheel.inscription.inscription.language).AddRunes(wheel.inscription.inscription);
+            languageController.GetLanguageData(button.inscription.inscription.language).AddRunes(button.inscription.inscription);
         }
     }
 
@@ -77,8 +76,7 @@ public class ChurchLockPuzzle : AbstractPuzzle
 
     public override void OnUnZoomEnd(HumanoidMove humanoid)
     {
-        ChurchLockPuzzle me = this;
-        if (me.IsSolved())
+        if (IsSolved())
         {
             churchDoor.ForceState(1, false);
         }
@@ -86,13 +84,12 @@ public class ChurchLockPuzzle : AbstractPuzzle
 
     public override bool IsEnd()
     {
-        ChurchLockPuzzle me = this;
-        if (me.IsSolved())
+        if (IsSolved())
         {
             return false;
         }
-        me.SetSolved(me.TestIfSolved());
-        return me.IsSolved();
+        SetSolved(TestIfSolved());
+        return IsSolved();
     }
 
 	public bool TestIfSolved()

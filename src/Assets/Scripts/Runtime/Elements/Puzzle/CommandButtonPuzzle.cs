@@ -9,11 +9,10 @@ public class CommandButtonPuzzle : AbstractPuzzleElement, AbstractPostEffectMask
 
     public void Init(AbstractPuzzle newPuzzle)
     {
-        CommandButtonPuzzle me = this;
         this.InitPuzzleElement(newPuzzle);
         this.InitSound();
-        me.pushed = false;
-        me.Refresh();
+        pushed = false;
+        Refresh();
 
     }
 
@@ -49,15 +48,13 @@ public class CommandButtonPuzzle : AbstractPuzzleElement, AbstractPostEffectMask
 
     public override void CheckClick()
     {
-        CommandButtonPuzzle me = this;
-
         if (IsDisplayed())
         {
             if (GameController.GetInstance().GetInputsController().OnUiClic())
             {
-                me.pushed = !me.pushed;
+                pushed = !pushed;
                 PlaySound(Sound.SoundType.BUTTON);
-                me.Refresh();
+                Refresh();
             }
         }
     }
@@ -123,9 +120,8 @@ public class CommandButtonPuzzle : AbstractPuzzleElement, AbstractPostEffectMask
 
     public void ForceState(int state)
     {
-        CommandButtonPuzzle me = this;
-        me.pushed = state > 0;
-        me.Refresh();
+        pushed = state > 0;
+        Refresh();
     }
 
     private void Refresh()
