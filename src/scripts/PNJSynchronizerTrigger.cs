@@ -17,21 +17,21 @@ using UnityEngine;
 
 	public void OnTriggerStay(Collider other)
 	{
-		PNJ component = other.GetComponent<PNJ>();
-		if (component == null)
+		PNJ pnj = other.GetComponent<PNJ>();
+		if (pnj == null)
 		{
-			PnjCollider component2 = other.GetComponent<PnjCollider>();
-			if (component2 != null)
+			PnjCollider pnjCollider = other.GetComponent<PnjCollider>();
+			if (pnjCollider != null)
 			{
-				component = component2.pnj;
+				pnj = pnjCollider.pnj;
 			}
 		}
 
-		if (component != null)
+		if (pnj != null)
 		{
 			foreach(PNJ p in this.pnjs)
 			{
-				if (component.GetInstanceID() == p.GetInstanceID())
+				if (pnj.GetInstanceID() == p.GetInstanceID())
 				{
 					this.triggered = true;
 					return;
