@@ -163,7 +163,7 @@ public class UseItemInteractive : AbstractStatefullInteractive
 		}
 		else
 		{
-			return new InteractionSpot((AbstractInteractive)this, 180)
+			return new InteractionSpot(this, 180)
 			{
 				staticPosition = true,
 				lookAt = transform

@@ -51,12 +51,12 @@ public abstract class AbstractDragElementPuzzle : AbstractPuzzleElement, Dragabl
 
 	public void LoopDrag(OverableUI targetUI, ItemReceiver targetItemReceiver)
 	{
-		int num = this.DragElement();
-		if (num != -1 && num != this.prevDragTarget)
+		int dragTarget = this.DragElement();
+		if (dragTarget != -1 && dragTarget != this.prevDragTarget)
 		{
 			this.PlaySound(SoundStateIdType.PUZZLE_SPIN_ELEBMENT_NEW_TARGET);
 		}
-		this.prevDragTarget = num;
+		this.prevDragTarget = dragTarget;
 	}
 
 	public void QuitDrag(OverableUI targetUI, ItemReceiver targetItemReceiver)
@@ -87,13 +87,13 @@ public abstract class AbstractDragElementPuzzle : AbstractPuzzleElement, Dragabl
 		float y = GameController.GetInstance().GetInputsController().GetCursorPosition().y;
 		if (this.targetSnap < 0f)
 		{
-			float num = Mathf.Abs(this.targets1D[this.prevDragTarget] - y);
+			float nearestDist = Mathf.Abs(this.targets1D[this.prevDragTarget] - y);
 			int nearest = this.prevDragTarget;
 			for (int i = 0; i < this.targets.Length; i++)
 			{
-				if (Mathf.Abs(this.targets1D[i] - y) < num)
+				if (Mathf.Abs(this.targets1D[i] - y) < nearestDist)
 				{
-					num = Mathf.Abs(this.targets1D[i] - y);
+					nearestDist = Mathf.Abs(this.targets1D[i] - y);
 					nearest = i;
 				}
 			}
@@ -113,18 +113,18 @@ public abstract class AbstractDragElementPuzzle : AbstractPuzzleElement, Dragabl
 					return j;
 				}
 			}
-			float num2 = (y - this.targets1D[0]) / (this.targets1D[this.targets1D.Length - 1] - this.targets1D[0]);
-			if (num2 <= 0f)
+			float progress = (y - this.targets1D[0]) / (this.targets1D[this.targets1D.Length - 1] - this.targets1D[0]);
+			if (progress <= 0f)
 			{
 				this.MoveElement(this.targets[0].position);
 				return 0;
 			}
-			if (num2 >= 1f)
+			if (progress >= 1f)
 			{
 				this.MoveElement(this.targets[this.targets.Length - 1].position);
 				return this.targets.Length - 1;
 			}
-			this.MoveElement(Vector3.Lerp(this.targets[0].position, this.targets[this.targets.Length - 1].position, num2));
+			this.MoveElement(Vector3.Lerp(this.targets[0].position, this.targets[this.targets.Length - 1].position, progress));
 			return -1;
 		}
 	}

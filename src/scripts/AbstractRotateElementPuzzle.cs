@@ -43,7 +43,7 @@ public abstract class AbstractRotateElementPuzzle : AbstractPuzzleElement, Draga
 	public void ForceTarget(int newTarget)
 	{
 		this.currentDragTarget = newTarget % this.nbPositions;
-		this.RotateElement((float)(this.currentDragTarget * this.angleStep) + this.rotationOffset);
+		this.RotateElement(this.currentDragTarget * this.angleStep + this.rotationOffset);
 		this.snapedPosition = newTarget;
 		this.prevDragTarget = this.currentDragTarget;
 	}
@@ -57,7 +57,7 @@ public abstract class AbstractRotateElementPuzzle : AbstractPuzzleElement, Draga
 	{
 		if (this.snapedPosition == -1 && GameController.GetInstance().GetInputsController().GetControllerType() == InputsController.ControllerType.MOUSE)
 		{
-			this.ForceTarget((int)((this.GetCurrentRotation() - this.rotationOffset) / (float)this.angleStep));
+			this.ForceTarget((int)((this.GetCurrentRotation() - this.rotationOffset) / this.angleStep));
 		}
 		this.pos1DIni = this.GetCursorPosition1D();
 		this.rotationIni = this.GetCurrentRotation() - this.rotationOffset;
@@ -66,7 +66,7 @@ public abstract class AbstractRotateElementPuzzle : AbstractPuzzleElement, Draga
 			this.rotationIni += 360f;
 		}
 		this.rotationIni %= 360f;
-		this.rotationIni = Mathf.Clamp(this.rotationIni, 0f, (float)(this.angleStep * (this.nbPositions - 1)));
+		this.rotationIni = Mathf.Clamp(this.rotationIni, 0f, this.angleStep * (this.nbPositions - 1));
 		this.DragElement(false);
 		this.PlaySound(SoundStateIdType.PUZZLE_SPIN_ELEBMENT_PLAY);
 		this.playSoundTimeLeft = 0f;
@@ -75,17 +75,17 @@ public abstract class AbstractRotateElementPuzzle : AbstractPuzzleElement, Draga
 
 	public void LoopDrag(OverableUI targetUI, ItemReceiver targetItemReceiver)
 	{
-		int num = this.DragElement(false);
+		int dragTarget = this.DragElement(false);
 		if (this.playSoundTimeLeft > 0f)
 		{
 			this.playSoundTimeLeft -= Time.deltaTime;
 		}
-		if (num != -1 && num != this.prevDragTarget && this.playSoundTimeLeft <= 0f)
+		if (dragTarget != -1 && dragTarget != this.prevDragTarget && this.playSoundTimeLeft <= 0f)
 		{
 			this.PlaySound(SoundStateIdType.PUZZLE_SPIN_ELEBMENT_NEW_TARGET);
 			this.playSoundTimeLeft = 0.1f;
 		}
-		this.prevDragTarget = num;
+		this.prevDragTarget = dragTarget;
 	}
 
 	public void QuitDrag(OverableUI targetUI, ItemReceiver targetItemReceiver)
@@ -97,43 +97,43 @@ public abstract class AbstractRotateElementPuzzle : AbstractPuzzleElement, Draga
 	private int DragElement(bool forcePosition)
 	{
 		float cursorPosition1D = this.GetCursorPosition1D();
-		float num = this.rotationIni + (this.pos1DIni - cursorPosition1D) * this.rotationSpeedRate;
+		float rotation = this.rotationIni + (this.pos1DIni - cursorPosition1D) * this.rotationSpeedRate;
 		if (this.loop)
 		{
-			while (num < 0f)
+			while (rotation < 0f)
 			{
-				num += 360f;
+				rotation += 360f;
 			}
-			num %= 360f;
+			rotation %= 360f;
 		}
 		else
 		{
-			num = Mathf.Clamp(num, 0f, (float)(this.angleStep * (this.nbPositions - 1)));
+			rotation = Mathf.Clamp(rotation, 0f, this.angleStep * (this.nbPositions - 1));
 		}
-		float num2;
+		float snapMargin;
 		if (forcePosition && GameController.GetInstance().GetInputsController().GetControllerType() != InputsController.ControllerType.MOUSE)
 		{
-			num2 = (float)this.angleStep * 0.5f;
+			snapMargin = this.angleStep * 0.5f;
 		}
 		else
 		{
-			num2 = this.snapAngle;
+			snapMargin = this.snapAngle;
 		}
-		if (num % (float)this.angleStep <= num2)
+		if (rotation % this.angleStep <= snapMargin)
 		{
-			this.snapedPosition = (int)(num / (float)this.angleStep);
-			num = (float)this.snapedPosition * (float)this.angleStep;
+			this.snapedPosition = (int)(rotation / this.angleStep);
+			rotation = (float)this.snapedPosition * this.angleStep;
 		}
-		else if (num % (float)this.angleStep >= (float)this.angleStep - num2)
+		else if (rotation % this.angleStep >= this.angleStep - snapMargin)
 		{
-			this.snapedPosition = ((int)(num / (float)this.angleStep) + 1) % this.nbPositions;
-			num = (float)this.snapedPosition * (float)this.angleStep;
+			this.snapedPosition = ((int)(rotation / this.angleStep) + 1) % this.nbPositions;
+			rotation = (float)this.snapedPosition * this.angleStep;
 		}
 		else
 		{
 			this.snapedPosition = -1;
 		}
-		this.RotateElement(num + this.rotationOffset);
+		this.RotateElement(rotation + this.rotationOffset);
 		return this.snapedPosition;
 	}
 

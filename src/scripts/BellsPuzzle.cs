@@ -117,17 +117,17 @@ public class BellsPuzzle : AbstractPuzzle
 		{
 			return previousBrowser;
 		}
-		AbstractPadInteractive[] array = new AbstractPadInteractive[this.buttons.Length + 3];
+		AbstractPadInteractive[] interactives = new AbstractPadInteractive[this.buttons.Length + 3];
 		for (int i = 0; i < this.buttons.Length; i++)
 		{
-			array[i] = this.buttons[i];
+			interactives[i] = this.buttons[i];
 		}
-		array[this.buttons.Length] = this.callSwitch;
-		array[this.buttons.Length + 1] = this.wrongSwitch;
-		array[this.buttons.Length + 2] = this.nopeSwitch;
+		interactives[this.buttons.Length] = this.callSwitch;
+		interactives[this.buttons.Length + 1] = this.wrongSwitch;
+		interactives[this.buttons.Length + 2] = this.nopeSwitch;
 		return new ZoomInteractiveBrowser(this.buttons[0], new AbstractPadInteractive[][]
 		{
-			array
+			interactives
 		}, base.GetInstanceID());
 	}
 

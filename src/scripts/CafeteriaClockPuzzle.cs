@@ -27,9 +27,9 @@ public class CafeteriaClockPuzzle : AbstractOperated
 	public override void Loop()
 	{
 		GameController instance = GameController.GetInstance();
-		int num = ComputeSate(false);
-		float num2 = instance.GetClockTime() / (this.stepDuration * (float)this.nbServing);
-		if (previousState != 3 && num == 3)
+		int state = ComputeSate(false);
+		float needleTurns = instance.GetClockTime() / (this.stepDuration * this.nbServing);
+		if (previousState != 3 && state == 3)
 		{
 			HumanoidMove humanoid = instance.GetPlayerController().GetHumanoid();
 			if (this.autoCloseDoor.GetState() > 0)
@@ -38,9 +38,9 @@ public class CafeteriaClockPuzzle : AbstractOperated
 			}
 			humanoid.GetCurrentSpot().Quit(humanoid);
 		}
-		this.needle.localEulerAngles = new Vector3(0f, 0f, num2 % 1f * 360f);
-		this.littleNeedle.localEulerAngles = new Vector3(0f, 0f, num2 * 12f % 1f * 360f);
-		previousState = num;
+		this.needle.localEulerAngles = new Vector3(0f, 0f, needleTurns % 1f * 360f);
+		this.littleNeedle.localEulerAngles = new Vector3(0f, 0f, needleTurns * 12f % 1f * 360f);
+		previousState = state;
 	}
 
 	public override void PhysicLoop()

@@ -24,12 +24,12 @@ public class CafeteriaRingPuzzle : AbstractOperated
 
 	public override void Loop()
 	{
-		int num = GetState();
-		if (previousState == 0 && num == 1)
+		int state = GetState();
+		if (previousState == 0 && state == 1)
 		{
 			this.PlaySound(SoundStateIdType.PUZZLE_BELL_PLAY);
 		}
-		previousState = num;
+		previousState = state;
 	}
 	
 	public override void PhysicLoop()

@@ -58,79 +58,73 @@ public class LevelDefinition : ScriptableObject, IEnumerable<PlaceDefinition>, I
 
 	public PlaceDefinition GetPlaceDefinition(LevelType levelType, int placeId)
 	{
-		PlaceDefinition[] array;
+		PlaceDefinition[] places;
 		switch (levelType)
 		{
 			case LevelType.FORT:
-				array = fortPlaces;
+				places = fortPlaces;
 				break;
 			case LevelType.JARDIN:
-				array = jardinPlaces;
+				places = jardinPlaces;
 				break;
 			case LevelType.FABRIQUE:
-				array = fabriquePlaces;
+				places = fabriquePlaces;
 				break;
 			case LevelType.EXIL:
-				array = exilPlaces;
+				places = exilPlaces;
 				break;
 			case LevelType.SIMULATION:
-				array = simulationPlaces;
+				places = simulationPlaces;
 				break;
 			default:
-				array = abbayePlaces;
+				places = abbayePlaces;
 				break;
 		}
-		return array[Mathf.Clamp(placeId, 0, array.Length - 1)];
+		return places[Mathf.Clamp(placeId, 0, places.Length - 1)];
 	}
 
 	public IEnumerator<PlaceDefinition> GetEnumerator()
 	{
-		PlaceDefinition[] array = abbayePlaces;
-		foreach (PlaceDefinition place in array)
+		foreach (PlaceDefinition place in abbayePlaces)
 		{
 			if (place != null && !place.sceneName.Equals(""))
 			{
 				yield return place;
 			}
 		}
-		array = fortPlaces;
-		foreach (PlaceDefinition place2 in array)
+		foreach (PlaceDefinition place in fortPlaces)
 		{
-			if (place2 != null && !place2.sceneName.Equals(""))
+			if (place != null && !place.sceneName.Equals(""))
 			{
-				yield return place2;
+				yield return place;
 			}
 		}
-		array = jardinPlaces;
-		foreach (PlaceDefinition place3 in array)
+		foreach (PlaceDefinition place in jardinPlaces)
 		{
-			if (place3 != null && !place3.sceneName.Equals(""))
+			if (place != null && !place.sceneName.Equals(""))
 			{
-				yield return place3;
+				yield return place;
 			}
 		}
-		array = fabriquePlaces;
-		foreach (PlaceDefinition place4 in array)
+		foreach (PlaceDefinition place in fabriquePlaces)
 		{
-			if (place4 != null && !place4.sceneName.Equals(""))
+			if (place != null && !place.sceneName.Equals(""))
 			{
-				yield return place4;
+				yield return place;
 			}
 		}
-		array = exilPlaces;
-		foreach (PlaceDefinition place5 in array)
+		foreach (PlaceDefinition place in exilPlaces)
 		{
-			if (place5 != null && !place5.sceneName.Equals(""))
+			if (place != null && !place.sceneName.Equals(""))
 			{
-				yield return place5;
+				yield return place;
 			}
 		}
-		array = simulationPlaces;
-		foreach (PlaceDefinition place6 in array)
+		foreach (PlaceDefinition place in simulationPlaces)
 		{
-			if (place6 != null && !place6.sceneName.Equals(""))
+			if (place != null && !place.sceneName.Equals(""))
 			{
-				yield return place6;
+				yield return place;
 			}
 		}
 	}
@@ -190,40 +184,40 @@ public class LevelDefinition : ScriptableObject, IEnumerable<PlaceDefinition>, I
 		}
 		for (int j = 0; j < fortPlaces.Length; j++)
 		{
-			PlaceDefinition placeDefinition2 = fortPlaces[j];
-			if (placeDefinition2 != null && placeDefinition2.IsSamePlace(place))
+			PlaceDefinition placeDefinition = fortPlaces[j];
+			if (placeDefinition != null && placeDefinition.IsSamePlace(place))
 			{
 				return new PlaceId(LevelType.FORT, j);
 			}
 		}
 		for (int k = 0; k < jardinPlaces.Length; k++)
 		{
-			PlaceDefinition placeDefinition3 = jardinPlaces[k];
-			if (placeDefinition3 != null && placeDefinition3.IsSamePlace(place))
+			PlaceDefinition placeDefinition = jardinPlaces[k];
+			if (placeDefinition != null && placeDefinition.IsSamePlace(place))
 			{
 				return new PlaceId(LevelType.JARDIN, k);
 			}
 		}
 		for (int l = 0; l < fabriquePlaces.Length; l++)
 		{
-			PlaceDefinition placeDefinition4 = fabriquePlaces[l];
-			if (placeDefinition4 != null && placeDefinition4.IsSamePlace(place))
+			PlaceDefinition placeDefinition = fabriquePlaces[l];
+			if (placeDefinition != null && placeDefinition.IsSamePlace(place))
 			{
 				return new PlaceId(LevelType.FABRIQUE, l);
 			}
 		}
 		for (int m = 0; m < exilPlaces.Length; m++)
 		{
-			PlaceDefinition placeDefinition5 = exilPlaces[m];
-			if (placeDefinition5 != null && placeDefinition5.IsSamePlace(place))
+			PlaceDefinition placeDefinition = exilPlaces[m];
+			if (placeDefinition != null && placeDefinition.IsSamePlace(place))
 			{
 				return new PlaceId(LevelType.EXIL, m);
 			}
 		}
 		for (int n = 0; n < simulationPlaces.Length; n++)
 		{
-			PlaceDefinition placeDefinition6 = simulationPlaces[n];
-			if (placeDefinition6 != null && placeDefinition6.IsSamePlace(place))
+			PlaceDefinition placeDefinition = simulationPlaces[n];
+			if (placeDefinition != null && placeDefinition.IsSamePlace(place))
 			{
 				return new PlaceId(LevelType.SIMULATION, n);
 			}

@@ -30,8 +30,7 @@ public class CaughtSpot : AbstractSpot, CutoffDefinition
 		{
 			return;
 		}
-		Portal.ResetPortal[] resetPortals = portal.resetPortals;
-		foreach (Portal.ResetPortal resetPortal in resetPortals)
+		foreach (Portal.ResetPortal resetPortal in portal.resetPortals)
 		{
 			if (resetPortal.IsValid())
 			{

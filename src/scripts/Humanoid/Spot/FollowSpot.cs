@@ -35,21 +35,21 @@ public class FollowSpot : AbstractSpot
 	public void Init(HumanoidMove humanoid)
 	{
 		Transform transform = leader.GetLeaderHumanoid().transform;
-		Vector3 vector;
+		Vector3 direction;
 		if (searchPosition)
 		{
-			vector = transform.forward;
-			target = transform.position - vector * leader.GetFollowerDistance();
+			direction = transform.forward;
+			target = transform.position - direction * leader.GetFollowerDistance();
 		}
 		else
 		{
-			vector = leader.GetInitialFollowDirection();
+			direction = leader.GetInitialFollowDirection();
 			target = leader.GetInitialFollowPosition(leaderOffsetY);
 		}
 		humanoid.MoveTo(target, false, false);
 		if (!searchPosition)
 		{
-			humanoid.ChangePosition(target, new Vector2(vector.x, vector.z).normalized, true);
+			humanoid.ChangePosition(target, new Vector2(direction.x, direction.z).normalized, true);
 		}
 		humanoid.Follow(target, leader.GetLeaderHumanoid(), !searchPosition);
 		isFinish = false;
@@ -101,10 +101,10 @@ public class FollowSpot : AbstractSpot
 			}
 			if (searchPosition)
 			{
-				Vector3 vector = humanoid.Follow(target, leader.GetLeaderHumanoid(), !searchPosition);
-				if (searchPosition && Vector3.Distance(target, vector) > 0.1f)
+				Vector3 destination = humanoid.Follow(target, leader.GetLeaderHumanoid(), !searchPosition);
+				if (searchPosition && Vector3.Distance(target, destination) > 0.1f)
 				{
-					humanoid.ChangeSpot(new WalkSpot(vector, humanoid, false, false), false);
+					humanoid.ChangeSpot(new WalkSpot(destination, humanoid, false, false), false);
 				}
 			}
 			else

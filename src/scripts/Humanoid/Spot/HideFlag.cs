@@ -94,10 +94,10 @@ public class HideFlag : AsbtractHideFlag
 	{
 		if (Mathf.Abs(hitHideNormal.z) > 0.1f)
 		{
-			Vector3 vector = new Vector3(Mathf.Clamp(playerPosition.x, hidePosition.x - offsetMax, hidePosition.x + offsetMax), hidePosition.y, hidePosition.z);
+			Vector3 clampedPosition = new Vector3(Mathf.Clamp(playerPosition.x, hidePosition.x - offsetMax, hidePosition.x + offsetMax), hidePosition.y, hidePosition.z);
 			if (Mathf.Abs(playerDirection.x) < 0.1f)
 			{
-				hideAnglePosition = vector;
+				hideAnglePosition = clampedPosition;
 			}
 			else if (playerDirection.x < 0f)
 			{
@@ -107,14 +107,14 @@ public class HideFlag : AsbtractHideFlag
 			{
 				hideAnglePosition = new Vector3(hidePosition.x + offsetMax, hidePosition.y, hidePosition.z);
 			}
-			hidePosition = vector;
+			hidePosition = clampedPosition;
 		}
 		else
 		{
-			Vector3 vector2 = new Vector3(hidePosition.x, hidePosition.y, Mathf.Clamp(playerPosition.z, hidePosition.z - offsetMax, hidePosition.z + offsetMax));
+			Vector3 clampedPosition = new Vector3(hidePosition.x, hidePosition.y, Mathf.Clamp(playerPosition.z, hidePosition.z - offsetMax, hidePosition.z + offsetMax));
 			if (Mathf.Abs(playerDirection.z) < 0.1f)
 			{
-				hideAnglePosition = vector2;
+				hideAnglePosition = clampedPosition;
 			}
 			else if (playerDirection.z < 0f)
 			{
@@ -124,7 +124,7 @@ public class HideFlag : AsbtractHideFlag
 			{
 				hideAnglePosition = new Vector3(hidePosition.x, hidePosition.y, hidePosition.z + offsetMax);
 			}
-			hidePosition = vector2;
+			hidePosition = clampedPosition;
 		}
 	}
 

@@ -401,10 +401,9 @@ public class HumanoidMove : MonoBehaviour
     {
         if (!forceWalk && (canRun || forceRun || spot.ForceRun()))
         {
-            HumanoidMove humanoidMove = this;
-            if (humanoidMove.IsNearHugeTurn())
+            if (IsNearHugeTurn())
             {
-                humanoidMove.Walk(false);
+                Walk(false);
                 if (agent.velocity.magnitude > walkSpeed)
                 {
                     agent.velocity = agent.velocity.normalized * walkSpeed;
@@ -414,7 +413,7 @@ public class HumanoidMove : MonoBehaviour
             {
                 if (spot.ForceWalk())
                 {
-                    humanoidMove.Walk(false);
+                    Walk(false);
                     return;
                 }
                 if ((onPortalArea != null && !onPortalArea.runOnPortal) || animatorType == HumanoidAnimatorType.BIG_BOX || animatorType == HumanoidAnimatorType.LITTLE_BOX)
@@ -503,11 +502,11 @@ public class HumanoidMove : MonoBehaviour
             NavMeshHit navMeshHit;
             if (NavMesh.SamplePosition(destination, out navMeshHit, float.PositiveInfinity, NavMesh.AllAreas))
             {
-                float distance = 1f + Utils.Distance2D(navMeshHit.position, transform.position) * 0.5f;
-                distance = Mathf.Clamp(distance, 0, 2);
-                agent.speed = leader.agent.speed * distance;
-                agent.angularSpeed = leader.agent.angularSpeed * distance;
-                agent.acceleration = leader.agent.acceleration * distance;
+                float speedRate = 1f + Utils.Distance2D(navMeshHit.position, transform.position) * 0.5f;
+                speedRate = Mathf.Clamp(speedRate, 0, 2);
+                agent.speed = leader.agent.speed * speedRate;
+                agent.angularSpeed = leader.agent.angularSpeed * speedRate;
+                agent.acceleration = leader.agent.acceleration * speedRate;
                 if (updateArea)
                 {
                     if (agent.areaMask != leader.agent.areaMask)
@@ -545,8 +544,7 @@ public class HumanoidMove : MonoBehaviour
     {
         if (agent != null && agent.path.corners.Length >= 3)
         {
-            HumanoidMove move = this;
-            if (move.GetCurrentSpot().GetType().Equals(typeof(PadSpot)))
+            if (GetCurrentSpot().GetType().Equals(typeof(PadSpot)))
             {
                 return false;
             }
@@ -564,8 +562,7 @@ public class HumanoidMove : MonoBehaviour
 
     public bool ChangeSpot(AbstractSpot changeSpot, bool forceWalk, bool init, bool resetAnimation)
     {
-        HumanoidMove humanoidMove = this;
-        humanoidMove.StopLook();
+        StopLook();
         if (resetAnimation)
         {
             humanoidAnimator.StopActionsAnimation();        
@@ -586,7 +583,7 @@ public class HumanoidMove : MonoBehaviour
             newSpot = true;
             if (forceWalk)
             {
-                humanoidMove.Walk(true);
+                Walk(true);
             }
             pick = -1;
             if (spot.GoToDown())
@@ -600,7 +597,6 @@ public class HumanoidMove : MonoBehaviour
     
     public void LookToward(Vector3 lookDirection)
     {
-        HumanoidMove humanoidMove = this;
         Quaternion previousRotation = transform.rotation;
         if (agent == null)
         {
@@ -616,13 +612,12 @@ public class HumanoidMove : MonoBehaviour
         {
             needUpdateRotation = true;
         }
-        humanoidMove.StopLook();      
+        StopLook();      
     }
 
     public void LookAt(Vector3 lookPosition)
     {
-        HumanoidMove humanoidMove = this;
-        humanoidMove.LookAt(lookPosition, true);  
+        LookAt(lookPosition, true);  
     }
 
     private void LookAt(Vector3 lookPosition, bool resetTarget)
@@ -650,13 +645,12 @@ public class HumanoidMove : MonoBehaviour
 
     public void Look(Transform newLookTarget)
     {
-        HumanoidMove humanoidMove = this;
         if (lookTarget == null || newLookTarget == null || lookTarget.GetInstanceID() != newLookTarget.GetInstanceID())
         {
             if (newLookTarget != null)
             {
                 humanoidAnimator.StopActionsAnimation();
-                humanoidMove.LookAt(newLookTarget.position);
+                LookAt(newLookTarget.position);
             }
             lookTarget = newLookTarget;
         }
@@ -692,21 +686,19 @@ public class HumanoidMove : MonoBehaviour
 
     public bool IsAtDestination()
     {
-        HumanoidMove humanoidMove = this;
         if (spot.ForceTargetPosition())
         {
-            return humanoidMove.IsAtDestination(0);
+            return IsAtDestination(0);
         }
         else
         {
-            return humanoidMove.IsAtDestination(0.1f);            
+            return IsAtDestination(0.1f);            
         }
     }
     
     public bool IsAtDestination(float targetDistanceMax)
     {
-        HumanoidMove humanoidMove = this;
-        if (humanoidMove.IsMoving() && agent != null)
+        if (IsMoving() && agent != null)
         {
             return (agent.transform.position - agent.destination).magnitude < targetDistanceMax + 1 && agent.remainingDistance <= targetDistanceMax;
         }
@@ -715,18 +707,16 @@ public class HumanoidMove : MonoBehaviour
 
     public bool CheckIsAtClickPosition(float targetDistanceMax)
     {
-        HumanoidMove humanoidMove = this;
         if (agent == null)
         {
             return true;
         }
-        return Utils.Distance2D(agent.transform.position, humanoidMove.GetCurrentSpot().GetTargetPosition()) <= targetDistanceMax;
+        return Utils.Distance2D(agent.transform.position, GetCurrentSpot().GetTargetPosition()) <= targetDistanceMax;
     }
 
     public bool IsRunning()
     {
-        HumanoidMove humanoidMove = this;
-        return humanoidMove.GetCurrentSpeed() > (walkSpeed + runSpeed) * 0.5;
+        return GetCurrentSpeed() > (walkSpeed + runSpeed) * 0.5;
     }
     
     public AbstractSpot GetCurrentSpot()
@@ -760,11 +750,10 @@ public class HumanoidMove : MonoBehaviour
 
     public void ChangePosition(Vector3 newPosition, Vector2 lookDirection, bool resetAgent)
     {
-        HumanoidMove humanoidMove = this;
         if (agent != null)
         {
-            humanoidMove.SetObtacle(false);
-            humanoidMove.RefreshDoorLayer();
+            SetObtacle(false);
+            RefreshDoorLayer();
             NavMeshHit navMeshHit;
             if (NavMesh.SamplePosition(newPosition, out navMeshHit, float.PositiveInfinity, NavMesh.AllAreas))
             {
@@ -777,7 +766,7 @@ public class HumanoidMove : MonoBehaviour
 
             if (resetAgent)
             {
-                humanoidMove.ResetAgent();
+                ResetAgent();
             }
             forcePosition = false;
 
@@ -825,7 +814,6 @@ public class HumanoidMove : MonoBehaviour
 
     public void Stop(bool newOnAngle, bool newDown, bool resetSpot, bool resetVelocity)
     {
-        HumanoidMove humanoidMove = this;
         isMoving = false;
         inPause = false;
         pick = -1;
@@ -835,7 +823,7 @@ public class HumanoidMove : MonoBehaviour
         {
             agent.transform.rotation = transform.rotation;
             transform.localRotation = Quaternion.identity;
-            humanoidMove.SetObtacle(false);
+            SetObtacle(false);
             if (agent.isOnNavMesh)
             {
                 agent.ResetPath();
@@ -849,7 +837,7 @@ public class HumanoidMove : MonoBehaviour
                 spot = new WalkSpot(agent.transform.position, this, false, true);
                 spot.ForceFinish(this);
             }
-            humanoidMove.SetObtacle(true);
+            SetObtacle(true);
         }
         walkBackTimeLeft = 0;
 
@@ -858,8 +846,7 @@ public class HumanoidMove : MonoBehaviour
 
     public void Stop(bool newOnAngle, bool newDown, bool resetSpot = false)
     {
-        HumanoidMove humanoidMove = this;
-        humanoidMove.Stop(newOnAngle, newDown, resetSpot, true);
+        Stop(newOnAngle, newDown, resetSpot, true);
     }
 
     public void CompleteStop()
@@ -880,16 +867,14 @@ public class HumanoidMove : MonoBehaviour
 
     public void Resume()
     {
-        HumanoidMove humanoidMove = this;
         if (inPause)
         {
-            humanoidMove.MoveTo(spot.GetTargetPosition(), true, true);
+            MoveTo(spot.GetTargetPosition(), true, true);
         }
     }
     
     public float GetCurrentSpeed()
     {
-        HumanoidMove humanoidMove = this;
         if (agent == null)
         {
             if (staticLeader == null)
@@ -900,7 +885,7 @@ public class HumanoidMove : MonoBehaviour
         }
         if (needUpdatePosition)
         {
-            if (humanoidMove.IsMoving())
+            if (IsMoving())
             {
                 return onStartSpeed;
             }
@@ -917,8 +902,7 @@ public class HumanoidMove : MonoBehaviour
 
     public float GetCurrentUpDownWay()
     {
-        HumanoidMove humanoidMove = this;
-        if (humanoidMove.IsMoving() && agent != null)
+        if (IsMoving() && agent != null)
         {
             float ratio = agent.velocity.normalized.y;
             if (ratio > 0)
@@ -938,8 +922,7 @@ public class HumanoidMove : MonoBehaviour
     
     public void StartAction(HumanoidActionType actionType, HumanoidAnchor newActionAnchor, bool stayInPosition)
     {
-        HumanoidMove humanoidMove = this;
-        humanoidMove.StartAnchor(newActionAnchor);
+        StartAnchor(newActionAnchor);
         humanoidAnimator.StartAction(actionType, stayInPosition);
     }
 
@@ -970,30 +953,28 @@ public class HumanoidMove : MonoBehaviour
         return actionAnchor != null;
     }
 
-    public void StartTalk(HumanoidTalkType iddleType, bool stayInPosition, SpeechUI talkSpeech)
+    public void StartTalk(HumanoidTalkType talkType, bool stayInPosition, SpeechUI talkSpeech)
     {
-        humanoidAnimator.StartTalk(iddleType, stayInPosition, talkSpeech);
+        humanoidAnimator.StartTalk(talkType, stayInPosition, talkSpeech);
     }
 
     public void ForceStopAction()
     {
-        HumanoidMove humanoidMove = this;
         pick = -1;
         if (actionAnchor != null)
         {
             actionAnchor.ForceStop();
-            humanoidMove.QuitAnchor();
+            QuitAnchor();
         }
         else
         {
             humanoidAnimator.StopAction();
         }
-        humanoidMove.StopActionsAnimation();
+        StopActionsAnimation();
     }
 
     public void QuitAnchor()
     {
-        HumanoidMove humanoidMove = this;
        
         AbstractSpot previousSpot = spot;
         SetObtacle(false);
@@ -1100,23 +1081,22 @@ public class HumanoidMove : MonoBehaviour
 
     public void UpdateVelocity(Vector3 newVelocity, Vector3 newDirection, float rotationSpeed)
     {
-        HumanoidMove humanoidMove = this;
         if (agent != null)
         {
             isMoving = (newVelocity.magnitude >= 0.01f);
             inPause = false;
             if (!agent.isOnNavMesh)
             {
-                humanoidMove.ChangeSpot(new WalkSpot(transform.position, this, false, true), false);
+                ChangeSpot(new WalkSpot(transform.position, this, false, true), false);
             }
             else if (agent.hasPath)
             {
-                humanoidMove.ResetPath();
+                ResetPath();
             }
             agent.velocity = newVelocity;
             if (newDirection.magnitude > 0.001f)
             {
-                humanoidMove.LerpRotation(Quaternion.LookRotation(newDirection, Vector3.up), rotationSpeed);
+                LerpRotation(Quaternion.LookRotation(newDirection, Vector3.up), rotationSpeed);
             }
         }
     }
@@ -1131,14 +1111,13 @@ public class HumanoidMove : MonoBehaviour
 
     public void StartWalkBack(Vector3 direction, float distanceTargetMin)
     {
-        HumanoidMove humanoidMove = this;
-        humanoidMove.SetObtacle(false);
+        SetObtacle(false);
         if (agent != null)
         {
             agent.ResetPath();
         }
         walkBackTimeLeft = (distanceTargetMin - new Vector2(direction.x, direction.z).magnitude) / walkBackSpeed;
-        humanoidMove.UpdateWalkBack(direction);
+        UpdateWalkBack(direction);
     }
 
     public bool UpdateWalkBack(Vector3 direction)
@@ -1154,9 +1133,8 @@ public class HumanoidMove : MonoBehaviour
 
     public void StopWalkBack()
     {
-        HumanoidMove humanoidMove = this;
         walkBackTimeLeft = 0;
-        humanoidMove.SetObtacle(true);
+        SetObtacle(true);
     }
 
     public bool IsWalkBack()
@@ -1396,8 +1374,7 @@ public class HumanoidMove : MonoBehaviour
 
     public HumanoidAnimatorType GetAnimatorType()
     {
-        HumanoidMove humanoidMove = this;
-        HumanoidAnimatorType spotAnimator = spot == null ? HumanoidAnimatorType.DEFAULT : humanoidMove.GetCurrentSpot().GetAnimatorType();
+        HumanoidAnimatorType spotAnimator = spot == null ? HumanoidAnimatorType.DEFAULT : GetCurrentSpot().GetAnimatorType();
         HumanoidAnimatorType resultAnimatorType;
         if (spotAnimator == HumanoidAnimatorType.DEFAULT && spot != null)
         {

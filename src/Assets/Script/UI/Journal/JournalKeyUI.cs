@@ -177,7 +177,7 @@ public class JournalKeyUI : RollButtonUI, AbstractRuneTip, DragableUI
   }
 
   public Vector3 GetPosition() {
-    return transform.position + Vector3.up * 7.0f * (float)Screen.height / 1080.0f;
+    return transform.position + Vector3.up * 7.0f * Screen.height / 1080.0f;
   }
 
   public override AbstractRuneTip GetRuneTip() {

@@ -379,9 +379,9 @@ public class PNJ : AbstractStatefullInteractive, AbstractPostEffectMaskMesh
             {
                 renderer.enabled = true;
             }
-            foreach (ParticleSystem particles in particles)
+            foreach (ParticleSystem particle in particles)
             {
-                particles.gameObject.SetActive(true);
+                particle.gameObject.SetActive(true);
             }
             foreach(NavMeshObstacle obstacle in obstacles)
             {
@@ -415,9 +415,9 @@ public class PNJ : AbstractStatefullInteractive, AbstractPostEffectMaskMesh
         {
             renderer.enabled = false;
         }
-        foreach (ParticleSystem particles in particles)
+        foreach (ParticleSystem particle in particles)
         {
-            particles.gameObject.SetActive(false);
+            particle.gameObject.SetActive(false);
         }
         pnjMove.SetObtacleCarving(false);
         pnjMove.SetObtacle(false);
@@ -1285,8 +1285,7 @@ public class PNJ : AbstractStatefullInteractive, AbstractPostEffectMaskMesh
 
     public override bool CanReceiveItem()
     {
-        PNJStep pNJStep = GetStep();
-        return pNJStep.NeedItem(waitTime) && !goToNextSpot && !IsOnAction() && !pnjMove.IsOnTalk();
+        return GetStep().NeedItem(waitTime) && !goToNextSpot && !IsOnAction() && !pnjMove.IsOnTalk();
     }
 
     public override void OnDragOver()

@@ -103,21 +103,21 @@ public class InteractionSpot : AbstractSpot
 
     private void ComputeTargetPosition(HumanoidMove humanoid)
     {
-        Vector3 aposition = interactive.GetTargetPosition();
+        Vector3 interactivePosition = interactive.GetTargetPosition();
         if (allowSeveralAngles)
         {
-            Vector3 dir = aposition - GameController.GetInstance().GetPlayerController().transform.position;
+            Vector3 dir = interactivePosition - GameController.GetInstance().GetPlayerController().transform.position;
             Vector3 newForward = Quaternion.Euler(0, (int)((Utils.SignedAngle2D(Vector3.forward, dir) + 360.0f + 45.0f) / 90.0f) * 90, 0) * Vector3.forward;
-            targetPosition = aposition + new Vector3(newForward.z, 0, -newForward.x) * targetDelta.x + Vector3.up * targetDelta.y + new Vector3(newForward.x, 0, newForward.z) * targetDelta.z;
+            targetPosition = interactivePosition + new Vector3(newForward.z, 0, -newForward.x) * targetDelta.x + Vector3.up * targetDelta.y + new Vector3(newForward.x, 0, newForward.z) * targetDelta.z;
 
             if (humanoid.IsOnNavMesh(targetPosition) == false)
             {
-                targetPosition = aposition + interactive.transform.right * targetDelta.x + interactive.transform.up * targetDelta.y + interactive.transform.forward * targetDelta.z;
+                targetPosition = interactivePosition + interactive.transform.right * targetDelta.x + interactive.transform.up * targetDelta.y + interactive.transform.forward * targetDelta.z;
             }
         }
         else
         {
-            targetPosition = aposition + interactive.transform.right * targetDelta.x + interactive.transform.up * targetDelta.y + interactive.transform.forward * targetDelta.z;
+            targetPosition = interactivePosition + interactive.transform.right * targetDelta.x + interactive.transform.up * targetDelta.y + interactive.transform.forward * targetDelta.z;
         }
     }
 
