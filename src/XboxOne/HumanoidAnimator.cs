@@ -233,9 +233,9 @@ public class HumanoidAnimator : MonoBehaviour
 		{
 			if (refAnimationTypes[i] != -1f)
 			{
-				float val = i == (int)animatorType ? 1 : 0;
-				refAnimationTypes[i] = val;
-				humanoidAnimator.SetFloat(ANIMATION_TYPES[i], val);
+				float weight = i == (int)animatorType ? 1 : 0;
+				refAnimationTypes[i] = weight;
+				humanoidAnimator.SetFloat(ANIMATION_TYPES[i], weight);
 			}
 		}
 	}
@@ -319,11 +319,11 @@ public class HumanoidAnimator : MonoBehaviour
 			{
 				if (breakAnimation)
 				{
-					float val = i == (int)animatorType ? 1 : 0;
-					if (val != refAnimationTypes[i])
+					float weight = i == (int)animatorType ? 1 : 0;
+					if (weight != refAnimationTypes[i])
 					{
-						refAnimationTypes[i] = val;
-						humanoidAnimator.SetFloat(ANIMATION_TYPES[i], val);
+						refAnimationTypes[i] = weight;
+						humanoidAnimator.SetFloat(ANIMATION_TYPES[i], weight);
 					}
 				}
 				else

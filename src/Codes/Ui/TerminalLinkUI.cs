@@ -271,8 +271,7 @@ public class TerminalLinkUI : MonoBehaviour, IEnumerable<BulleTradUI>
 			this.Display(true, false);
 
 
-			TerminalLinkUI thisRef = this;
-			if(thisRef.IsEnd())
+			if(this.IsEnd())
 			{
 				GameController controller = GameController.GetInstance();
 				controller.GetUIController().GetTerminalUI().RefreshLinkAchivements();

@@ -90,8 +90,7 @@ public class TerminalNavigationUI : MonoBehaviour
 			this.statusButton.Loop();
 			this.linkButton.Loop();
 			
-			TerminalNavigationUI thisRef = this;
-			thisRef.RefreshPrevNext();
+			this.RefreshPrevNext();
 		}
 	}
 

@@ -122,10 +122,9 @@ public class TerminalPnj : MonoBehaviour
 
 	public void TryForceEndAction()
 	{
-		TerminalPnj thisRef = this;
 		if(this.needForceEndAction)
 		{
-			thisRef.EndAction();
+			this.EndAction();
 		}
 	}
 
@@ -145,11 +144,10 @@ public class TerminalPnj : MonoBehaviour
 	//TRIGGERS
 	public void TryTrigger()
 	{
-		TerminalPnj thisRef = this;
 		if(this.waitTrigger)
 		{
 			this.waitTrigger = false;
-			thisRef.SetTrigger(this.nextTrigger);
+			this.SetTrigger(this.nextTrigger);
 		}
 	}
 

@@ -16,8 +16,7 @@ public class TerminalStatusPrismeUI : MonoBehaviour
 	//INIT
 	public void Init()
 	{
-		TerminalStatusPrismeUI thisRef = this;
-		thisRef.Resume();
+		this.Resume();
 	}
 
 	public void Resume()

@@ -28,8 +28,7 @@ public class TerminalStatusUI : MonoBehaviour
 	
 	public void Resume()
 	{
-		TerminalStatusUI thisRef = this;
-		thisRef.Display(false);
+		this.Display(false);
 	}
 
 	public void Display(bool newSelected)

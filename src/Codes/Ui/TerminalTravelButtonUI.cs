@@ -47,8 +47,6 @@ public class TerminalTravelButtonUI : RollButtonUI
 	//CLIC
 	public void Resume(bool newSelected)
 	{
-		TerminalTravelButtonUI thisRef = this;
-
 		this.selected = newSelected;
 		if(this.selected || this.terminalTarget.IsFound())
 		{
@@ -63,7 +61,7 @@ public class TerminalTravelButtonUI : RollButtonUI
 
 		this.here.gameObject.SetActive(this.selected);
 
-		thisRef.Display();
+		this.Display();
 	}
 
 	public void Display()

@@ -30,16 +30,14 @@ public class TerminalTravelUI : MonoBehaviour
 	
 	public void Resume(int newTerminalNumero)
 	{
-		TerminalTravelUI thisRef = this;
-
 		this.terminalNumero = newTerminalNumero;
 
 		for(int i=0;i<this.travelButtons.Length;i++)
 			this.travelButtons[i].Resume(this.terminalNumero == i);
 
-		thisRef.Display(false);
+		this.Display(false);
 
-		thisRef.ResetBrowserPosition();
+		this.ResetBrowserPosition();
 	}
 
 
@@ -77,8 +75,6 @@ public class TerminalTravelUI : MonoBehaviour
 	//BROWSER
 	public AbstractUIBrowser GetBrowser()
 	{
-		TerminalTravelUI thisRef = this;
-		
 		if(this.browser == null)
 		{
 			this.browser = new UIBrowser(this.GetInstanceID(),
@@ -90,7 +86,7 @@ public class TerminalTravelUI : MonoBehaviour
 					new OverableUI[2]{travelButtons[2], travelButtons[3]},
 					new OverableUI[2]{travelButtons[0], travelButtons[1]}
 				},0,0);
-			thisRef.ResetBrowserPosition();
+			this.ResetBrowserPosition();
 		}
 		
 		return this.browser;

@@ -302,8 +302,8 @@ public class I18nText : MonoBehaviour
     {
         if (hasConsoleAltI18n && consoleAlt18n.Length >= 2)
         {
-            I18nPlateformType v = i18nPlateformType == I18nPlateformType.PC ? altVersionForPC : i18nPlateformType;
-            switch (v)
+            I18nPlateformType plateformType = i18nPlateformType == I18nPlateformType.PC ? altVersionForPC : i18nPlateformType;
+            switch (plateformType)
             {
                 case I18nPlateformType.SWITCH:
                     return consoleAlt18n[0];

@@ -90,10 +90,10 @@ public class PNJDetector : ScriptableObject
 
         if (place.CanCatchPlayer())
         {
-            bool playerDistance =
+            bool playerInListenRange =
                 Vector3.Distance(player.GetLookPosition(maxSize), pnjMove.GetLookPosition(maxSize)) <= listenDistMax;
             bool playerSee = (place.CanCover() || skipCoverTest) &&
-                             (forceSeePlayer || (playerDistance
+                             (forceSeePlayer || (playerInListenRange
                                  ? (maxSize == -1F || pnj.SeePlayer(-1F, true, lookDistMax))
                                  : pnj.SeePlayer(lookAngleMax, true, lookDistMax)));
 

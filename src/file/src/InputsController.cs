@@ -703,19 +703,19 @@ public abstract class InputsController
         Vector3 coverPosition = humanoid.transform.position + Vector3.up * 0.1f;
         Vector3 dirPNJ = pnjPosition - humanoid.transform.position;
 
-        float sqrErrorMargin = 0.1f;
+        float errorMargin = 0.1f;
         if (!humanoid.IsDown())
         {
             coverPosition += Vector3.up * InputsController.playerSizeMin;
         }
-        if (dirPNJ.x > sqrErrorMargin)
+        if (dirPNJ.x > errorMargin)
         {
             if (this.CheckHide(coverPosition, Vector3.right, viewDirection))
             {
                 return true;
             }
         }
-        else if (dirPNJ.x < -sqrErrorMargin)
+        else if (dirPNJ.x < -errorMargin)
         {
             if (this.CheckHide(coverPosition, Vector3.left, viewDirection))
             {
@@ -723,11 +723,11 @@ public abstract class InputsController
             }
         }
 
-        if (dirPNJ.z > sqrErrorMargin)
+        if (dirPNJ.z > errorMargin)
         {
             return this.CheckHide(coverPosition, Vector3.forward, viewDirection);
         }
-        else if (dirPNJ.z < -sqrErrorMargin)
+        else if (dirPNJ.z < -errorMargin)
         {
             return this.CheckHide(coverPosition, Vector3.back, viewDirection);
         }
@@ -920,7 +920,7 @@ public abstract class InputsController
         }
         else if (inventory.IsOpened() && !cursorOff)
         {
-            bool bulk = inventory.HasSeveralItems();
+            bool hasSeveralItems = inventory.HasSeveralItems();
 
             if (IsShortcutEscape() || IsShortcutInventory())
             {
@@ -929,13 +929,13 @@ public abstract class InputsController
                 OnShortcuts();
                 return;
             }
-            else if (bulk && IsShortcutPrev())
+            else if (hasSeveralItems && IsShortcutPrev())
             {
                 inventory.PrevItem();
                 OnShortcuts();
                 return;
             }
-            else if (bulk && IsShortcutNext())
+            else if (hasSeveralItems && IsShortcutNext())
             {
                 inventory.NextItem();
                 OnShortcuts();

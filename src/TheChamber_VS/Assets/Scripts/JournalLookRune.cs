@@ -14,8 +14,8 @@ public class JournalLookRune : MonoBehaviour, AbstractRuneTip, OverableUI, Journ
 	
 	public void Init() {
 		illustration.gameObject.SetActive(false);
-		anchor = LookRune.ComputeAnchor((Collider)transform.GetComponent<BoxCollider>(), transform, bulleOffset);
-		center = LookRune.ComputeAnchor((Collider)transform.GetComponent<BoxCollider>(), transform, Vector3.zero);
+		anchor = LookRune.ComputeAnchor(transform.GetComponent<BoxCollider>(), transform, bulleOffset);
+		center = LookRune.ComputeAnchor(transform.GetComponent<BoxCollider>(), transform, Vector3.zero);
 		isOn = false;
 	}
 	
@@ -26,8 +26,8 @@ public class JournalLookRune : MonoBehaviour, AbstractRuneTip, OverableUI, Journ
 	
 	public bool AutoExit(bool forceExit) {
 		GameController instance = GameController.GetInstance();
-		instance.GetUIController().toolTipUI.ExitRune((AbstractRuneTip)this);
-		instance.GetInputsController().ExitUI((OverableUI)this);
+		instance.GetUIController().toolTipUI.ExitRune(this);
+		instance.GetInputsController().ExitUI(this);
 		illustration.gameObject.SetActive(false);
 		isOn = false;
 		return true;
@@ -69,8 +69,8 @@ public class JournalLookRune : MonoBehaviour, AbstractRuneTip, OverableUI, Journ
 		GameController instance = GameController.GetInstance();
 		UIController controller = instance.GetUIController();
 		if (!controller.mainMenu.IsOpen()) {
-			controller.toolTipUI.EnterRune((AbstractRuneTip)this);
-			instance.GetInputsController().EnterUI((OverableUI)this);
+			controller.toolTipUI.EnterRune(this);
+			instance.GetInputsController().EnterUI(this);
 			illustration.gameObject.SetActive(true);
 			isOn = true;
 		}

@@ -7,7 +7,7 @@ public class JournalOngletUI : PointableUI, OverableUI {
 
 	public bool AutoExit(bool forceExit) {
 		if (forceExit) {
-			GameController.GetInstance().GetInputsController().ExitUI((OverableUI)this);
+			GameController.GetInstance().GetInputsController().ExitUI(this);
 		}
 		return forceExit;
 	}
@@ -19,7 +19,7 @@ public class JournalOngletUI : PointableUI, OverableUI {
 	public override void OnPointerEnter() {
 		GameController instance = GameController.GetInstance();
 		instance.PlayGlobalSound("Play_generic_hover", true);
-		instance.GetInputsController().EnterUI((OverableUI)this);
+		instance.GetInputsController().EnterUI(this);
 	}
 	
 	public void CheckClick() {
@@ -27,7 +27,7 @@ public class JournalOngletUI : PointableUI, OverableUI {
 		InputsController inputsController = instance.GetInputsController();
 		if (inputsController.OnUiClic()) {
 			instance.GetJournal().SelectOnglet(language);
-			inputsController.ExitUI((OverableUI)this);
+			inputsController.ExitUI(this);
 		}
 	}
 	
@@ -40,7 +40,7 @@ public class JournalOngletUI : PointableUI, OverableUI {
 	}
 	
 	public void OnOver() {
-		GameController.GetInstance().GetInputsController().EnterUI((OverableUI)this);
+		GameController.GetInstance().GetInputsController().EnterUI(this);
 	}
 	
 	public bool TryOpenJournal() {

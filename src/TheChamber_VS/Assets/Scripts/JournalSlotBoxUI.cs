@@ -27,12 +27,12 @@ public class JournalSlotBoxUI : RollButtonUI, DragableUI, AbstractRuneTip, Journ
 			if (isOn && !tipDisplayed) {
 				RuneData runeData = this.slotUI.GetRuneData();
 				if (runeData != null && runeData.GetState() == RuneStateData.VALIDATED) {
-					instance.GetUIController().toolTipUI.EnterRune((AbstractRuneTip)this);
-					instance.GetInputsController().EnterUI((OverableUI)this);
+					instance.GetUIController().toolTipUI.EnterRune(this);
+					instance.GetInputsController().EnterUI(this);
 					tipDisplayed = true;
 				} else if (displayLookRunes) {
-					instance.GetUIController().toolTipUI.EnterRune((AbstractRuneTip)this.slotUI.lookRunes);
-					instance.GetInputsController().EnterUI((OverableUI)this);
+					instance.GetUIController().toolTipUI.EnterRune(this.slotUI.lookRunes);
+					instance.GetInputsController().EnterUI(this);
 					tipDisplayed = true;
 				}
 			}
@@ -51,8 +51,8 @@ public class JournalSlotBoxUI : RollButtonUI, DragableUI, AbstractRuneTip, Journ
 
 	public void Hide() {
 		GameController instance = GameController.GetInstance();
-		instance.GetUIController().toolTipUI.ExitRune((AbstractRuneTip)this);
-		instance.GetInputsController().ExitUI((OverableUI)this);
+		instance.GetUIController().toolTipUI.ExitRune(this);
+		instance.GetInputsController().ExitUI(this);
 		if (this.slotUI != null && this.slotUI.lookRunes != null) {
 			this.slotUI.lookRunes.illustration.gameObject.SetActive(false);
 		}
@@ -120,7 +120,7 @@ public class JournalSlotBoxUI : RollButtonUI, DragableUI, AbstractRuneTip, Journ
 				QuitDrag(null, null);
 			}
 		} else if (inputsController.OnStartDrag() && !IsValidated()) {
-			inputsController.EnterDragUI((DragableUI)this);
+			inputsController.EnterDragUI(this);
 		}
 	}
 

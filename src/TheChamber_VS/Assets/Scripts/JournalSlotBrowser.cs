@@ -104,7 +104,7 @@ public class JournalSlotBrowser : AbstractDragBrowser {
 	
 		Vector3 originPosition = this.selectedUI.GetCenter();
 		float[] horizontalAngle = new float[this.slots.Length];
-		float[] verticalAngle = new float[this.slots.Length];
+		float[] distance = new float[this.slots.Length];
 		float mini = float.MaxValue;
 		int startI = this.i;
 		bool hasFocusOn = false;
@@ -112,35 +112,35 @@ public class JournalSlotBrowser : AbstractDragBrowser {
 			if (startI != i) {
 				Vector3 targetPosition = this.slots[i].GetCenter();
 				horizontalAngle[i] = Vector2.Angle(padStick.GetAxis(), targetPosition - originPosition);
-				verticalAngle[i] = Vector2.Distance(targetPosition, originPosition);
+				distance[i] = Vector2.Distance(targetPosition, originPosition);
 
-				if (horizontalAngle[i] < 45f && verticalAngle[i] < mini) {
+				if (horizontalAngle[i] < 45f && distance[i] < mini) {
 					this.i = i;
 					hasFocusOn = true;
-					mini = verticalAngle[i];
+					mini = distance[i];
 				}
 			} else {
 				horizontalAngle[i] = -1f;
-				verticalAngle[i] = -1f;
+				distance[i] = -1f;
 			}
 		}
 		
 		if (!hasFocusOn) {
 			for (int i = 0; i < this.slots.Length; i++) {
-				if (horizontalAngle[i] >= 0f && horizontalAngle[i] < 60f && verticalAngle[i] < mini) {
+				if (horizontalAngle[i] >= 0f && horizontalAngle[i] < 60f && distance[i] < mini) {
 					this.i = i;
 					hasFocusOn = true;
-					mini = verticalAngle[i];
+					mini = distance[i];
 				}
 			}
 		}
 		
 		if (!hasFocusOn) {
 			for (int i = 0; i < this.slots.Length; i++) {
-				if (horizontalAngle[i] >= 0f && horizontalAngle[i] < 90f && verticalAngle[i] < mini) {
+				if (horizontalAngle[i] >= 0f && horizontalAngle[i] < 90f && distance[i] < mini) {
 					this.i = i;
 					hasFocusOn = true;
-					mini = verticalAngle[i];
+					mini = distance[i];
 				}
 			}
 		}

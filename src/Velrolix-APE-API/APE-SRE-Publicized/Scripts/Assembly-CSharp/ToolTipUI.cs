@@ -116,98 +116,98 @@ public class ToolTipUI : MonoBehaviour
 		StringBuilder stringBuilder = new StringBuilder();
 		stringBuilder.Append((int)this.runeToDisplay.GetLanguageType());
 		stringBuilder.Append(";");
-		foreach (int num in this.runeToDisplay.GetRunes())
+		foreach (int rune in this.runeToDisplay.GetRunes())
 		{
-			stringBuilder.Append(num);
+			stringBuilder.Append(rune);
 			stringBuilder.Append(";");
 		}
-		string text = stringBuilder.ToString();
-		if (!text.Equals(this.previousRuneId) | hasResolutionChanged || instance.GetJournal().IsOpened())
+		string runeId = stringBuilder.ToString();
+		if (!runeId.Equals(this.previousRuneId) | hasResolutionChanged || instance.GetJournal().IsOpened())
 		{
-			bool flag = true;
+			bool allTranslated = true;
 			LanguageData language = this.runeToDisplay.GetLanguage();
 			I18nType i18n = instance.GetPlateformController().GetOptions().i18n;
-			int num2 = this.runeToDisplay.GetRunes().Length;
-			int num3 = 0;
-			int num4;
+			int nbRunes = this.runeToDisplay.GetRunes().Length;
+			int runeIndex = 0;
+			int fontSize;
 			if (i18n == I18nType.CHINESE || i18n == I18nType.JAPANESE || i18n == I18nType.KOREAN || i18n == I18nType.TAIWANESE)
 			{
-				num4 = this.asiaticSize;
+				fontSize = this.asiaticSize;
 			}
 			else
 			{
-				num4 = this.initialSize;
+				fontSize = this.initialSize;
 			}
-			while (this.texts.Count < num2)
+			while (this.texts.Count < nbRunes)
 			{
 				this.texts.Add(UnityEngine.Object.Instantiate<ToolTipTextUI>(this.textTemplate, this.textTemplate.transform.parent));
 			}
 			foreach (ToolTipTextUI toolTipTextUI in this.texts)
 			{
-				if (num3 < num2)
+				if (runeIndex < nbRunes)
 				{
-					RuneData runeData = language.GetRuneData(this.runeToDisplay.GetRunes()[num3]);
+					RuneData runeData = language.GetRuneData(this.runeToDisplay.GetRunes()[runeIndex]);
 					if (!toolTipTextUI.gameObject.activeSelf)
 					{
 						toolTipTextUI.gameObject.SetActive(true);
 					}
-					string text2;
+					string runeText;
 					if (runeData.IsTranslated())
 					{
-						text2 = (runeData.GetTranslation(i18n).ToUpper() ?? "");
+						runeText = (runeData.GetTranslation(i18n).ToUpper() ?? "");
 						toolTipTextUI.UpdateFont(false, this.textTemplate.text.color.a, i18n);
 					}
 					else
 					{
 						if (runeData.HasAnnotation())
 						{
-							text2 = runeData.GetAnnotation(true);
+							runeText = runeData.GetAnnotation(true);
 							if (this.runeToDisplay.IsKeyRune())
 							{
-								text2 += " ?";
+								runeText += " ?";
 							}
 						}
 						else
 						{
-							text2 = this.notFoundRuneText;
+							runeText = this.notFoundRuneText;
 						}
 						toolTipTextUI.UpdateFont(true, this.textTemplate.text.color.a, i18n);
-						flag = false;
+						allTranslated = false;
 					}
-					if (num3 < num2 - 1)
+					if (runeIndex < nbRunes - 1)
 					{
-						text2 += " ";
+						runeText += " ";
 					}
-					toolTipTextUI.text.text = text2;
-					toolTipTextUI.text.fontSize = num4;
+					toolTipTextUI.text.text = runeText;
+					toolTipTextUI.text.fontSize = fontSize;
 				}
 				else if (toolTipTextUI.gameObject.activeSelf)
 				{
 					toolTipTextUI.gameObject.SetActive(false);
 				}
-				num3++;
+				runeIndex++;
 			}
-			if (flag)
+			if (allTranslated)
 			{
-				bool flag2 = true;
+				bool isFirst = true;
 				using (List<ToolTipTextUI>.Enumerator enumerator = this.texts.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
-						ToolTipTextUI toolTipTextUI2 = enumerator.Current;
-						if (flag2)
+						ToolTipTextUI toolTipTextUI = enumerator.Current;
+						if (isFirst)
 						{
-							if (!toolTipTextUI2.gameObject.activeSelf)
+							if (!toolTipTextUI.gameObject.activeSelf)
 							{
-								toolTipTextUI2.gameObject.SetActive(true);
+								toolTipTextUI.gameObject.SetActive(true);
 							}
-							toolTipTextUI2.text.text = this.runeToDisplay.GetTranslation(i18n).ToUpper();
-							toolTipTextUI2.UpdateFont(false, this.textTemplate.text.color.a, i18n);
-							flag2 = false;
+							toolTipTextUI.text.text = this.runeToDisplay.GetTranslation(i18n).ToUpper();
+							toolTipTextUI.UpdateFont(false, this.textTemplate.text.color.a, i18n);
+							isFirst = false;
 						}
-						else if (toolTipTextUI2.gameObject.activeSelf)
+						else if (toolTipTextUI.gameObject.activeSelf)
 						{
-							toolTipTextUI2.gameObject.SetActive(false);
+							toolTipTextUI.gameObject.SetActive(false);
 						}
 					}
 				}
@@ -221,8 +221,8 @@ public class ToolTipUI : MonoBehaviour
 			{
 				while (enumerator.MoveNext())
 				{
-					ToolTipTextUI toolTipTextUI3 = enumerator.Current;
-					LayoutRebuilder.ForceRebuildLayoutImmediate(toolTipTextUI3.textRect);
+					ToolTipTextUI toolTipTextUI = enumerator.Current;
+					LayoutRebuilder.ForceRebuildLayoutImmediate(toolTipTextUI.textRect);
 				}
 			}
 			LayoutRebuilder.ForceRebuildLayoutImmediate(this.center);
@@ -235,8 +235,8 @@ public class ToolTipUI : MonoBehaviour
 			{
 				while (enumerator.MoveNext())
 				{
-					ToolTipTextUI toolTipTextUI4 = enumerator.Current;
-					toolTipTextUI4.RefreshAlpha(this.textTemplate.text.color.a);
+					ToolTipTextUI toolTipTextUI = enumerator.Current;
+					toolTipTextUI.RefreshAlpha(this.textTemplate.text.color.a);
 				}
 			}
 			base.transform.position = this.ToolTipClampPosition(this.runeToDisplay.GetPosition());
@@ -254,7 +254,7 @@ public class ToolTipUI : MonoBehaviour
 			this.borderPivot.color = new Color(0f, 0f, 0f, 0f);
 		}
 		this.borderRightRoot.position = this.borderRightAnchor.position;
-		this.previousRuneId = text;
+		this.previousRuneId = runeId;
 	}
 
 	public Animator GetAnimator()
@@ -264,8 +264,8 @@ public class ToolTipUI : MonoBehaviour
 
 	private Vector3 ToolTipClampPosition(Vector3 rawPosition)
 	{
-		Vector2 vector = new Vector2((this.bulle.rect.width + 10f) * 0.5f * (float)Screen.width / 3840f, 140f * (float)Screen.height / 2160f);
-		return new Vector3(Mathf.Clamp(rawPosition.x, vector.x, (float)Screen.width - vector.x), Mathf.Clamp(rawPosition.y, vector.y, (float)Screen.height - vector.y), rawPosition.z);
+		Vector2 margin = new Vector2((this.bulle.rect.width + 10f) * 0.5f * Screen.width / 3840f, 140f * Screen.height / 2160f);
+		return new Vector3(Mathf.Clamp(rawPosition.x, margin.x, Screen.width - margin.x), Mathf.Clamp(rawPosition.y, margin.y, Screen.height - margin.y), rawPosition.z);
 	}
 
 	public string notFoundRuneText;

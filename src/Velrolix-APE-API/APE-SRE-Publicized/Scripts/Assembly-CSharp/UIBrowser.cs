@@ -20,7 +20,7 @@ public class UIBrowser : AbstractUIBrowser
 
 	public override void RefreshSelectedUI(OverableUI previsouSelectedUI, PadStick padStick, IEnumerable<BulleTradUI> bulles, bool isCursorOff)
 	{
-		int num = 2147483647;
+		int minDistance = int.MaxValue;
 		int x = this.i;
 		int y = this.j;
 		if (previsouSelectedUI == null || (this.selectedUI != null && this.selectedUI.GetInstanceId() == previsouSelectedUI.GetInstanceId()))
@@ -36,12 +36,12 @@ public class UIBrowser : AbstractUIBrowser
 				{
 					for (int j = Mathf.Min(this.j, this.uis[i].Length) - 1; j >= 0; j--)
 					{
-						int num2 = Mathf.Abs(i - this.i) * 2 + Mathf.Abs(j - this.j);
-						if (num2 < num && this.uis[i][j] != null && this.uis[i][j].IsDisplayed())
+						int distance = Mathf.Abs(i - this.i) * 2 + Mathf.Abs(j - this.j);
+						if (distance < minDistance && this.uis[i][j] != null && this.uis[i][j].IsDisplayed())
 						{
 							x = i;
 							y = j;
-							num = num2;
+							minDistance = distance;
 						}
 					}
 				}
@@ -51,12 +51,12 @@ public class UIBrowser : AbstractUIBrowser
 				{
 					for (int l = this.j + 1; l < this.uis[k].Length; l++)
 					{
-						int num3 = Mathf.Abs(k - this.i) * 2 + Mathf.Abs(l - this.j);
-						if (num3 < num && this.uis[k][l] != null && this.uis[k][l].IsDisplayed())
+						int distance = Mathf.Abs(k - this.i) * 2 + Mathf.Abs(l - this.j);
+						if (distance < minDistance && this.uis[k][l] != null && this.uis[k][l].IsDisplayed())
 						{
 							x = k;
 							y = l;
-							num = num3;
+							minDistance = distance;
 						}
 					}
 				}
@@ -66,27 +66,27 @@ public class UIBrowser : AbstractUIBrowser
 				{
 					for (int n = 0; n < this.uis[m].Length; n++)
 					{
-						int num4 = Mathf.Abs(m - this.i) + Mathf.Abs(n - this.j) * 2;
-						if (num4 < num && this.uis[m][n] != null && this.uis[m][n].IsDisplayed())
+						int distance = Mathf.Abs(m - this.i) + Mathf.Abs(n - this.j) * 2;
+						if (distance < minDistance && this.uis[m][n] != null && this.uis[m][n].IsDisplayed())
 						{
 							x = m;
 							y = n;
-							num = num4;
+							minDistance = distance;
 						}
 					}
 				}
 				break;
 			case PadStick.PadDirection.DOWN:
-				for (int num5 = this.i + 1; num5 < this.uis.Length; num5++)
+				for (int i = this.i + 1; i < this.uis.Length; i++)
 				{
-					for (int num6 = 0; num6 < this.uis[num5].Length; num6++)
+					for (int j = 0; j < this.uis[i].Length; j++)
 					{
-						int num7 = Mathf.Abs(num5 - this.i) + Mathf.Abs(num6 - this.j) * 2;
-						if (num7 < num && this.uis[num5][num6] != null && this.uis[num5][num6].IsDisplayed())
+						int distance = Mathf.Abs(i - this.i) + Mathf.Abs(j - this.j) * 2;
+						if (distance < minDistance && this.uis[i][j] != null && this.uis[i][j].IsDisplayed())
 						{
-							x = num5;
-							y = num6;
-							num = num7;
+							x = i;
+							y = j;
+							minDistance = distance;
 						}
 					}
 				}
@@ -100,8 +100,7 @@ public class UIBrowser : AbstractUIBrowser
 
 	private void SelectUI()
 	{
-		bool flag = this.i < 0 || this.j < 0 || this.uis == null || this.uis.Length == 0 || this.uis[0] == null || this.uis[0].Length == 0;
-		if (flag)
+		if (this.i < 0 || this.j < 0 || this.uis == null || this.uis.Length == 0 || this.uis[0] == null || this.uis[0].Length == 0)
 		{
 			return;
 		}
@@ -140,19 +139,19 @@ public class UIBrowser : AbstractUIBrowser
 		}
 		if (!overableUI.IsDisplayed())
 		{
-			int num = 2147483647;
+			int minDistance = int.MaxValue;
 			int x = this.i;
 			int y = this.j;
 			for (int i = 0; i < this.uis.Length; i++)
 			{
 				for (int j = 0; j < this.uis[i].Length; j++)
 				{
-					int num2 = Mathf.Abs(i - this.i) + Mathf.Abs(j - this.j);
-					if (num2 < num && this.uis[i][j] != null && this.uis[i][j].IsDisplayed())
+					int distance = Mathf.Abs(i - this.i) + Mathf.Abs(j - this.j);
+					if (distance < minDistance && this.uis[i][j] != null && this.uis[i][j].IsDisplayed())
 					{
 						x = i;
 						y = j;
-						num = num2;
+						minDistance = distance;
 					}
 				}
 			}

@@ -56,8 +56,8 @@ public class UIHexaBrowser : AbstractUIBrowser
 	public override void RefreshSelectedUI(OverableUI previsouSelectedUI, PadStick padStick, IEnumerable<BulleTradUI> bulles, bool isCursorOff)
 	{
 		GameController instance = GameController.GetInstance();
-		int num = this.i;
-		int num2 = this.j;
+		int newI = this.i;
+		int newJ = this.j;
 		if (previsouSelectedUI == null || (this.selectedUI != null && this.selectedUI.GetInstanceId() == previsouSelectedUI.GetInstanceId()))
 		{
 			this.selectedUI = null;
@@ -67,86 +67,86 @@ public class UIHexaBrowser : AbstractUIBrowser
 			switch (padStick.GetPadAngleDirection(this.offsetRaw))
 			{
 			case PadStick.PadAngleDirection.UP:
-				num--;
+				newI--;
 				break;
 			case PadStick.PadAngleDirection.DOWN:
-				num++;
+				newI++;
 				break;
 			case PadStick.PadAngleDirection.LEFT:
-				num2--;
+				newJ--;
 				break;
 			case PadStick.PadAngleDirection.LEFT_UP:
 				if (this.offsetRaw)
 				{
-					num--;
-					if (num % 2 == this.offsetFlag)
+					newI--;
+					if (newI % 2 == this.offsetFlag)
 					{
-						num2--;
+						newJ--;
 					}
 				}
 				else
 				{
-					num2--;
-					if (num2 % 2 == this.offsetFlag)
+					newJ--;
+					if (newJ % 2 == this.offsetFlag)
 					{
-						num--;
+						newI--;
 					}
 				}
 				break;
 			case PadStick.PadAngleDirection.LEFT_DOWN:
 				if (this.offsetRaw)
 				{
-					num++;
-					if (num % 2 == this.offsetFlag)
+					newI++;
+					if (newI % 2 == this.offsetFlag)
 					{
-						num2--;
+						newJ--;
 					}
 				}
 				else
 				{
-					num2--;
-					if (num2 % 2 == 1 - this.offsetFlag)
+					newJ--;
+					if (newJ % 2 == 1 - this.offsetFlag)
 					{
-						num++;
+						newI++;
 					}
 				}
 				break;
 			case PadStick.PadAngleDirection.RIGHT:
-				num2++;
+				newJ++;
 				break;
 			case PadStick.PadAngleDirection.RIGHT_UP:
 				if (this.offsetRaw)
 				{
-					num--;
-					if (num % 2 == 1 - this.offsetFlag)
+					newI--;
+					if (newI % 2 == 1 - this.offsetFlag)
 					{
-						num2++;
+						newJ++;
 					}
 				}
 				else
 				{
-					num2++;
-					if (num2 % 2 == this.offsetFlag)
+					newJ++;
+					if (newJ % 2 == this.offsetFlag)
 					{
-						num--;
+						newI--;
 					}
 				}
 				break;
 			case PadStick.PadAngleDirection.RIGHT_DOWN:
 				if (this.offsetRaw)
 				{
-					num++;
-					if (num % 2 == 1 - this.offsetFlag)
+					newI++;
+					if (newI % 2 == 1 - this.offsetFlag)
 					{
-						num2++;
+						newJ++;
 					}
 				}
 				else
 				{
-					num2++;
-					if (num2 % 2 == 1 - this.offsetFlag)
+					newJ++;
+					if (newJ % 2 == 1 - this.offsetFlag)
 					{
-						num++;
+						newI++;
 					}
 				}
 				break;
@@ -154,26 +154,26 @@ public class UIHexaBrowser : AbstractUIBrowser
 		}
 		if (!this.havePage && bulles != null)
 		{
-			if (num2 < 0 && this.i >= 0)
+			if (newJ < 0 && this.i >= 0)
 			{
 				this.previousPos = this.i;
-				num = instance.GetUIController().GetTerminalUI().terminalLinkUI.GetBulleToSelect();
+				newI = instance.GetUIController().GetTerminalUI().terminalLinkUI.GetBulleToSelect();
 			}
-			else if (num < 0 && this.i >= 0)
+			else if (newI < 0 && this.i >= 0)
 			{
-				num = 0;
+				newI = 0;
 			}
-			else if (num < 0 && num2 > 0)
+			else if (newI < 0 && newJ > 0)
 			{
-				num = this.previousPos;
-				num2 = 0;
+				newI = this.previousPos;
+				newJ = 0;
 			}
-			else if (this.i < 0 && num >= 0)
+			else if (this.i < 0 && newI >= 0)
 			{
-				num = -1;
+				newI = -1;
 			}
 		}
-		if (this.havePage && num2 < 0 && num >= 0)
+		if (this.havePage && newJ < 0 && newI >= 0)
 		{
 			if (!instance.GetJournal().TrySwapBrowser())
 			{
@@ -183,12 +183,12 @@ public class UIHexaBrowser : AbstractUIBrowser
 		}
 		else
 		{
-			if (num < 0 || this.uis.Length == 0)
+			if (newI < 0 || this.uis.Length == 0)
 			{
 				Journal journal = instance.GetJournal();
 				if (journal.IsOpened() && journal.nextRappel.gameObject.activeSelf)
 				{
-					this.i = Mathf.Clamp(num, -3, -1);
+					this.i = Mathf.Clamp(newI, -3, -1);
 					switch (this.i)
 					{
 					case -3:
@@ -199,7 +199,7 @@ public class UIHexaBrowser : AbstractUIBrowser
 						break;
 					default:
 					{
-						bool flag = false;
+						bool bulleSelected = false;
 						foreach (BulleTradUI bulleTradUI in bulles)
 						{
 							if (previsouSelectedUI == null || previsouSelectedUI.GetInstanceId() != bulleTradUI.GetInstanceId())
@@ -207,11 +207,11 @@ public class UIHexaBrowser : AbstractUIBrowser
 								instance.PlayGlobalSound("Play_world_hover", false);
 							}
 							this.SelectUI(bulleTradUI);
-							flag = true;
+							bulleSelected = true;
 						}
-						if (!flag)
+						if (!bulleSelected)
 						{
-							num = 0;
+							newI = 0;
 						}
 						break;
 					}
@@ -219,42 +219,42 @@ public class UIHexaBrowser : AbstractUIBrowser
 				}
 				else
 				{
-					BulleTradUI bulleTradUI2 = null;
-					int num3 = 1;
+					BulleTradUI selectedBulle = null;
+					int bulleId = 1;
 					if (bulles != null)
 					{
-						foreach (BulleTradUI bulleTradUI3 in bulles)
+						foreach (BulleTradUI bulleTradUI in bulles)
 						{
-							if (bulleTradUI3 != null && (num3 <= Mathf.Abs(num) || num >= 0))
+							if (bulleTradUI != null && (bulleId <= Mathf.Abs(newI) || newI >= 0))
 							{
-								bulleTradUI2 = bulleTradUI3;
-								this.i = -num3;
+								selectedBulle = bulleTradUI;
+								this.i = -bulleId;
 							}
-							num3++;
+							bulleId++;
 						}
 					}
-					if (bulleTradUI2 == null)
+					if (selectedBulle == null)
 					{
-						num = 0;
+						newI = 0;
 					}
 					else
 					{
-						if (previsouSelectedUI == null || previsouSelectedUI.GetInstanceId() != bulleTradUI2.GetInstanceId())
+						if (previsouSelectedUI == null || previsouSelectedUI.GetInstanceId() != selectedBulle.GetInstanceId())
 						{
 							instance.PlayGlobalSound("Play_world_hover", false);
 						}
-						this.SelectUI(bulleTradUI2);
+						this.SelectUI(selectedBulle);
 					}
 				}
 			}
-			if (num >= 0 && this.uis.Length != 0)
+			if (newI >= 0 && this.uis.Length != 0)
 			{
-				num = Mathf.Clamp(num, 0, this.uis.Length - 1);
-				num2 = Mathf.Clamp(num2, 0, this.uis[num].Length - 1);
-				if (this.uis[num][num2] != null)
+				newI = Mathf.Clamp(newI, 0, this.uis.Length - 1);
+				newJ = Mathf.Clamp(newJ, 0, this.uis[newI].Length - 1);
+				if (this.uis[newI][newJ] != null)
 				{
-					this.i = num;
-					this.j = num2;
+					this.i = newI;
+					this.j = newJ;
 				}
 				this.SelectUI();
 			}
@@ -264,15 +264,13 @@ public class UIHexaBrowser : AbstractUIBrowser
 	private void SelectUI()
 	{
 		OverableUI ui = this.uis[this.i][this.j];
-		bool flag = ui == null;
-		if (flag)
+		if (ui == null)
 		{
 			for (int i = 0; i < this.uis.Length; i++)
 			{
 				for (int j = 0; j < this.uis[i].Length; j++)
 				{
-					bool flag2 = this.uis[i][j] != null;
-					if (flag2)
+					if (this.uis[i][j] != null)
 					{
 						this.i = i;
 						this.j = j;
@@ -280,8 +278,7 @@ public class UIHexaBrowser : AbstractUIBrowser
 						break;
 					}
 				}
-				bool flag3 = ui != null;
-				if (flag3)
+				if (ui != null)
 				{
 					break;
 				}
@@ -292,19 +289,16 @@ public class UIHexaBrowser : AbstractUIBrowser
 
 	private void SelectUI(OverableUI newUI)
 	{
-		bool flag = newUI != null;
-		if (flag)
+		if (newUI != null)
 		{
-			bool flag2 = this.selectedUI == null;
-			if (flag2)
+			if (this.selectedUI == null)
 			{
 				newUI.OnOver();
 				this.selectedUI = newUI;
 			}
 			else
 			{
-				bool flag3 = this.selectedUI.GetInstanceId() != newUI.GetInstanceId();
-				if (flag3)
+				if (this.selectedUI.GetInstanceId() != newUI.GetInstanceId())
 				{
 					this.selectedUI.AutoExit(true);
 					newUI.OnOver();

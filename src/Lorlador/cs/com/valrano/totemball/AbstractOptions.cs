@@ -73,20 +73,20 @@ public abstract class AbstractOptions
 
 	public void UpdateVolumes()
 	{
-		SoundUtils.SetGlobalRTPCValue("SFX_Volume", (float)this.vfx * 5f);
-		SoundUtils.SetGlobalRTPCValue("AMB_Volume", (float)this.vfx * 5f);
-		SoundUtils.SetGlobalRTPCValue("VOICES_Volume", (float)this.vfx * 5f);
-		SoundUtils.SetGlobalRTPCValue("UI_Volume", (float)this.vfx * 5f);
-		SoundUtils.SetGlobalRTPCValue("MUSIC_Volume", (float)this.music * 5f);
-		SoundUtils.SetGlobalRTPCValue("MASTER_Volume", (float)this.volume * 5f);
+		SoundUtils.SetGlobalRTPCValue("SFX_Volume", this.vfx * 5f);
+		SoundUtils.SetGlobalRTPCValue("AMB_Volume", this.vfx * 5f);
+		SoundUtils.SetGlobalRTPCValue("VOICES_Volume", this.vfx * 5f);
+		SoundUtils.SetGlobalRTPCValue("UI_Volume", this.vfx * 5f);
+		SoundUtils.SetGlobalRTPCValue("MUSIC_Volume", this.music * 5f);
+		SoundUtils.SetGlobalRTPCValue("MASTER_Volume", this.volume * 5f);
 	}
 
 	protected int GetClampedWidth() {
-		return Mathf.Min(this.width, (int) ((float)this.height*WIDTH_RATE_MAX));
+		return Mathf.Min(this.width, (int) (this.height*WIDTH_RATE_MAX));
 	}
 
 	protected int GetClampedHeight() {
-		return Mathf.Min(this.height, (int) ((float)this.width*HEIGHT_RATE_MAX));
+		return Mathf.Min(this.height, (int) (this.width*HEIGHT_RATE_MAX));
 	}
 
 	protected void ClampFullScreenResolution() {

@@ -112,11 +112,11 @@ public abstract class AbstractPCPlateform : AbstractPlateform
 					}
 					if (previousColor != placeColor || changeOption) {
 						if (extension == null) {
-							var extension2 = joystick.GetExtension<IDualShock4Extension>();
-							if (extension2 == null) {
+							var ds4Extension = joystick.GetExtension<IDualShock4Extension>();
+							if (ds4Extension == null) {
 								previousColor = Color.white;
 							} else {
-								extension2.SetLightColor(placeColor);
+								ds4Extension.SetLightColor(placeColor);
 								previousColor = placeColor;
 							}
 						} else {

@@ -167,8 +167,6 @@ public class Inventory : MonoBehaviour, AbstractPadUI {
 	public void TryOpen () {
 		GameController game = GameController.GetInstance ();
 		
-		Inventory inventory = this;
-		
 		InventoryUI inventoryUI = game.GetUIController ().inventoryUI;
 		if (this.state == InventoryState.CLOSED && this.needOpen && !inventoryUI.OnAnimation()) {
 			game.GetPauseController().EnterPause(false, true, true);
@@ -189,15 +187,13 @@ public class Inventory : MonoBehaviour, AbstractPadUI {
 			game.PlayGlobalSound("Play_inventory_open", false);
 			game.GetUIController().HideInGameTutorials(); 
 
-			inventory.RefreshItem (); 
+			this.RefreshItem (); 
 
 		}
 	}
 
 	public void Loop () {
 
-		Inventory go = this;
-		
 		GameController game = GameController.GetInstance ();
 		InputsController inputsController = game.GetInputsController (); 
 		if (this.state == InventoryState.NEED_OPEN) {
@@ -225,8 +221,8 @@ public class Inventory : MonoBehaviour, AbstractPadUI {
 			this.defaultCamera.fieldOfView = this.zoneCamera.GetCameraFov();
 			QualitySettings.shadowDistance = this.zoneCamera.GetShadowDistance();
 			this.defaultCamera.cullingMask = this.inventoryCameraMask;
-			this.colorEffect.skyboxOffset = new Vector2 (0, 0.5f * (1 - ((float)Screen.width / (float)Screen.height)));
-			this.colorEffect.skyboxScale = new Vector2 (1, ((float)Screen.height / (float)Screen.width));
+			this.colorEffect.skyboxOffset = new Vector2 (0, 0.5f * (1 - ((float)Screen.width / Screen.height)));
+			this.colorEffect.skyboxScale = new Vector2 (1, ((float)Screen.height / Screen.width));
 			game.GetCameraController().GetJournalScreenShooter().StartScreenShot();
 			game.GetCameraController ().GetEdgeDetectEffect ().SetEdgeDetectMaterial (this.edgeInventory); 
 
@@ -302,7 +298,7 @@ public class Inventory : MonoBehaviour, AbstractPadUI {
 
 				inputsController.SetCursor (InteractiveCursorType.MOVE, this.waitAnimation || mainMenu.IsOnAnimation()); 
 
-				if (!go.OnAnimation () && this.itemZoomBrowser != null && !mainMenuIsOpen) {
+				if (!this.OnAnimation () && this.itemZoomBrowser != null && !mainMenuIsOpen) {
 
 					InventoryLookRune lookRune = this.itemZoomBrowser.GetLookRune ();
 					if (lookRune != null) {
@@ -527,9 +523,7 @@ public class Inventory : MonoBehaviour, AbstractPadUI {
 	}
 
 	public void LateLoop () {
-		Inventory go = this;
-
-		if (!go.IsClosed ()) {
+		if (!this.IsClosed ()) {
 			this.prevPage.LateLoop ();
 			this.nextPage.LateLoop ();
 		}
@@ -565,14 +559,12 @@ public class Inventory : MonoBehaviour, AbstractPadUI {
 
 	public void TryCombine () {
 
-		Inventory go = this;
-
 		if (this.itemReceiver != null) {
-			ItemDefinition item = go.GetSelectedItem (); 
+			ItemDefinition item = this.GetSelectedItem (); 
 			if (item != null) {
 				this.itemReceiver.OnItem (item); 
 				GameController.GetInstance ().PlayGlobalSound ("Play_inventory_close", true); 
-				go.Close ();
+				this.Close ();
 			}
 		}
 

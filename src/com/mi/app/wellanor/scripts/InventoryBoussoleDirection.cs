@@ -8,16 +8,12 @@ public class InventoryBoussoleDirection : MonoBehaviour {
 	public float directionSpeed;
 
 	public void OnEnable () {
-		InventoryBoussoleDirection go = this;
-
-		this.transform.localEulerAngles = new Vector3(0.0f, go.ComputeNorthAngle(), 0.0f);
+		this.transform.localEulerAngles = new Vector3(0.0f, this.ComputeNorthAngle(), 0.0f);
 	} 
 
 	public void LateUpdate () {
 
-		InventoryBoussoleDirection go = this; 
-
-		this.transform.localEulerAngles = new Vector3(0.0f, Mathf.LerpAngle(this.transform.localEulerAngles.y, go.ComputeNorthAngle(), Time.deltaTime * this.directionSpeed), 0.0f); 
+		this.transform.localEulerAngles = new Vector3(0.0f, Mathf.LerpAngle(this.transform.localEulerAngles.y, this.ComputeNorthAngle(), Time.deltaTime * this.directionSpeed), 0.0f); 
 
 	}
 

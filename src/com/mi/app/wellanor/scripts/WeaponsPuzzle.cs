@@ -49,30 +49,30 @@ public class WeaponsPuzzle : AbstractPuzzle {
 
 		int flag = 1 << elementId;
 
-		int mask; 
+		int excludedElementId; 
 
 		switch (elementId) {
 		case 1:
-			mask = 0;
+			excludedElementId = 0;
 			break;
 		case 2:
-			mask = 3;
+			excludedElementId = 3;
 			break;
 		case 3:
-			mask = 2; 
+			excludedElementId = 2; 
 			break;
 		case 4:
-			mask = 5; 
+			excludedElementId = 5; 
 			break;
 		case 5:
-			mask = 4;
+			excludedElementId = 4;
 			break;
 		default:
-			mask = 1;
+			excludedElementId = 1;
 			break;
 		}
 
-		state = state & ~(1 << mask); 
+		state = state & ~(1 << excludedElementId); 
 
 		if ((state & flag) == 0) {			
 			state = state | flag; 
@@ -135,7 +135,7 @@ public class WeaponsPuzzle : AbstractPuzzle {
 			}
 		};
 
-		return new ZoomInteractiveBrowser ((AbstractPadInteractive) this.weapons[0], grid, this.GetInstanceID ());
+		return new ZoomInteractiveBrowser (this.weapons[0], grid, this.GetInstanceID ());
 	}
 
 	public override int GetNbState () {

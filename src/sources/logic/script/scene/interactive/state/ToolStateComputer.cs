@@ -6,16 +6,16 @@ public class ToolStateComputer : AbstractStateComputer
 
     public override int ResumeState(ActionInteractive currentAction)
     {
-        bool watherOn = false;
+        bool sameStateFound = false;
         foreach (ActionInteractive otherAction in allActions)
         {
             if(otherAction.GetInstanceID()!=currentAction.GetInstanceID() && otherAction.GetState() == currentAction.GetState())
             {
-                watherOn = true;
+                sameStateFound = true;
                 break;
             }
         }
-        if (watherOn)
+        if (sameStateFound)
         {
             foreach (ActionInteractive otherAction in allActions)
             {
