@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Reflection.Emit;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -172,7 +173,7 @@ public static class Builder
                     byte[] il = method.GetMethodBody()?.GetILAsByteArray() ?? new byte[0];
                     for (int i = 0; i + 4 < il.Length; i++)
                     {
-                        if (il[i] == 0x28 || il[i] == 0x6F)
+                        if (il[i] == OpCodes.Call.Value || il[i] == OpCodes.Callvirt.Value)
                         {
                             try
                             {
@@ -201,11 +202,11 @@ public static class Builder
     // The call is made on the script itself: this.GetComponent<T>() or this.gameObject/transform.GetComponent<T>().
     private static bool OnItself(Module module, byte[] il, int call)
     {
-        if (il[call - 1] == 0x02)
+        if (il[call - 1] == OpCodes.Ldarg_0.Value)
         {
             return true;
         }
-        if (call < 6 || il[call - 6] != 0x02 || il[call - 5] != 0x28 && il[call - 5] != 0x6F)
+        if (call < 6 || il[call - 6] != OpCodes.Ldarg_0.Value || il[call - 5] != OpCodes.Call.Value && il[call - 5] != OpCodes.Callvirt.Value)
         {
             return false;
         }

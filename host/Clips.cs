@@ -123,12 +123,12 @@ public static class Clips
     // After each frame: the events whose time has come.
     public static void Step()
     {
-        foreach (KeyValuePair<float, Action> clipEvent in pending.ToArray())
+        foreach (KeyValuePair<float, Action> due in pending.ToArray())
         {
-            if (clipEvent.Key <= Time.time)
+            if (due.Key <= Time.time)
             {
-                pending.Remove(clipEvent);
-                clipEvent.Value();
+                pending.Remove(due);
+                due.Value();
             }
         }
     }

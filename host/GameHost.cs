@@ -5,9 +5,7 @@ using System.IO;
 using System.Text;
 using Rewired;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.EventSystems;
-using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.SceneManagement;
 
 // Unity's part of the start: the scenes and bundles that the game loads by name, built from the game's own
@@ -221,7 +219,6 @@ public static class GameHost
         return string.Format(CultureInfo.InvariantCulture, "({0:0.0}, {1:0.0}, {2:0.0})", position.x, position.y, position.z);
     }
 
-
     private static void BuildSplash()
     {
         SplashScreen splash = Builder.Make<SplashScreen>("SplashScreen");
@@ -246,10 +243,4 @@ public static class GameHost
         reload.gameObject.AddComponent<GameLauncher>().gameLauncher = reload;
         new GameObject("EventSystem", typeof(EventSystem));
     }
-
-
-
-
-
-
 }

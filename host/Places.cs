@@ -51,7 +51,7 @@ public static class Places
         area.size = new Vector3(40f, 40f, 40f);
         zone.area = area;
 
-        Portal portal = Portal(place, "Portal", new Vector3(0f, 0f, -5f), placeId == 0 ? null : new PortalLoader { level = LevelType.ABBAYE, placeId = 0, portalId = 1 });
+        Portal(place, "Portal", new Vector3(0f, 0f, -5f), placeId == 0 ? null : new PortalLoader { level = LevelType.ABBAYE, placeId = 0, portalId = 1 });
         if (placeId == 0)
         {
             Portal(place, "Door", new Vector3(0f, 0f, 10f), new PortalLoader { level = LevelType.ABBAYE, placeId = 1, portalId = 0 });
