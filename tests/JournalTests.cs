@@ -5,13 +5,6 @@ using Xunit;
 
 public class JournalTests
 {
-    private static GameController NewGame()
-    {
-        Boot.Start();
-        Boot.Run(Boot.NEW_GAME);
-        return GameController.GetInstance();
-    }
-
     // A humanoid says the lines: the bubbles appear at the speech event of its talk clip.
     private static void Speak(GameController game, params SpeechLine[] lines)
     {
@@ -79,7 +72,7 @@ public class JournalTests
     [Fact]
     public void RunesSeenInSpeechAreAddedAndTheJournalOpensOnThemAndCloses()
     {
-        GameController game = NewGame();
+        GameController game = Boot.NewGame();
         Journal journal = game.GetJournal();
         LanguageData devots = game.GetLanguageController().GetLanguageData(LanguageType.DEVOTS);
         JournalOpenUI journalOpenUI = game.GetUIController().journalOpenUI;
@@ -123,7 +116,7 @@ public class JournalTests
     [Fact]
     public void TheJournalBrowsesItsPagesAndLanguageTabs()
     {
-        GameController game = NewGame();
+        GameController game = Boot.NewGame();
         Journal journal = game.GetJournal();
         Speak(game, Line(LanguageType.GUERRIERS, 1));
         Reveal(LanguageType.DEVOTS, false, 0, 1);
@@ -166,7 +159,7 @@ public class JournalTests
     [Fact]
     public void AFullPageIsCheckedAsAWhole()
     {
-        GameController game = NewGame();
+        GameController game = Boot.NewGame();
         Journal journal = game.GetJournal();
         LanguageData devots = game.GetLanguageController().GetLanguageData(LanguageType.DEVOTS);
         Speak(game, Line(LanguageType.DEVOTS, 0, 1, 2, 3));
@@ -221,7 +214,7 @@ public class JournalTests
     [Fact]
     public void AWordIsAnnotatedByAClickOnIt()
     {
-        GameController game = NewGame();
+        GameController game = Boot.NewGame();
         Journal journal = game.GetJournal();
         JournalAnnotationUI annotationUI = game.GetUIController().annotationUI;
         RuneData rune = game.GetLanguageController().GetLanguageData(LanguageType.DEVOTS).GetRuneData(1);
@@ -251,7 +244,7 @@ public class JournalTests
     [Fact]
     public void ALanguageTranslatedIsAnnounced()
     {
-        GameController game = NewGame();
+        GameController game = Boot.NewGame();
         Journal journal = game.GetJournal();
         LanguageData devots = game.GetLanguageController().GetLanguageData(LanguageType.DEVOTS);
         LanguageValidationUI popup = game.GetUIController().languageValidationUI;
@@ -280,7 +273,7 @@ public class JournalTests
     [Fact]
     public void TheJournalIsSavedAndLoadedBackFromTheSaveSlot()
     {
-        GameController game = NewGame();
+        GameController game = Boot.NewGame();
         Journal journal = game.GetJournal();
         LanguageController languages = game.GetLanguageController();
         Speak(game, Line(LanguageType.DEVOTS, 3));
@@ -319,7 +312,7 @@ public class JournalTests
     [Fact]
     public void ThePadRollsOverOneKeyAtATimeAndAnnotatesIt()
     {
-        GameController game = NewGame();
+        GameController game = Boot.NewGame();
         Journal journal = game.GetJournal();
         Speak(game, Line(LanguageType.DEVOTS, 0, 1, 2, 3));
         Boot.Run("press Journal; frames 60");

@@ -72,31 +72,6 @@ namespace UnityEngine
             return a + (b - a) * Mathf.Clamp01(t);
         }
 
-        public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            float magA = a.magnitude;
-            float magB = b.magnitude;
-            Vector3 dirA = a.normalized;
-            Vector3 dirB = b.normalized;
-            if (dirA == zero || dirB == zero)
-            {
-                return Lerp(a, b, t);
-            }
-            float dot = Mathf.Clamp(Dot(dirA, dirB), -1f, 1f);
-            Vector3 ortho = (dirB - dirA * dot).normalized;
-            if (ortho == zero)
-            {
-                if (dot > 0f)
-                {
-                    return Lerp(a, b, t);
-                }
-                ortho = Cross(dirA, Math.Abs(dirA.x) < 0.9f ? right : up).normalized;
-            }
-            float angle = MathF.Acos(dot) * t;
-            return (dirA * MathF.Cos(angle) + ortho * MathF.Sin(angle)) * (magA + (magB - magA) * t);
-        }
-
         public static Vector3 operator +(Vector3 a, Vector3 b)
         {
             return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
